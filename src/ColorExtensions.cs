@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public static class ColorExtensions
+{
+    /// <summary>
+    /// Adds amount to HSL lightness, capped at 1: 0.7 + 0.5 gives 1.
+    /// </summary>
+    public static Color Darken(Color color, float amount)
+    {
+        RXColorHSL rXColorHSL = RXColor.HSLFromColor(color);
+        rXColorHSL.l += amount;
+        rXColorHSL.l = Mathf.Min(rXColorHSL.l, 1f);
+        return RXColor.ColorFromHSL(rXColorHSL);
+    }
+}

@@ -1,0 +1,85 @@
+using UnityEngine;
+
+namespace JalneRen
+{
+    /// <summary>
+    /// Coin-speed upgrade tab.
+    /// </summary>
+    public class TabCoins : Tab
+    {
+        public TabCoins(string tabElementName, float tabX, float pageWidth, float pageHeight, UnityEngine.Color tabColor) : base(tabElementName, tabX, pageWidth, pageHeight, tabColor)
+        {
+        }
+
+        public override void CreateContent()
+        {
+            _infoSpacer = new FSpacer(FSpacerType.Vertical, false);
+            _infoSpacer.spacing = Defines.GUI_SPACING * 2.0f;
+            // Lifts the info block by half the bottom safe area.
+            _infoSpacer.y = Core.safeAreaBottom * 0.5f;
+
+            _labelText = new NMLabel(Assets.font, TextManager.GetInstance().GetText("COINS"), Defines.textFontSizeTiny, -1, -1);
+            // Kept alive when the page leaves the stage, since tabs are hidden and shown again.
+            _labelText.shouldDestroyOnRemoveFromStage = false;
+            _infoSpacer.AddChild(_labelText);
+
+            _labelValue = new NMLabel(Assets.font, "0", Defines.textFontSize, -1, -1);
+            _labelValue.shouldDestroyOnRemoveFromStage = false;
+            _infoSpacer.AddChild(_labelValue);
+
+            _infoSpacer.UpdatePositions();
+
+            AddChild(_infoSpacer);
+
+            _buttonUpgrade = new ButtonUpgrade(ButtonUpgradeModes.Coins, _tabColor);
+            AddChild(_buttonUpgrade);
+
+            // Called last; the base positions the spacer and button created above and wires the
+            // click.
+            base.CreateContent();
+        }
+
+        public override long GetPriceForUpgrade()
+        {
+            // The true flag is passed to the Stats price calculation unchanged.
+            return Stats.instance.CalcCurrentCoinUpgradePrice(true);
+        }
+
+        public override void UpgradeBought()
+        {
+            Stats.instance.coinUpgradesBought++;
+            GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Complete, "coinUpgrade", Stats.instance.coinUpgradesBought);
+        }
+
+        public override void UpdateContents()
+        {
+            _labelText.text = TextManager.GetInstance().GetText("COINS");
+            // Shown as a rounded percent: a base of 1.0 plus 3 upgrades of 0.1 displays "130%".
+            int speedBonus = Mathf.RoundToInt((Core.initialCoinSpeed + Stats.instance.coinUpgradesBought * Core.additionalCoinSpeedPerUpgrade) * 100f);
+            _labelValue.text = string.Format("{0}%", speedBonus);
+
+            _infoSpacer.UpdatePositions();
+            // Left-aligns each label within the tab width with a four-spacing margin.
+            _labelText.x = (0 - width) * 0.5f + _labelText.width * 0.5f + Defines.GUI_SPACING * 4.0f;
+            _labelValue.x = (0 - width) * 0.5f + _labelValue.width * 0.5f + Defines.GUI_SPACING * 4.0f;
+            _buttonUpgrade.UpdateLabels();
+            // Right-aligns the upgrade button with the same margin.
+            _buttonUpgrade.x = width * 0.5f - _buttonUpgrade.width * 0.5f - Defines.GUI_SPACING * 4.0f;
+
+            // Shine for upgrade availability
+            _buttonShineAnimation.isVisible = _buttonUpgrade.canAffordUpgrade && _enabled;
+        }
+
+        public override void TabOpened()
+        {
+            base.TabOpened();
+            MainUI.Instance.SetTabSelect(this, true);
+        }
+
+        public override void TabClosed()
+        {
+            base.TabClosed();
+            MainUI.Instance.SetTabSelect(this, false);
+        }
+    }
+}
