@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Zensano;
-using Zensano.MathTween;
 using JalneRen;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Zensano;
-using Zensano.MathTween;
 using JalneRen;
 
 /// <summary>

@@ -6,7 +6,6 @@ using Zensano;
 using GameAnalyticsSDK;
 using UnityEngine;
 using UnityEngine.Analytics;
-using UnityEngine.SocialPlatforms;
 
 namespace JalneRen
 {
@@ -315,7 +314,7 @@ namespace JalneRen
 			Core.powerUpBlack = true;
 			Core.powerUpCandy = true;
 			Core.tabbedShop = true;
-			_backgroundSpacer = new FSpacer(FSpacerType.Vertical, separateChildren: false);
+			_backgroundSpacer = new FSpacer(FSpacerType.Vertical, debug: false);
 			_backgroundTop = new FSprite("Themes/Mountain/Background_Top");
 			// A 1.1× width scale makes the background overhang the screen edges, so shaking never
 			// reveals a gap.
@@ -338,7 +337,7 @@ namespace JalneRen
 			// The border object is created and positioned but not added here.
 			Border border = new Border(Core.playAreaWidth + 2f, Core.playAreaHeight * 2f);
 			border.y = Core.playAreaHeight * 0.5f - 1f;
-			Menu.instance.Open(setTab: false);
+			Menu.instance.Open(instant: false);
 			if (Stats.instance.scoreRecord > 0)
 			{
 				CoinBar.instance.ShowCoin(100000f, 0f);
@@ -818,7 +817,7 @@ namespace JalneRen
 
 		private void Action1()
 		{
-			Menu.instance.Close(setTab: false);
+			Menu.instance.Close(instant: false);
 			ShowPauseButton();
 			ScoreBoard.instance.ShowGame();
 			CoinBar.instance.autoUpdateBalance = false;
@@ -1020,7 +1019,7 @@ namespace JalneRen
 			BallBlastMain.stageGui.AddChild(_cover);
 			if (_pauseSpacer == null)
 			{
-				_pauseSpacer = new FSpacer(FSpacerType.Vertical, separateChildren: false);
+				_pauseSpacer = new FSpacer(FSpacerType.Vertical, debug: false);
 				_pauseSpacer.spacing = Defines.GUI_SPACING * 2f;
 				_labelPaused = new NMLabel(Assets.font, TextManager.GetInstance().GetText("PAUSED"), Defines.textFontSize);
 				_labelPaused.shouldDestroyOnRemoveFromStage = false;
@@ -1650,10 +1649,10 @@ namespace JalneRen
 		public void SpawnCoinBurst(Coin coin)
 		{
 			Vector2 pos = coin.container.LocalToOther(coin.GetPosition(), CoinBar.instance.stage);
-			long cannonSpeedUpgradePrice = Stats.instance.CalcCurrentBulletFrequencePrice(includeTotalUpgrades: true);
+			long cannonSpeedUpgradePrice = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true);
 			// This averages four upgrade prices and pays 25–35% of that average, with a minimum of
 			// 50. For example, an average of 1000 gives 250–350.
-			long num = Stats.instance.CalcCurrentBulletFrequencePrice(includeTotalUpgrades: true) + Stats.instance.CalcCurrentBulletPowerPrice(includeTotalUpgrades: true) + Stats.instance.CalcCurrentCoinUpgradePrice(includeTotalUpgrades: true) + Stats.instance.CalcCurrentOfflineUpgradePrice(includeTotalUpgrades: true);
+			long num = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true) + Stats.instance.CalcCurrentBulletPowerPrice(needFree: true) + Stats.instance.CalcCurrentCoinUpgradePrice(needFree: true) + Stats.instance.CalcCurrentOfflineUpgradePrice(needFree: true);
 			long num2 = num / 4;
 			cannonSpeedUpgradePrice = (long)((float)num2 * NMRandom.Range(0.25f, 0.35f));
 			cannonSpeedUpgradePrice = Math.Max(50L, cannonSpeedUpgradePrice);
@@ -1716,12 +1715,12 @@ namespace JalneRen
 		public void SpawnPowerUpCoins(float xPos, float yPos, bool doAveragePrice)
 		{
 			Debug.Log("BallBlastGame.SpawnPowerUpCoins ============");
-			long cannonSpeedUpgradePrice = Stats.instance.CalcCurrentBulletFrequencePrice(includeTotalUpgrades: true);
+			long cannonSpeedUpgradePrice = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true);
 			if (doAveragePrice)
 			{
 				// For the container reward, the payout is 15–25% of the average upgrade price,
 				// with a minimum of 50.
-				long num = Stats.instance.CalcCurrentBulletFrequencePrice(includeTotalUpgrades: true) + Stats.instance.CalcCurrentBulletPowerPrice(includeTotalUpgrades: true) + Stats.instance.CalcCurrentCoinUpgradePrice(includeTotalUpgrades: true) + Stats.instance.CalcCurrentOfflineUpgradePrice(includeTotalUpgrades: true);
+				long num = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true) + Stats.instance.CalcCurrentBulletPowerPrice(needFree: true) + Stats.instance.CalcCurrentCoinUpgradePrice(needFree: true) + Stats.instance.CalcCurrentOfflineUpgradePrice(needFree: true);
 				long num2 = num / 4;
 				cannonSpeedUpgradePrice = (long)((float)num2 * NMRandom.Range(0.15f, 0.25f));
 				cannonSpeedUpgradePrice = Math.Max(50L, cannonSpeedUpgradePrice);
@@ -1730,9 +1729,9 @@ namespace JalneRen
 			{
 				// Otherwise the payout is the cheapest of the four upgrade prices, with a minimum
 				// of 100.
-				cannonSpeedUpgradePrice = Math.Min(cannonSpeedUpgradePrice, Stats.instance.CalcCurrentBulletPowerPrice(includeTotalUpgrades: true));
-				cannonSpeedUpgradePrice = Math.Min(cannonSpeedUpgradePrice, Stats.instance.CalcCurrentCoinUpgradePrice(includeTotalUpgrades: true));
-				cannonSpeedUpgradePrice = Math.Min(cannonSpeedUpgradePrice, Stats.instance.CalcCurrentOfflineUpgradePrice(includeTotalUpgrades: true));
+				cannonSpeedUpgradePrice = Math.Min(cannonSpeedUpgradePrice, Stats.instance.CalcCurrentBulletPowerPrice(needFree: true));
+				cannonSpeedUpgradePrice = Math.Min(cannonSpeedUpgradePrice, Stats.instance.CalcCurrentCoinUpgradePrice(needFree: true));
+				cannonSpeedUpgradePrice = Math.Min(cannonSpeedUpgradePrice, Stats.instance.CalcCurrentOfflineUpgradePrice(needFree: true));
 				cannonSpeedUpgradePrice = Math.Max(100L, cannonSpeedUpgradePrice);
 			}
 			int num3 = 0;
@@ -2154,7 +2153,7 @@ namespace JalneRen
 				{
 					SpawnPowerUpCoins(special.x, special.y, doAveragePrice: false);
 				}
-				if (Core.gameMode == GameModes.Levels && Stats.instance.bossPowerHitsInCurrentLevel >= Stats.instance.bossPowerHitsInCurrentLevel)
+				if (Core.gameMode == GameModes.Levels && Stats.instance.bossPowerHitsInCurrentLevel >= Stats.instance.bossPowerInCurrentLevel)
 				{
 					_levelResult = LevelResult.Won;
 					Stats.instance.highestLevelBeaten = Stats.instance.currentLevel;
@@ -2389,7 +2388,7 @@ namespace JalneRen
 				Vector2 vector = BossMessage.instance.container.LocalToOther(BossMessage.instance.GetPosition(), _effectsLayerFront);
 				float scale = 2f;
 				_currentThemeEffect.AddSpikes(vector.x, vector.y, 10, ThemeManager.instance.effectsColor, 1f);
-				_currentThemeEffect.AddFlash(vector.x, vector.y, Color.white, scale * 0.1f);
+				_currentThemeEffect.AddFlash(vector.x, vector.y, Color.white, scale * 0.1f, 3f);
 				ParticleEmitter emitter_ = _particleSystem.AddParticleEmitter("Particles/Dust", Core.effectsLayerFront);
 				Effects.initEmitter_Blast_Dust(emitter_, vector, 12f * scale, new Color(0.8f, 0.8f, 0.8f));
 			}
@@ -2936,11 +2935,11 @@ namespace JalneRen
 			}
 			if (_confetti != null)
 			{
-				_confetti.Update(Core.time * 0.7f);
+				_confetti.Update(Core.time * 0.7f, 0f);
 			}
 			if (_confettiBack != null)
 			{
-				_confettiBack.Update(Core.time * 0.7f);
+				_confettiBack.Update(Core.time * 0.7f, 0f);
 			}
 			switch (_stateMachine.state)
 			{
@@ -3167,7 +3166,7 @@ namespace JalneRen
 					}
 					else
 					{
-						Menu.instance.Open(setTab: false);
+						Menu.instance.Open(instant: false);
 						Background.instance.UpdateColors();
 						ScoreBoard.instance.Hide();
 						RemoveAllSatellites();

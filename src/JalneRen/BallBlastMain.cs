@@ -328,7 +328,7 @@ namespace JalneRen
 			{
 				// Losing focus only asks for a pause, and only while playing; the game acts on the
 				// flag itself.
-				if(_state == BallBlastMainStates.Game && BallBlastGame.instance.state == BallBlastGameStates.Play)
+				if(_state == BallBlastMainStates.Game && BallBlastGame.instance.state == GameStates.Playing)
 				{
 					BallBlastGame.instance.pauseRequested = true;
 				}

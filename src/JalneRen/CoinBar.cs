@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameRoomForFutile;
+using Zensano;
 
 
 namespace JalneRen

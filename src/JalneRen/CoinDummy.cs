@@ -1,4 +1,3 @@
-using JalneRen.Utilities;
 using System;
 using UnityEngine;
 

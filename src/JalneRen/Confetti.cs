@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using JalneRen.Longings;
 
 namespace JalneRen
 {

@@ -84,7 +84,7 @@ namespace JalneRen
 				// GetThemeCount returns.
 				if (themeInfo != null)
 				{
-					ThemeView themeView = new ThemeView (themeInfo.themeId);
+					ThemeView themeView = new ThemeView (themeInfo.themeId, true);
 					_themeViews.Add (themeView);
 
 					// The "new" badge goes only on themes that are unlocked, not selected and

@@ -124,7 +124,7 @@ namespace JalneRen
 				{
 					themeId = themeInfos[i].themeId;
 				}
-				ThemeView themeView = new ThemeView (themeId);
+				ThemeView themeView = new ThemeView (themeId, true);
 				row.AddChild (themeView);
 				_themeViews.Add (themeView);
 				// Placeholders keep the row spacing but are hidden.

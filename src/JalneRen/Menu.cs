@@ -1,8 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using BralaviaFramework.Containers;
-using BralaviaFramework.LabelFx;
-using Bralavia_WordSpacing;
 using JsonFx.Json;
 using UnityEngine;
 

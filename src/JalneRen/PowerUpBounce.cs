@@ -1,4 +1,3 @@
-using FutileParticle;
 using UnityEngine;
 
 namespace JalneRen

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using JsonFx.Json;
 using Voodoo.Sauce;
-using Gamua.IOS;
 namespace JalneRen
 {
 /// <summary>

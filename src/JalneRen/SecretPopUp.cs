@@ -3,7 +3,6 @@ using System.Reflection;
 using UnityEngine;
 using JsonFx.Json;
 using Voodoo.Sauce;
-using Gamua.IOS;
 namespace JalneRen
 {
 /// <summary>

@@ -1,10 +1,7 @@
 using UnityEngine;
 using JsonFx.Json;
 using Voodoo.Sauce;
-using Gamua.IOS;
-using Soomla;
 using Tapjoy;
-using Soomla.Profile;
 namespace JalneRen
 {
 /// <summary>

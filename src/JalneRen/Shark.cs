@@ -1,7 +1,6 @@
 using UnityEngine;
 using JsonFx.Json;
 using Voodoo.Sauce;
-using Gamua.IOS;
 namespace JalneRen
 {
 /// <summary>

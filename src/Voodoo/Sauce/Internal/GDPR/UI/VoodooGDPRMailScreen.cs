@@ -18,6 +18,11 @@ namespace Voodoo.Sauce.Internal.GDPR.UI {
 		[SerializeField]    private InputField _emailField;
 		
 		public void SendRequest() {
+			string body = "Request: " + _mailType + "\nIDFA: " + _idfaField.text + "\nDescription: " + _descriptionField.text
+				+ "\nName: " + _nameField.text + "\nEmail: " + _emailField.text + "\nOS: " + Utils.VoodooGDPRUtils.GetOsType()
+				+ "\nApp version: " + Utils.VoodooGDPRUtils.GetAppVersion() + "\nPopup version: " + Utils.VoodooGDPRUtils.GetPopupVersion()
+				+ "\nSDKs: " + string.Join(", ", Utils.VoodooGDPRUtils.GetSdksNames()) + "\nNetworks: " + string.Join(", ", Utils.VoodooGDPRUtils.GetNetworksNames());
+			Application.OpenURL("mailto:?subject=" + System.Uri.EscapeDataString("GDPR " + _mailType + " request") + "&body=" + System.Uri.EscapeDataString(body));
 		}
 	}
 #endif

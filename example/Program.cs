@@ -1,0 +1,29 @@
+using System;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            int width = 750;
+            int height = 1334;
+            for (int i = 0; i + 1 < args.Length; i++)
+            {
+                if (args[i] == "--width") width = int.Parse(args[i + 1]);
+                if (args[i] == "--height") height = int.Parse(args[i + 1]);
+            }
+            Scenes.Start(width, height);
+            Commands commands = new Commands(Console.Out);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (!commands.Run(line))
+                {
+                    return;
+                }
+            }
+            commands.Run("quit");
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using JalneRen;
+using TapjoyUnity.Internal;
+using Zensano;
+
+namespace Example
+{
+    /// <summary>
+    /// The scene builders: Unity's part of loading the splash scene and "MainScene".
+    /// </summary>
+    public static class Scenes
+    {
+        public const string Splash = "Splash";
+        public const string Main = "MainScene";
+
+        public static void Start(int width, int height)
+        {
+            EngineHost.SetScreen(width, height);
+            EngineHost.RegisterScene(Splash, () => Root<SplashManager>("SplashManager"));
+            EngineHost.RegisterScene(Main, BuildMain);
+            SceneManager.LoadScene(Splash);
+        }
+
+        private static void BuildMain()
+        {
+            Root<TapjoyUnityInit>("TapjoyUnityInit");
+            Root<Futile>("Futile");
+            Root<GameRoomMgr>("GameRoomMgr");
+            Root<UIRootMgr>("UIRootMgr");
+            Screen<MainUI>("MainUI", true);
+            Screen<ShopUI>("ShopUI", false);
+            Screen<LanguageUI>("LanguageUI", false);
+            Screen<OffLineUI>("OffLineUI", false);
+            Screen<SecondChanceUI>("SecondChanceUI", false);
+            Screen<ScoreBoardUI>("ScoreBoardUI", false);
+            Screen<AchieveUI>("AchieveUI", false);
+            Screen<MessageBoxUI>("MessageBoxUI", false);
+            Screen<LoadingUI>("LoadingUI", false);
+            Root<BallBlastMain>("BallBlastMain");
+        }
+
+        private static GameObject Root<T>(string name) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.placeholderBacked = true;
+            go.AddComponent<T>();
+            return go;
+        }
+
+        /// <summary>
+        /// A uGUI screen: its widgets sit under the "Object" node that opening and closing toggle.
+        /// </summary>
+        private static void Screen<T>(string name, bool open) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.placeholderBacked = true;
+            go.SetActive(false);
+            go.AddComponent<T>();
+            Transform objectNode = go.transform.Find("Object");
+            for (int i = go.transform.childCount - 1; i >= 0; i--)
+            {
+                Transform child = go.transform.GetChild(i);
+                if (child != objectNode)
+                {
+                    child.SetParent(objectNode, false);
+                }
+            }
+            objectNode.gameObject.SetActive(open);
+            go.SetActive(true);
+        }
+    }
+}

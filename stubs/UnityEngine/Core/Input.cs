@@ -1,0 +1,165 @@
+// Stand-in for the Unity engine: touch, mouse and key input fed by the host.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public enum DeviceOrientation
+    {
+        Unknown = 0,
+        Portrait = 1,
+        LandscapeLeft = 3,
+        LandscapeRight = 4
+    }
+
+    public enum KeyCode
+    {
+        Space = 32,
+        UpArrow = 273,
+        DownArrow = 274
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        private static bool s_HasTouch;
+        private static Touch s_Touch;
+        private static Vector2 s_LastPosition;
+        private static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> s_PreviousKeys = new HashSet<KeyCode>();
+
+        public static DeviceOrientation deviceOrientation
+        {
+            get { return DeviceOrientation.Portrait; }
+        }
+
+        public static int touchCount
+        {
+            get { return s_HasTouch ? 1 : 0; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return s_HasTouch ? new Touch[] { s_Touch } : new Touch[0]; }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            if (!s_HasTouch || index != 0)
+            {
+                throw new System.ArgumentException("Index out of bounds.");
+            }
+            return s_Touch;
+        }
+
+        public static Vector3 mousePosition
+        {
+            get { return new Vector3(s_LastPosition.x, s_LastPosition.y, 0f); }
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return button == 0 && s_HasTouch && s_Touch.phase != TouchPhase.Ended && s_Touch.phase != TouchPhase.Canceled;
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return button == 0 && s_HasTouch && s_Touch.phase == TouchPhase.Began;
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return button == 0 && s_HasTouch && (s_Touch.phase == TouchPhase.Ended || s_Touch.phase == TouchPhase.Canceled);
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return s_Keys.Contains(key);
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return s_Keys.Contains(key) && !s_PreviousKeys.Contains(key);
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return !s_Keys.Contains(key) && s_PreviousKeys.Contains(key);
+        }
+
+        internal static void SetTouch(Vector2 position, TouchPhase phase)
+        {
+            Touch t = new Touch();
+            t.fingerId = 0;
+            t.position = position;
+            t.deltaPosition = s_HasTouch && phase != TouchPhase.Began ? position - s_Touch.position : Vector2.zero;
+            t.deltaTime = Time.deltaTime;
+            t.tapCount = 1;
+            t.phase = phase;
+            s_Touch = t;
+            s_HasTouch = true;
+            s_LastPosition = position;
+        }
+
+        internal static void ClearTouch()
+        {
+            s_HasTouch = false;
+        }
+
+        internal static void SetKey(KeyCode key, bool down)
+        {
+            if (down)
+            {
+                s_Keys.Add(key);
+            }
+            else
+            {
+                s_Keys.Remove(key);
+            }
+        }
+
+        internal static void EndFrame()
+        {
+            s_PreviousKeys.Clear();
+            s_PreviousKeys.UnionWith(s_Keys);
+            if (!s_HasTouch)
+            {
+                return;
+            }
+            if (s_Touch.phase == TouchPhase.Ended || s_Touch.phase == TouchPhase.Canceled)
+            {
+                s_HasTouch = false;
+            }
+            else
+            {
+                s_Touch.phase = TouchPhase.Stationary;
+                s_Touch.deltaPosition = Vector2.zero;
+            }
+        }
+
+        internal static void Clear()
+        {
+            s_HasTouch = false;
+            s_LastPosition = Vector2.zero;
+            s_Keys.Clear();
+            s_PreviousKeys.Clear();
+        }
+    }
+}
