@@ -27,6 +27,7 @@ namespace Example
         {
             Root<TapjoyUnityInit>("TapjoyUnityInit");
             Root<Futile>("Futile");
+            Root<BallBlastMain>("BallBlastMain");
             Root<GameRoomMgr>("GameRoomMgr");
             Root<UIRootMgr>("UIRootMgr");
             Screen<MainUI>("MainUI", true);
@@ -38,7 +39,6 @@ namespace Example
             Screen<AchieveUI>("AchieveUI", false);
             Screen<MessageBoxUI>("MessageBoxUI", false);
             Screen<LoadingUI>("LoadingUI", false);
-            Root<BallBlastMain>("BallBlastMain");
         }
 
         private static GameObject Root<T>(string name) where T : Component

@@ -126,6 +126,7 @@ namespace UnityEngine
             go.tag = source.tag;
             go.placeholderBacked = source.placeholderBacked;
             go.m_PlaceholderDepth = source.m_PlaceholderDepth;
+            go.m_Blank = source.m_Blank;
             go.transform.CopyFrom(source.transform);
             map[source] = go;
             map[source.transform] = go.transform;
@@ -254,6 +255,7 @@ namespace UnityEngine
                 }
                 GameObject blank = new GameObject(f.Name, true);
                 blank.m_PlaceholderDepth = owner.m_PlaceholderDepth + 1;
+                blank.m_Blank = true;
                 blank.transform.SetParent(owner.transform, false);
                 blank.m_Template = false;
                 object value;

@@ -12,6 +12,7 @@ namespace UnityEngine
         internal bool m_Template;
         internal bool m_DontDestroy;
         internal int m_PlaceholderDepth;
+        internal bool m_Blank;
 
         public bool placeholderBacked;
         public int layer;
@@ -117,6 +118,11 @@ namespace UnityEngine
                 {
                     return c;
                 }
+            }
+            // A blank placeholder stands for a scene object that isn't there: it has the component asked for.
+            if (m_Blank && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+            {
+                return AddComponent(type);
             }
             return null;
         }

@@ -162,6 +162,8 @@ namespace UnityEngine
                         return null;
                     }
                     GameObject blank = new GameObject(part);
+                    blank.m_Blank = true;
+                    blank.m_PlaceholderDepth = t.gameObject.m_PlaceholderDepth + 1;
                     blank.transform.SetParent(t, false);
                     next = blank.transform;
                 }
