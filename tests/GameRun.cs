@@ -38,6 +38,15 @@ namespace Tests
                     }
                 }
             }
+            // The theme and cannon lists are static and filled once a process.
+            foreach (Type type in new[] { typeof(ThemeData), typeof(CannonData), typeof(ThemeManager) })
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                {
+                    (field.GetValue(null) as System.Collections.IList)?.Clear();
+                    (field.GetValue(null) as System.Collections.IDictionary)?.Clear();
+                }
+            }
             // The one singleton made by its static initializer rather than on first use.
             typeof(Stats).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(Stats), true));
             if (!keepSave && Directory.Exists(SaveDir))

@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Reflection;
 using JalneRen;
 using UnityEngine;
 using Xunit;
@@ -10,20 +8,12 @@ namespace Tests
     public class SaveTests
     {
         /// <summary>
-        /// A new process for the data layer: GameRun.Reset, the static lists that the data classes
-        /// fill (GameRun.Reset keeps them), then the loaders in the order Assets.Load calls them.
+        /// A new process for the data layer: GameRun.Reset, then the loaders in the order Assets.Load
+        /// calls them.
         /// </summary>
         internal static void Restart(bool keepSave)
         {
             GameRun.Reset(keepSave);
-            foreach (Type type in new[] { typeof(ThemeData), typeof(CannonData), typeof(ThemeManager) })
-            {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-                {
-                    (field.GetValue(null) as IList)?.Clear();
-                    (field.GetValue(null) as IDictionary)?.Clear();
-                }
-            }
             Settings.instance.Load();
             Stats.instance.Load();
             CannonData.instance.Load();
