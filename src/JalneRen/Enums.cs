@@ -33,8 +33,9 @@ namespace JalneRen
 
 	public enum QualityLevel { Low, High }
 
-	// Every cannon, the main one too, starts Alive; satellites move on to Following.
-	public enum SatelliteStates { Alive, Following, Hit, Obsolete }
+	// Cannon.Reset sets every cannon, the main one too, to Following, and the game takes Alive as
+	// the state of a cannon in play, so both are one value.
+	public enum SatelliteStates { Alive, Following = Alive, Hit, Obsolete }
 
 	public enum ScoreBoardStates { Hidden, Game, Game_Over }
 
