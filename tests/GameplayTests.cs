@@ -1,0 +1,187 @@
+using System;
+using System.Reflection;
+using Example;
+using JalneRen;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class GameplayTests
+    {
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        // GameRun.Reset clears the singletons but not Core's statics, which a new process starts
+        // afresh; these are the ones a level leaves set.
+        private static Commands Start(bool keepSave = false)
+        {
+            Core.secondChanceUsed = false;
+            Core.frozen = false;
+            Core.split = false;
+            return GameRun.Start(keepSave);
+        }
+
+        private static bool Open(string screen)
+        {
+            return GameObject.Find(screen).transform.Find("Object").gameObject.activeSelf;
+        }
+
+        private static Cannon MainCannon()
+        {
+            return Field<Cannon>(BallBlastGame.instance, "_cannon");
+        }
+
+        // A player holding the finger down and keeping the cannon under the lowest ball, for at
+        // most the given seconds or until done() holds.
+        private static void Chase(Commands c, float seconds, Func<bool> done)
+        {
+            c.Run("touch 375 300");
+            for (float t = 0; t < seconds && !done(); t += 0.1f)
+            {
+                Ball lowest = null;
+                foreach (Ball ball in Field<ObjectPool<Ball>>(BallBlastGame.instance, "_balls").objects)
+                {
+                    if (lowest == null || ball.y < lowest.y)
+                    {
+                        lowest = ball;
+                    }
+                }
+                float x = lowest == null ? 375 : lowest.container.LocalToScreen(new Vector2(lowest.x, lowest.y)).x;
+                c.Run("move " + Mathf.Clamp(x, 20, 730) + " 300");
+                c.Run("frames 5");
+            }
+            c.Run("release");
+        }
+
+        // Starts a level that balls can't be popped in (values of level 41 against the first fire
+        // power) and walks the cannon into a ball.
+        private static Commands LoseALevel(int hearts = 0)
+        {
+            Commands c = Start();
+            Stats.instance.currentLevel = 41;
+            Stats.instance.heartsBalance = hearts;
+            Chase(c, 90, () => BallBlastGame.instance.state != GameStates.Playing);
+            Assert.Equal(GameStates.SecondChance, BallBlastGame.instance.state);
+            return c;
+        }
+
+        [Fact]
+        public void TouchInTheLowerHalfStartsTheLevel()
+        {
+            Commands c = Start();
+            c.Run("tap 375 1200");
+            c.Run("wait 0.5");
+            Assert.Equal(GameStates.Idle, BallBlastGame.instance.state);
+            c.Run("tap 375 300");
+            c.Run("wait 0.5");
+            Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
+            Assert.Contains("SDKManager.CommonLog enter_level_1_log times=0", GameRun.Log.ToString());
+            Assert.True(Open("ScoreBoardUI"));
+            Assert.NotEqual(MenuStates.Open, Menu.instance.menuState);
+        }
+
+        [Fact]
+        public void CannonFollowsTheFingerAndFiresWhileHeld()
+        {
+            Commands c = Start();
+            c.Run("touch 375 300");
+            c.Run("move 600 300");
+            c.Run("wait 1");
+            Assert.True(Core.touched);
+            float right = MainCannon().x;
+            Assert.True(right > 150, "cannon x " + right);
+            int fired = Field<ObjectPool<Bullet>>(BallBlastGame.instance, "_bulletPool").objects.Count;
+            Assert.True(fired > 0);
+            c.Run("move 150 300");
+            c.Run("wait 1");
+            Assert.True(MainCannon().x < -150, "cannon x " + MainCannon().x);
+            c.Run("release");
+            Assert.False(Core.touched);
+            c.Run("wait 8");
+            Assert.Empty(Field<ObjectPool<Bullet>>(BallBlastGame.instance, "_bulletPool").objects);
+        }
+
+        [Fact]
+        public void BallsAreHitSplitPoppedAndTheirCoinsCollected()
+        {
+            Commands c = Start();
+            Chase(c, 40, () => Stats.instance.coinsBalance > 0 && Stats.instance.ballsPoppedInCurrentLevel > 1);
+            Assert.True(Stats.instance.scoreGame > 0);
+            Assert.Equal(Stats.instance.scoreGame, Stats.instance.scoreLevel);
+            Assert.True(Stats.instance.ballsPoppedInCurrentLevel > 1);
+            Assert.True(Stats.instance.ballsBlastedTotal > Stats.instance.ballsPoppedInCurrentLevel);
+            Assert.True(Stats.instance.coinsBalance > 0);
+            Assert.Equal(Stats.instance.coinsBalance, Stats.instance.coinsCollectedGame);
+        }
+
+        [Fact]
+        public void CannonHitLosesTheLevelAndOffersASecondChance()
+        {
+            Commands c = LoseALevel();
+            Assert.Equal(LevelResult.Lost, BallBlastGame.instance.levelResult);
+            Assert.Equal(1, Stats.instance.currentLevelAttempts);
+            c.Run("wait 1");
+            Assert.True(Open("SecondChanceUI"));
+            Assert.Contains("SecondChanceUI/Object/countdownText: 4", GameRun.Screen(c));
+        }
+
+        [Fact]
+        public void WatchingTheAdRevivesTheCannon()
+        {
+            Commands c = LoseALevel();
+            c.Run("wait 0.5");
+            c.Run("click SecondChanceUI/Object/watchButton");
+            c.Run("wait 1.5");
+            Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
+            Assert.True(Core.secondChanceUsed);
+            Assert.False(MainCannon().gameOver);
+        }
+
+        [Fact]
+        public void UsingAHeartRevivesAndSpendsIt()
+        {
+            Commands c = LoseALevel(hearts: 1);
+            c.Run("wait 0.5");
+            c.Run("click SecondChanceUI/Object/useExtraLife");
+            c.Run("wait 1.5");
+            Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
+            Assert.Equal(0, Stats.instance.heartsBalance);
+        }
+
+        [Fact]
+        public void RetryShowsTheScoreBoardAndATapGoesBackToTheMenu()
+        {
+            Commands c = LoseALevel();
+            c.Run("wait 5.5");
+            c.Run("click SecondChanceUI/Object/retryButton");
+            c.Run("wait 1");
+            Assert.Equal(GameStates.GameOver, BallBlastGame.instance.state);
+            Assert.True(Open("ScoreBoardUI"));
+            Assert.Equal(1, Stats.instance.gamesPlayed);
+            c.Run("wait 6");
+            c.Run("tap 375 300");
+            c.Run("wait 2");
+            Assert.Equal(GameStates.Idle, BallBlastGame.instance.state);
+            Assert.False(Open("ScoreBoardUI"));
+            Assert.Equal(0, Stats.instance.scoreGame);
+            Assert.Equal(MenuStates.Open, Menu.instance.menuState);
+            Assert.Contains("state: GameStates.Payout", GameRun.Log.ToString());
+        }
+
+        [Fact]
+        public void PauseButtonPausesAndATouchResumes()
+        {
+            Commands c = Start();
+            c.Run("tap 375 300");
+            c.Run("wait 0.5");
+            c.Run("click MainUI/Object/pauseButton");
+            Assert.Equal(GameStates.Paused, BallBlastGame.instance.state);
+            c.Run("tap 375 600");
+            c.Run("wait 0.5");
+            Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
+        }
+    }
+}
