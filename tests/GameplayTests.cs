@@ -183,5 +183,96 @@ namespace Tests
             c.Run("wait 0.5");
             Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
         }
+
+        // The app goes to the background and comes back an hour after the last payout (its saved
+        // record is set back meanwhile).
+        private static Commands AwayForAnHour(int fireRateUpgrades)
+        {
+            Commands c = Start();
+            Stats.instance.bulletFrequencyUpgradesBought = fireRateUpgrades;
+            c.Run("pause");
+            OfflineManager.instance.lastPayoutTime = DateTime.Now.AddMinutes(-60);
+            OfflineManager.instance.Save();
+            c.Run("resume");
+            c.Run("wait 1.5");
+            return c;
+        }
+
+        [Fact]
+        public void OfflineTimeIsPaidSilentlyBeforeTheFirstUpgrade()
+        {
+            AwayForAnHour(0);
+            Assert.Equal(175, Stats.instance.coinsBalance);
+            Assert.False(Open("OffLineUI"));
+            Assert.Contains("\"payoutNeeded\":false", SavedData.Load("Offline").decryptedData);
+        }
+
+        [Fact]
+        public void OfflineDialogCollectsOrDoublesViaAd()
+        {
+            Commands c = AwayForAnHour(1);
+            Assert.True(Open("OffLineUI"));
+            long n = (long)(60 * Core.offlineSpeed * Stats.instance.baseCoinsPerHour / 60f);
+            c.Run("click OffLineUI/Object/doubleButton");
+            c.Run("wait 1");
+            Assert.Equal(2 * n, Stats.instance.coinsBalance);
+            Assert.Contains("OffLineUI.DoubleClick", GameRun.Log.ToString());
+            c = AwayForAnHour(1);
+            c.Run("click OffLineUI/Object/collectButton");
+            c.Run("wait 1");
+            Assert.Equal(n, Stats.instance.coinsBalance);
+            Assert.Equal(GameStates.Idle, BallBlastGame.instance.state);
+        }
+
+        [Fact]
+        public void LosingFocusWhilePlayingPausesAndSavesTheOfflineClock()
+        {
+            Commands c = Start();
+            c.Run("tap 375 300");
+            PlayerPrefs.DeleteKey("Offline");
+            c.Run("pause");
+            Assert.NotNull(SavedData.Load("Offline"));
+            c.Run("resume");
+            Assert.True(OfflineManager.instance.payoutNeeded);
+            Assert.Equal(GameStates.Paused, BallBlastGame.instance.state);
+            Assert.Contains("state: GameStates.Paused", GameRun.Log.ToString());
+        }
+
+        [Fact]
+        public void ClearingTheQuotaWinsAndATapLeadsIntoTheNextLevel()
+        {
+            Commands c = Start();
+            Stats.instance.ballsNeededInCurrentLevel = 1;
+            Chase(c, 60, () => BallBlastGame.instance.state != GameStates.Playing);
+            Assert.Equal(GameStates.GameOver, BallBlastGame.instance.state);
+            Assert.Equal(LevelResult.Won, BallBlastGame.instance.levelResult);
+            Assert.Equal(1, Stats.instance.highestLevelBeaten);
+            c.Run("wait 1");
+            Assert.Equal(2, Stats.instance.currentLevel);
+            Assert.Contains("\"currentLevel\":2", SavedData.Load("Stats").decryptedData);
+            c.Run("wait 5");
+            c.Run("tap 375 300");
+            c.Run("wait 2");
+            Assert.Equal(GameStates.Waiting, BallBlastGame.instance.state);
+            Assert.Equal(22, Stats.instance.ballsNeededInCurrentLevel);
+            c.Run("tap 375 300");
+            Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
+        }
+
+        [Fact]
+        public void BonusVideoOnTheResultCardTriplesTheCollectedCoins()
+        {
+            Commands c = LoseALevel();
+            Stats.instance.coinsBalance = 30;
+            Stats.instance.coinsCollectedGame = 10;
+            c.Run("wait 5.5");
+            c.Run("click SecondChanceUI/Object/retryButton");
+            c.Run("wait 1");
+            c.Run("click ScoreBoardUI/Object/bonusButton");
+            Assert.Equal(50, Stats.instance.coinsBalance);
+            c.Run("click ScoreBoardUI/Object/bonusButton");
+            Assert.Equal(50, Stats.instance.coinsBalance);
+            Assert.Contains("\"coinsBalance\":50", SavedData.Load("Stats").decryptedData);
+        }
     }
 }
