@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Example;
 using JalneRen;
@@ -273,6 +274,41 @@ namespace Tests
             c.Run("click ScoreBoardUI/Object/bonusButton");
             Assert.Equal(50, Stats.instance.coinsBalance);
             Assert.Contains("\"coinsBalance\":50", SavedData.Load("Stats").decryptedData);
+        }
+
+        [Fact]
+        public void EveryFifthLevelIsABossThatWinsTheLevelWhenBeaten()
+        {
+            Commands c = Start();
+            Stats.instance.currentLevel = 5;
+            c.Run("touch 375 300");
+            c.Run("wait 1");
+            Assert.Equal(1, BallBlastGame.instance.nrOfActiveBosses);
+            Assert.Equal(0, BallBlastGame.instance.nrOfActiveBalls);
+            Assert.True(Stats.instance.bossPowerInCurrentLevel > 0);
+            Core.firePower = Stats.instance.bossPowerInCurrentLevel;
+            Chase(c, 30, () => BallBlastGame.instance.state != GameStates.Playing);
+            Assert.Equal(LevelResult.Won, BallBlastGame.instance.levelResult);
+            Assert.Equal(5, Stats.instance.highestLevelBeaten);
+            Assert.Contains("BallBlastGame.SpawnPowerUpCoins", GameRun.Log.ToString());
+            Assert.True(Open("ScoreBoardUI"));
+            Assert.True(ScoreBoardUI.Instance.leftBossIcon.activeSelf);
+        }
+
+        [Fact]
+        public void PoppedContainersDropPowerUpsThatTheCannonPicksUp()
+        {
+            Commands c = Start();
+            Stats.instance.currentLevel = 3;
+            Stats.instance.currentLevelAttempts = 10;
+            Stats.instance.ballsNeededInCurrentLevel = 200;
+            c.Run("tap 375 300");
+            Core.firePower = 100;
+            MainCannon().MakeInvincible(1000);
+            List<Cannon> satellites = Field<List<Cannon>>(BallBlastGame.instance, "_satellites");
+            Func<bool> powered = () => Core.frozen || Core.split || satellites.Count > 0 || MainCannon().IsShieldActive() || MainCannon().isLaserActive;
+            Chase(c, 120, powered);
+            Assert.True(powered());
         }
     }
 }
