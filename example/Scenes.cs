@@ -67,6 +67,17 @@ namespace Example
                     child.SetParent(objectNode, false);
                 }
             }
+            // The scene's tweeners are missing: each tween list gets blank position tweens for
+            // the indexes the screens play.
+            foreach (TweenList list in go.GetComponentsInChildren<TweenList>(true))
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    GameObject tween = new GameObject("tween" + i);
+                    tween.transform.SetParent(list.transform, false);
+                    list.tweenList.Add(tween.AddComponent<BCTweenPosition>());
+                }
+            }
             objectNode.gameObject.SetActive(open);
             go.SetActive(true);
         }

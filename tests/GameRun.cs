@@ -47,6 +47,10 @@ namespace Tests
                     (field.GetValue(null) as System.Collections.IDictionary)?.Clear();
                 }
             }
+            // Core's statics that a level leaves set start afresh in a new process.
+            Core.secondChanceUsed = false;
+            Core.frozen = false;
+            Core.split = false;
             // The one singleton made by its static initializer rather than on first use.
             typeof(Stats).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(Stats), true));
             if (!keepSave && Directory.Exists(SaveDir))

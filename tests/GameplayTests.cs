@@ -15,16 +15,6 @@ namespace Tests
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
-        // GameRun.Reset clears the singletons but not Core's statics, which a new process starts
-        // afresh; these are the ones a level leaves set.
-        private static Commands Start(bool keepSave = false)
-        {
-            Core.secondChanceUsed = false;
-            Core.frozen = false;
-            Core.split = false;
-            return GameRun.Start(keepSave);
-        }
-
         private static bool Open(string screen)
         {
             return GameObject.Find(screen).transform.Find("Object").gameObject.activeSelf;
@@ -61,7 +51,7 @@ namespace Tests
         // power) and walks the cannon into a ball.
         private static Commands LoseALevel(int hearts = 0)
         {
-            Commands c = Start();
+            Commands c = GameRun.Start();
             Stats.instance.currentLevel = 41;
             Stats.instance.heartsBalance = hearts;
             Chase(c, 90, () => BallBlastGame.instance.state != GameStates.Playing);
@@ -72,7 +62,7 @@ namespace Tests
         [Fact]
         public void TouchInTheLowerHalfStartsTheLevel()
         {
-            Commands c = Start();
+            Commands c = GameRun.Start();
             c.Run("tap 375 1200");
             c.Run("wait 0.5");
             Assert.Equal(GameStates.Idle, BallBlastGame.instance.state);
@@ -87,7 +77,7 @@ namespace Tests
         [Fact]
         public void CannonFollowsTheFingerAndFiresWhileHeld()
         {
-            Commands c = Start();
+            Commands c = GameRun.Start();
             c.Run("touch 375 300");
             c.Run("move 600 300");
             c.Run("wait 1");
@@ -108,7 +98,7 @@ namespace Tests
         [Fact]
         public void BallsAreHitSplitPoppedAndTheirCoinsCollected()
         {
-            Commands c = Start();
+            Commands c = GameRun.Start();
             Chase(c, 40, () => Stats.instance.coinsBalance > 0 && Stats.instance.ballsPoppedInCurrentLevel > 1);
             Assert.True(Stats.instance.scoreGame > 0);
             Assert.Equal(Stats.instance.scoreGame, Stats.instance.scoreLevel);
@@ -139,6 +129,7 @@ namespace Tests
             Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
             Assert.True(Core.secondChanceUsed);
             Assert.False(MainCannon().gameOver);
+            Assert.False(Open("SecondChanceUI"));
         }
 
         [Fact]
@@ -175,7 +166,7 @@ namespace Tests
         [Fact]
         public void PauseButtonPausesAndATouchResumes()
         {
-            Commands c = Start();
+            Commands c = GameRun.Start();
             c.Run("tap 375 300");
             c.Run("wait 0.5");
             c.Run("click MainUI/Object/pauseButton");
@@ -189,7 +180,7 @@ namespace Tests
         // record is set back meanwhile).
         private static Commands AwayForAnHour(int fireRateUpgrades)
         {
-            Commands c = Start();
+            Commands c = GameRun.Start();
             Stats.instance.bulletFrequencyUpgradesBought = fireRateUpgrades;
             c.Run("pause");
             OfflineManager.instance.lastPayoutTime = DateTime.Now.AddMinutes(-60);
@@ -228,7 +219,7 @@ namespace Tests
         [Fact]
         public void LosingFocusWhilePlayingPausesAndSavesTheOfflineClock()
         {
-            Commands c = Start();
+            Commands c = GameRun.Start();
             c.Run("tap 375 300");
             PlayerPrefs.DeleteKey("Offline");
             c.Run("pause");
@@ -242,7 +233,7 @@ namespace Tests
         [Fact]
         public void ClearingTheQuotaWinsAndATapLeadsIntoTheNextLevel()
         {
-            Commands c = Start();
+            Commands c = GameRun.Start();
             Stats.instance.ballsNeededInCurrentLevel = 1;
             Chase(c, 60, () => BallBlastGame.instance.state != GameStates.Playing);
             Assert.Equal(GameStates.GameOver, BallBlastGame.instance.state);
@@ -279,7 +270,7 @@ namespace Tests
         [Fact]
         public void EveryFifthLevelIsABossThatWinsTheLevelWhenBeaten()
         {
-            Commands c = Start();
+            Commands c = GameRun.Start();
             Stats.instance.currentLevel = 5;
             c.Run("touch 375 300");
             c.Run("wait 1");
@@ -298,7 +289,7 @@ namespace Tests
         [Fact]
         public void PoppedContainersDropPowerUpsThatTheCannonPicksUp()
         {
-            Commands c = Start();
+            Commands c = GameRun.Start();
             Stats.instance.currentLevel = 3;
             Stats.instance.currentLevelAttempts = 10;
             Stats.instance.ballsNeededInCurrentLevel = 200;
