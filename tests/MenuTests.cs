@@ -106,6 +106,7 @@ namespace Tests
             Assert.Equal(4f, Core.bulletsPerSecond);
             Assert.Contains("\"bulletFrequencyUpgradesBought\":1", Saved("Stats"));
             Assert.Contains("MainUI/Object/speedTabUI/tabValueText: 4 shots/s", GameRun.Screen(c));
+            Assert.Contains("GameAnalytics.Progression Complete bulletFrequencyUpgrade 1", GameRun.Log.ToString());
             Buy(c, "speedTabUI");
             Assert.Equal(6, Stats.instance.coinsBalance);
         }
@@ -232,6 +233,7 @@ namespace Tests
             Stats.instance.gamesPlayed = 3;
             Buy(c, "speedTabUI");
             Assert.True(Shown("AchieveUI/Object"));
+            Assert.Contains("AchieveUI/Object/desText: Play 3 games", GameRun.Screen(c));
             ThemeInfo moon = SavedList<ThemeInfo>("Themes").Single(i => i.themeId == "Moon");
             Assert.True(moon.unlocked && moon.unlockAnimationDone);
             Click(c, "AchieveUI/Object/OKButton");
