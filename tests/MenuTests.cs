@@ -12,22 +12,8 @@ namespace Tests
 {
     public class MenuTests
     {
-        // A new process starts with the game's static lists empty (ThemeData, CannonData and
-        // ThemeManager keep theirs in statics), which GameRun.Reset leaves filled.
         private static Commands Start(bool keepSave = false, long coins = 0)
         {
-            foreach (Type type in typeof(BallBlastGame).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-            {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    object value = field.IsLiteral || field.IsInitOnly ? null : field.GetValue(null);
-                    (value as IDictionary)?.Clear();
-                    if (value is IList list && !(value is Array))
-                    {
-                        list.Clear();
-                    }
-                }
-            }
             Commands c = GameRun.Start(keepSave);
             Stats.instance.coinsBalance += coins;
             c.Run("wait 1");
