@@ -31,7 +31,7 @@ namespace Example
             Root<GameRoomMgr>("GameRoomMgr");
             Root<UIRootMgr>("UIRootMgr");
             Screen<MainUI>("MainUI", true);
-            Screen<ShopUI>("ShopUI", false);
+            Screen<ShopUI>("ShopUI", true);
             Screen<LanguageUI>("LanguageUI", false);
             Screen<OffLineUI>("OffLineUI", false);
             Screen<SecondChanceUI>("SecondChanceUI", false);
@@ -51,6 +51,7 @@ namespace Example
 
         /// <summary>
         /// A uGUI screen: its widgets sit under the "Object" node that opening and closing toggle.
+        /// The main screen's and the shop's are active from the start (the shop only slides).
         /// </summary>
         private static void Screen<T>(string name, bool open) where T : Component
         {
