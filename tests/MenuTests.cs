@@ -302,6 +302,8 @@ namespace Tests
             Click(c, "LanguageUI/Object/closeButton");
             Assert.False(Menu.instance.dialogOpen);
             Assert.Contains("MainUI/Object/tutorialText: 滑动射击", GameRun.Screen(c));
+            c = Start(keepSave: true);
+            Assert.Contains("MainUI/Object/tutorialText: 滑动射击", GameRun.Screen(c));
         }
 
         [Fact]
