@@ -1,0 +1,75 @@
+using System;
+using JalneRen;
+using UnityEngine;
+using UnityEngine.UI;
+using Voodoo.Sauce.Internal.GDPR.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class DialogTests
+    {
+        [Fact]
+        public void LanguageDialogOpensAndClosesOnce()
+        {
+            var commands = GameRun.Start();
+            commands.Run("click MainUI/Object/languageButton");
+            Assert.True(Menu.instance.dialogOpen);
+            Assert.True(GameObject.Find("LanguageUI/Object").activeSelf);
+            string screen = GameRun.Screen(commands);
+            Assert.Contains("LanguageUI/Object/titleText: Language", screen);
+            Assert.Contains("/Button/Text: English", screen);
+            DialogLanguage dialog = DialogLanguage.instance;
+            int closed = 0;
+            dialog.DialogClosed += d => closed++;
+            commands.Run("wait 1");
+            Assert.Equal(0, closed);
+            commands.Run("click LanguageUI/Object/closeButton");
+            commands.Run("wait 1");
+            Assert.Equal(1, closed);
+            Assert.False(Menu.instance.dialogOpen);
+            Assert.Null(dialog.container);
+            commands.Run("click LanguageUI/Object/closeButton");
+            commands.Run("wait 1");
+            Assert.Equal(1, closed);
+        }
+
+        [Fact]
+        public void SecretPopUpAddsDoublingCoinsAndCloses()
+        {
+            var commands = GameRun.Start();
+            // What ButtonBar.SettingClick does after a hold of more than 10 s.
+            GameObject go = new GameObject();
+            SecretPopUp popUp = go.AddComponent<SecretPopUp>();
+            long coins = Stats.instance.coinsBalance;
+            commands.Run("click Add coins");
+            commands.Run("click Add coins");
+            Assert.Equal(coins + 6, Stats.instance.coinsBalance);
+            Assert.Contains("\"coinsBalance\":" + (coins + 6), SavedData.Load("Stats").decryptedData);
+            commands.Run("click Close");
+            Assert.True(popUp == null);
+            commands.Run("click Add coins");
+            Assert.Equal(coins + 6, Stats.instance.coinsBalance);
+        }
+
+        [Fact]
+        public void GdprMailRequestOpensAMailWithTheFormFields()
+        {
+            GameRun.Reset();
+            GameObject go = new GameObject("MailScreen");
+            go.placeholderBacked = true;
+            VoodooGDPRMailScreen screen = go.AddComponent<VoodooGDPRMailScreen>();
+            go.transform.Find("_idfaField").GetComponent<InputField>().text = "idfa-1";
+            go.transform.Find("_descriptionField").GetComponent<InputField>().text = "Please fix";
+            go.transform.Find("_nameField").GetComponent<InputField>().text = "Ann Lee";
+            go.transform.Find("_emailField").GetComponent<InputField>().text = "ann@mail.test";
+            screen.SendRequest();
+            string log = GameRun.Log.ToString();
+            Assert.Contains("Application.OpenURL: mailto:?subject=" + Uri.EscapeDataString("GDPR Modify request") + "&body=", log);
+            foreach (string field in new[] { "Request: Modify\n", "IDFA: idfa-1\n", "Description: Please fix\n", "Name: Ann Lee\n", "Email: ann@mail.test\n", "App version: 3.3.1\n" })
+            {
+                Assert.Contains(Uri.EscapeDataString(field), log);
+            }
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using System.Collections;
+using System.Reflection;
+using Example;
+using JalneRen;
+using UnityEngine;
+using Xunit;
+using Zensano;
+
+namespace Tests
+{
+    public class SceneTests
+    {
+        private static void Near(Vector3 expected, Vector3 actual)
+        {
+            Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual);
+        }
+
+        // Find would make a blank child on these placeholder-backed objects; only loaded scenes count here.
+        private static Transform Child(Transform parent, string name)
+        {
+            for (int i = 0; i < parent.childCount; i++)
+            {
+                if (parent.GetChild(i).name == name)
+                {
+                    return parent.GetChild(i);
+                }
+            }
+            return null;
+        }
+
+        // ThemeManager keeps its theme table in static collections that GameRun.Reset does not clear;
+        // a second start in one process would throw in ThemeManager.Init before it applies the theme.
+        private static Commands Start()
+        {
+            foreach (string name in new[] { "_themes", "_themeIds" })
+            {
+                object table = typeof(ThemeManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                (table as IList)?.Clear();
+                (table as IDictionary)?.Clear();
+            }
+            return GameRun.Start();
+        }
+
+        [Fact]
+        public void ThemedSceneCameraAndScreenMappingRoundTrip()
+        {
+            Start();
+            GameRoomMgr room = GameRoomMgr.Instance;
+            Transform scene = Child(room.sceneParent, "Scene01");
+            Assert.NotNull(scene);
+            Near(new Vector3(0f, 10f, -60f), room.sceneCamera.transform.localPosition);
+            Near(new Vector3(10f, 0f, 0f), room.sceneCamera.transform.localEulerAngles);
+            Assert.Equal(60f, room.sceneCamera.fieldOfView);
+            Transform z = Child(scene, "Z");
+            Assert.Equal(room.sceneCamera.WorldToScreenPoint(z.position).z, room.sceneObjectZ, 3);
+            Assert.True(room.sceneObjectZ > 0f);
+            Vector3 world = room.ScreenToWorldPoint(new Vector2(120f, 900f));
+            Near(new Vector3(120f, 900f, room.sceneObjectZ), room.WorldToScreenPoint(world));
+            // The backdrop is shifted so that its "Z" marker sits under the playfield bottom.
+            Vector2 bottom = BallBlastGame.instance.LocalToScreen(new Vector2(0f, Core.baseY));
+            Near(new Vector3(bottom.x, bottom.y, room.sceneObjectZ), room.WorldToScreenPoint(z.position));
+        }
+
+        [Fact]
+        public void ThemeSwitchLoadsTheSceneSkyboxAndTheMushroomRuns()
+        {
+            var commands = Start();
+            GameRoomMgr room = GameRoomMgr.Instance;
+            ThemeManager.instance.SwitchToTheme("Candy_Trees", true);
+            commands.Run("frames 1");
+            Assert.Equal("Candy_Trees", Settings.instance.activeTheme);
+            Assert.Null(Child(room.sceneParent, "Scene01"));
+            Transform scene = Child(room.sceneParent, "Scene03");
+            Assert.NotNull(scene);
+            Assert.Equal("Skybox_Candy_Trees", RenderSettings.skybox.name);
+            Assert.True(RenderSettings.fog);
+            Assert.Equal(0, LoadingUI.Instance.loadingNumber);
+
+            Scene03 scene03 = scene.GetComponent<Scene03>();
+            Animator animator = scene03.mushroomAnimator;
+            // The first waypoint, index 0, sends the mushroom the negative way.
+            Assert.Equal(-1f, scene03.mushroomAutoRunning.speed);
+            Assert.Equal(-1f, animator.GetFloat("direction"));
+            Assert.False(animator.GetBool("happy"));
+            UserEventManager.TriggerEvent("Ball_Split");
+            Assert.True(animator.GetBool("happy"));
+        }
+
+        [Fact]
+        public void DeveloperKeysSlowTimeAndTakeOneScreenshot()
+        {
+            var commands = Start();
+            EngineHost.SetKey(KeyCode.UpArrow, true);
+            EngineHost.SetKey(KeyCode.Space, true);
+            commands.Run("frames 3");
+            Assert.Equal(0.1f, Time.timeScale);
+            EngineHost.SetKey(KeyCode.UpArrow, false);
+            EngineHost.SetKey(KeyCode.Space, false);
+            commands.Run("frames 1");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(2, GameRun.Log.ToString().Split("ScreenCapture.CaptureScreenshot:").Length);
+        }
+    }
+}
