@@ -28,23 +28,10 @@ namespace Tests
             return null;
         }
 
-        // ThemeManager keeps its theme table in static collections that GameRun.Reset does not clear;
-        // a second start in one process would throw in ThemeManager.Init before it applies the theme.
-        private static Commands Start()
-        {
-            foreach (string name in new[] { "_themes", "_themeIds" })
-            {
-                object table = typeof(ThemeManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-                (table as IList)?.Clear();
-                (table as IDictionary)?.Clear();
-            }
-            return GameRun.Start();
-        }
-
         [Fact]
         public void ThemedSceneCameraAndScreenMappingRoundTrip()
         {
-            Start();
+            GameRun.Start();
             GameRoomMgr room = GameRoomMgr.Instance;
             Transform scene = Child(room.sceneParent, "Scene01");
             Assert.NotNull(scene);
@@ -64,7 +51,7 @@ namespace Tests
         [Fact]
         public void ThemeSwitchLoadsTheSceneSkyboxAndTheMushroomRuns()
         {
-            var commands = Start();
+            var commands = GameRun.Start();
             GameRoomMgr room = GameRoomMgr.Instance;
             ThemeManager.instance.SwitchToTheme("Candy_Trees", true);
             commands.Run("frames 1");
@@ -89,7 +76,7 @@ namespace Tests
         [Fact]
         public void DeveloperKeysSlowTimeAndTakeOneScreenshot()
         {
-            var commands = Start();
+            var commands = GameRun.Start();
             EngineHost.SetKey(KeyCode.UpArrow, true);
             EngineHost.SetKey(KeyCode.Space, true);
             commands.Run("frames 3");
