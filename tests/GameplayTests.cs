@@ -301,5 +301,52 @@ namespace Tests
             Chase(c, 120, powered);
             Assert.True(powered());
         }
+
+        // Drops a laser power-up on the cannon, as AddPowerUpOnSpot drops the type the bag gives.
+        private static void DropLaserOnTheCannon(Commands c)
+        {
+            Coin coin = Field<ObjectPool<Coin>>(BallBlastGame.instance, "_coins").GetObject();
+            coin.Reset(MainCannon().x, MainCannon().y, PowerUpTypes.Laser);
+            Field<FContainer>(BallBlastGame.instance, "_coinsLayer").AddChild(coin);
+            c.Run("frames 1");
+        }
+
+        [Fact]
+        public void J12LaserPickupShakesBurnsBallsAndEndsThreeSecondsAfterItsLastHit()
+        {
+            Commands c = GameRun.Start();
+            BallBlastGame game = BallBlastGame.instance;
+            List<Ball> balls = Field<ObjectPool<Ball>>(game, "_balls").objects;
+            c.Run("tap 375 300");
+            c.Run("wait 1");
+            // The cannon waits on the side away from the first ball, which is still entering.
+            c.Run("touch 375 300");
+            c.Run("move " + (balls[0].x > 0 ? 40 : 710) + " 300");
+            c.Run("wait 0.5");
+            c.Run("release");
+            c.Run("wait 1");
+            DropLaserOnTheCannon(c);
+            Assert.True(MainCannon().isLaserActive);
+            Assert.True(MainCannon().cannonObject.laserObject.activeSelf);
+            // Without a finger on the screen the game runs in slow motion (0.65): 3 s of beam
+            // without a hit take about 4.6 s, and it fades out over about 0.8 s more.
+            c.Run("wait 4");
+            Assert.Equal(LaserStates.Normal, MainCannon().laser.laserState);
+            Assert.Equal(2f, Field<float>(game, "_shakeAmount"));
+            c.Run("wait 2.5");
+            Assert.False(MainCannon().isLaserActive);
+            Assert.False(MainCannon().cannonObject.laserObject.activeSelf);
+            Assert.Equal(0, Stats.instance.scoreGame);
+            Assert.NotEmpty(balls);
+            c.Run("wait 0.5");
+            Assert.True(Field<float>(game, "_shakeAmount") < 1f);
+
+            // Picked up again and held under the balls, the beam wears them down without a shot.
+            DropLaserOnTheCannon(c);
+            Chase(c, 10, () => Stats.instance.ballsBlastedTotal > 0);
+            Assert.True(Stats.instance.ballsBlastedTotal > 0);
+            Assert.True(Stats.instance.scoreGame > 0);
+            Assert.Empty(Field<ObjectPool<Bullet>>(game, "_bulletPool").objects);
+        }
     }
 }
