@@ -30,10 +30,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
-        public AddComponentMenu(string menuName)
-        {
-        }
-
         public AddComponentMenu(string menuName, int order)
         {
         }

@@ -35,29 +35,9 @@ namespace UnityEngine
             return m_GameObject.GetComponents<T>();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return m_GameObject.GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return m_GameObject.GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return m_GameObject.GetComponentInParent<T>();
         }
     }
 
@@ -118,25 +98,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in m_Coroutines.ToArray())
-            {
-                if (co.m_Routine == routine)
-                {
-                    co.Stop();
-                }
-            }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.Stop();
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in m_Coroutines.ToArray())
@@ -146,32 +107,12 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal float m_Seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            m_Seconds = seconds;
-        }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour m_Owner;
         internal readonly IEnumerator m_Routine;
         internal bool m_Done;
         internal int m_YieldFrame;
-        internal float m_ResumeTime;
-        internal bool m_EndOfFrame;
         internal Coroutine m_WaitFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -186,9 +127,9 @@ namespace UnityEngine
             m_Owner.m_Coroutines.Remove(this);
         }
 
-        internal bool Ready(bool endOfFrame)
+        internal bool Ready()
         {
-            if (m_Done || m_EndOfFrame != endOfFrame)
+            if (m_Done)
             {
                 return false;
             }
@@ -196,7 +137,7 @@ namespace UnityEngine
             {
                 return m_WaitFor.m_Done;
             }
-            return endOfFrame || (Time.frameCount > m_YieldFrame && Time.time >= m_ResumeTime);
+            return Time.frameCount > m_YieldFrame;
         }
 
         internal void Step()
@@ -218,14 +159,8 @@ namespace UnityEngine
             }
             object current = m_Routine.Current;
             m_YieldFrame = Time.frameCount;
-            m_ResumeTime = 0f;
-            m_EndOfFrame = current is WaitForEndOfFrame;
             m_WaitFor = current as Coroutine;
-            if (current is WaitForSeconds)
-            {
-                m_ResumeTime = Time.time + ((WaitForSeconds)current).m_Seconds;
-            }
-            else if (current is IEnumerator)
+            if (current is IEnumerator)
             {
                 m_WaitFor = m_Owner.StartCoroutine((IEnumerator)current);
             }

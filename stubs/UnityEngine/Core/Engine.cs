@@ -291,7 +291,7 @@ namespace UnityEngine
             }
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
@@ -299,7 +299,7 @@ namespace UnityEngine
                 {
                     co.Stop();
                 }
-                if (co.Ready(endOfFrame))
+                if (co.Ready())
                 {
                     co.Step();
                 }
@@ -325,10 +325,9 @@ namespace UnityEngine
             Time.Advance(deltaTime);
             RunStarts();
             Broadcast(Message.Update, true);
-            RunCoroutines(false);
+            RunCoroutines();
             Broadcast(Message.LateUpdate, true);
             Broadcast(Message.OnGUI, true);
-            RunCoroutines(true);
             RunDestroys();
             SceneManager.RunPendingLoad();
             Input.EndFrame();

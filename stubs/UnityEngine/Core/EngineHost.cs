@@ -28,19 +28,9 @@ namespace UnityEngine
             Input.SetTouch(position, phase);
         }
 
-        public static void ClearTouch()
-        {
-            Input.ClearTouch();
-        }
-
         public static void SetKey(KeyCode key, bool down)
         {
             Input.SetKey(key, down);
-        }
-
-        public static void SetLanguage(SystemLanguage language)
-        {
-            Application.systemLanguage = language;
         }
 
         public static void SetPaused(bool paused)
@@ -67,8 +57,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene

@@ -150,33 +150,11 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
             Collect(this, list, true, includeInactive);
             return list.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!t.gameObject.activeInHierarchy)
-                {
-                    continue;
-                }
-                object c = t.gameObject.GetComponent(typeof(T));
-                if (c != null)
-                {
-                    return (T)c;
-                }
-            }
-            return default(T);
         }
 
         private static void Collect<T>(GameObject go, List<T> list, bool children, bool includeInactive)

@@ -14,7 +14,6 @@ namespace UnityEngine
 
     public enum DeviceOrientation
     {
-        Unknown = 0,
         Portrait = 1,
         LandscapeLeft = 3,
         LandscapeRight = 4
@@ -55,11 +54,6 @@ namespace UnityEngine
             get { return s_HasTouch ? 1 : 0; }
         }
 
-        public static Touch[] touches
-        {
-            get { return s_HasTouch ? new Touch[] { s_Touch } : new Touch[0]; }
-        }
-
         public static Touch GetTouch(int index)
         {
             if (!s_HasTouch || index != 0)
@@ -74,34 +68,9 @@ namespace UnityEngine
             get { return new Vector3(s_LastPosition.x, s_LastPosition.y, 0f); }
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && s_HasTouch && s_Touch.phase != TouchPhase.Ended && s_Touch.phase != TouchPhase.Canceled;
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && s_HasTouch && s_Touch.phase == TouchPhase.Began;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && s_HasTouch && (s_Touch.phase == TouchPhase.Ended || s_Touch.phase == TouchPhase.Canceled);
-        }
-
         public static bool GetKey(KeyCode key)
         {
             return s_Keys.Contains(key);
-        }
-
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return s_Keys.Contains(key) && !s_PreviousKeys.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return !s_Keys.Contains(key) && s_PreviousKeys.Contains(key);
         }
 
         internal static void SetTouch(Vector2 position, TouchPhase phase)
@@ -116,11 +85,6 @@ namespace UnityEngine
             s_Touch = t;
             s_HasTouch = true;
             s_LastPosition = position;
-        }
-
-        internal static void ClearTouch()
-        {
-            s_HasTouch = false;
         }
 
         internal static void SetKey(KeyCode key, bool down)

@@ -35,11 +35,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID()
-        {
-            return m_Id;
-        }
-
         public override int GetHashCode()
         {
             return m_Id;
@@ -106,14 +101,6 @@ namespace UnityEngine
             Engine.pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsDead(obj))
-            {
-                Engine.DestroyNow(obj);
-            }
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
@@ -125,16 +112,6 @@ namespace UnityEngine
             {
                 go.transform.root.gameObject.m_DontDestroy = true;
             }
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Instantiate(original, null, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Instantiate(original, parent, false);
         }
 
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
@@ -157,24 +134,6 @@ namespace UnityEngine
             return map[original];
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Instantiate(original, position, rotation, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            Object clone = Instantiate(original, parent, false);
-            GameObject go = clone as GameObject;
-            Transform t = go != null ? go.transform : (clone is Component ? ((Component)clone).transform : null);
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return clone;
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original, null, false);
@@ -183,21 +142,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Instantiate((Object)original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         public static Object[] FindObjectsOfType(Type type)
@@ -230,17 +174,6 @@ namespace UnityEngine
             T[] result = new T[all.Length];
             Array.Copy(all, result, all.Length);
             return result;
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
         }
     }
 }

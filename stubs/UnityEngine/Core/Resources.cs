@@ -13,10 +13,6 @@ namespace UnityEngine
     {
         private readonly byte[] m_Bytes;
 
-        public TextAsset() : this(new byte[0])
-        {
-        }
-
         internal TextAsset(byte[] bytes)
         {
             m_Bytes = bytes;
@@ -41,11 +37,6 @@ namespace UnityEngine
         private static string Root
         {
             get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
-        }
-
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
         }
 
         public static T Load<T>(string path) where T : Object

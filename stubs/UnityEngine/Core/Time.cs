@@ -57,11 +57,6 @@ namespace UnityEngine
             Console.Out.WriteLine(message == null ? "Null" : message.ToString());
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             Log("Warning: " + message);
@@ -82,8 +77,7 @@ namespace UnityEngine
     public enum TextAlignment
     {
         Left,
-        Center,
-        Right
+        Center
     }
 
     public static class Screen
@@ -110,24 +104,13 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Chinese = 6,
-        English = 10,
-        ChineseSimplified = 40,
-        ChineseTraditional = 41,
-        Unknown = 42
-    }
-
-    public enum RuntimePlatform
-    {
-        IPhonePlayer = 8,
-        Android = 11
+        English = 10
     }
 
     public static class Application
     {
         public static bool isEditor { get { return false; } }
         public static string productName { get { return "Game"; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static SystemLanguage systemLanguage { get; internal set; }
         public static int targetFrameRate { get; set; }
 

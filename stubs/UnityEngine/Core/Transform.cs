@@ -53,11 +53,6 @@ namespace UnityEngine
             return m_Children.ToArray().GetEnumerator();
         }
 
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
-        }
-
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == m_Parent)
@@ -271,24 +266,6 @@ namespace UnityEngine
         private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
         private Vector2 m_SizeDelta;
 
-        public Vector2 anchorMin
-        {
-            get { return m_AnchorMin; }
-            set { KeepPosition(delegate { m_AnchorMin = value; }); }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return m_AnchorMax; }
-            set { KeepPosition(delegate { m_AnchorMax = value; }); }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-            set { m_Pivot = value; }
-        }
-
         public Vector2 sizeDelta
         {
             get { return m_SizeDelta; }
@@ -306,13 +283,6 @@ namespace UnityEngine
             Rect pr = ParentRect();
             return new Vector2(pr.x + pr.width * Mathf.Lerp(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x),
                 pr.y + pr.height * Mathf.Lerp(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y));
-        }
-
-        private void KeepPosition(Action change)
-        {
-            Vector2 anchored = anchoredPosition;
-            change();
-            anchoredPosition = anchored;
         }
 
         public Vector2 anchoredPosition

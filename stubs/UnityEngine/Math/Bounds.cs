@@ -12,9 +12,6 @@ namespace UnityEngine
             _extents = size * 0.5f;
         }
 
-        public Vector3 center { get { return _center; } set { _center = value; } }
-        public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
-        public Vector3 extents { get { return _extents; } set { _extents = value; } }
         public Vector3 min { get { return _center - _extents; } set { SetMinMax(value, max); } }
         public Vector3 max { get { return _center + _extents; } set { SetMinMax(min, value); } }
 
@@ -30,13 +27,6 @@ namespace UnityEngine
             Vector3 hi = max;
             SetMinMax(new Vector3(Mathf.Min(lo.x, point.x), Mathf.Min(lo.y, point.y), Mathf.Min(lo.z, point.z)),
                 new Vector3(Mathf.Max(hi.x, point.x), Mathf.Max(hi.y, point.y), Mathf.Max(hi.z, point.z)));
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
         }
 
         public override string ToString() { return string.Format("Center: {0}, Extents: {1}", _center, _extents); }

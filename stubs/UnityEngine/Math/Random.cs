@@ -5,11 +5,6 @@ namespace UnityEngine
     {
         private static System.Random _rng = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            _rng = new System.Random(seed);
-        }
-
         public static int Range(int min, int max)
         {
             return max > min ? _rng.Next(min, max) : min;
@@ -23,16 +18,6 @@ namespace UnityEngine
         public static float value
         {
             get { return (float)(_rng.Next(0, 16777217) / 16777216.0); }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = _rng.NextDouble() * System.Math.PI * 2.0;
-                float r = (float)System.Math.Sqrt(_rng.NextDouble());
-                return new Vector2((float)System.Math.Cos(angle) * r, (float)System.Math.Sin(angle) * r);
-            }
         }
     }
 }

@@ -5,10 +5,6 @@ namespace UnityEngine
 {
     public class AnimationClip : Object
     {
-        public AnimationClip()
-        {
-        }
-
         public float length { get; set; }
     }
 
@@ -24,18 +20,13 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
         private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
-        public float speed { get; set; } = 1f;
-        public string lastPlayedState { get; private set; }
 
         public void SetFloat(string name, float value) { _floats[name] = value; }
-        public void SetInteger(string name, int value) { _ints[name] = value; }
         public void SetBool(string name, bool value) { _bools[name] = value; }
         public void SetTrigger(string name) { _bools[name] = true; }
-        public void ResetTrigger(string name) { _bools[name] = false; }
 
         public float GetFloat(string name)
         {
@@ -43,21 +34,10 @@ namespace UnityEngine
             return _floats.TryGetValue(name, out v) ? v : 0f;
         }
 
-        public int GetInteger(string name)
-        {
-            int v;
-            return _ints.TryGetValue(name, out v) ? v : 0;
-        }
-
         public bool GetBool(string name)
         {
             bool v;
             return _bools.TryGetValue(name, out v) && v;
-        }
-
-        public void Play(string stateName)
-        {
-            lastPlayedState = stateName;
         }
     }
 }

@@ -7,11 +7,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel { get { return "Stand-in device"; } }
-
-        public static string deviceUniqueIdentifier
-        {
-            get { return ((uint)System.Environment.MachineName.GetHashCode()).ToString("x8"); }
-        }
     }
 
     public static class Handheld

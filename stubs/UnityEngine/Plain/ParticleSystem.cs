@@ -45,24 +45,5 @@ namespace UnityEngine
             _state.startTime = Time.time;
             _state.playing = true;
         }
-
-        public void Stop()
-        {
-            Stop(true);
-        }
-
-        public void Stop(bool withChildren)
-        {
-            _state.playing = false;
-        }
-
-        public void Clear()
-        {
-            Clear(true);
-        }
-
-        public void Clear(bool withChildren)
-        {
-        }
     }
 }

@@ -29,54 +29,24 @@ namespace UnityEngine
         public Material()
         {
         }
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-        }
-
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
     }
 
     public class Texture : Object
     {
-        public Texture()
-        {
-        }
-
-        public virtual int width { get; set; } = 64;
-        public virtual int height { get; set; } = 64;
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D()
-        {
-        }
-
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public class Sprite : Object
     {
-        public Sprite()
-        {
-        }
-
-        public Texture2D texture { get; set; } = new Texture2D();
         public Rect rect { get; set; } = new Rect(0f, 0f, 64f, 64f);
     }
 
     public enum FogMode
     {
         Linear = 1,
-        Exponential = 2,
         ExponentialSquared = 3
     }
 
@@ -102,11 +72,6 @@ namespace UnityEngine
         {
             return _level;
         }
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
-        {
-            _level = index;
-        }
     }
 
     // Built-in layers keep their numbers; any other name gets the next free user layer (8 and up).
@@ -116,8 +81,6 @@ namespace UnityEngine
         {
             { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }
         };
-
-        public int value;
 
         public static int NameToLayer(string layerName)
         {

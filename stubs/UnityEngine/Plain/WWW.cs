@@ -11,8 +11,6 @@ namespace UnityEngine
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return true; } }
-        public string error { get { return null; } }
 
         public AudioClip GetAudioClip()
         {

@@ -5,17 +5,6 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField]
-        private Color m_Color = Color.white;
-
-        public virtual Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
-
-        public virtual bool raycastTarget { get; set; } = true;
-
         public RectTransform rectTransform
         {
             get { return GetComponent<RectTransform>(); }
@@ -28,7 +17,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Text : MaskableGraphic
@@ -41,8 +29,6 @@ namespace UnityEngine.UI
             get { return m_Text; }
             set { m_Text = value ?? string.Empty; }
         }
-
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic

@@ -17,14 +17,12 @@ namespace UnityEngine.UI
         public enum Constraint
         {
             Flexible = 0,
-            FixedColumnCount = 1,
             FixedRowCount = 2
         }
 
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
         public Vector2 spacing { get; set; }
         public Constraint constraint { get; set; }
-        public int constraintCount { get; set; } = 2;
     }
 
     public static class LayoutUtility
