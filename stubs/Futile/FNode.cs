@@ -159,16 +159,6 @@ public class FNode
         if (target != null) Futile.touchManager.RemoveSingleTouchTarget(target);
     }
 
-    // True when this node and every container above it are visible and not foreverHide.
-    internal bool IsShownInHierarchy()
-    {
-        for (FNode node = this; node != null; node = node._container)
-        {
-            if (!node._isVisible || node._foreverHide) return false;
-        }
-        return true;
-    }
-
     // Drawing: the stage redraws its tree each frame. Matrices and alpha are brought up to date
     // here; nothing is drawn.
     virtual public void Redraw(bool shouldForceDirty, bool shouldUpdateDepth)

@@ -180,11 +180,6 @@ public class Futile : MonoBehaviour
         stage.HandleAddedToFutile();
     }
 
-    public static void RemoveStage(FStage stage)
-    {
-        if (stages.Remove(stage)) stage.HandleRemovedFromStage();
-    }
-
     public void StartDelayedCallback(Action func, float delayTime)
     {
         DelayedCallback callback = new DelayedCallback();

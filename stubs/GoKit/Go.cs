@@ -22,23 +22,6 @@ public static class Go
         return Add(new GoTween(target, duration, config, false));
     }
 
-    public static GoTween from(object target, float duration, TweenConfig config)
-    {
-        return Add(new GoTween(target, duration, config, true));
-    }
-
-    public static void killAllTweensWithTarget(object target)
-    {
-        foreach (GoTween tween in _tweens)
-        {
-            if (tween.target == target)
-            {
-                tween.isDone = true;
-            }
-        }
-        _tweens.RemoveAll(t => t.isDone);
-    }
-
     private static GoTween Add(GoTween tween)
     {
         if (_ticker == null)

@@ -17,12 +17,6 @@ public class TweenConfig
         return this;
     }
 
-    public TweenConfig colorProp(string propertyName, Color endValue, bool isRelative = false)
-    {
-        properties.Add(new TweenProperty(propertyName, true, 0f, endValue, isRelative));
-        return this;
-    }
-
     public TweenConfig setDelay(float seconds)
     {
         delay = seconds;
