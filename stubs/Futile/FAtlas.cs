@@ -6,19 +6,16 @@ using UnityEngine;
 
 public class FAtlas
 {
-    public string name;
     public Vector2 textureSize;
 
     public FAtlas(string name, Vector2 textureSize)
     {
-        this.name = name;
         this.textureSize = textureSize;
     }
 }
 
 public class FAtlasElement
 {
-    public string name;
     public FAtlas atlas;
     public Rect sourceRect;
     public Vector2 sourceSize;
@@ -65,7 +62,6 @@ public class FAtlasManager
         FAtlasElement element;
         if (_elements.TryGetValue(elementName, out element)) return element;
         element = new FAtlasElement();
-        element.name = elementName;
         element.atlas = _atlas;
         element.sourceRect = new Rect(0f, 0f, ElementSize, ElementSize);
         element.sourceSize = new Vector2(ElementSize, ElementSize);

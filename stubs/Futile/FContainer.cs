@@ -118,12 +118,10 @@ public class FContainer : FNode
 
 public class FStage : FContainer
 {
-    public string name;
     public int layer;
 
     public FStage(string name)
     {
-        this.name = name;
         _stage = this;
     }
 

@@ -41,12 +41,10 @@ public class FShader
     public static readonly FShader Additive = new FShader("Additive", Shader.Find("Futile/Additive"));
     public static readonly FShader SolidColored = new FShader("SolidColored", Shader.Find("Futile/SolidColored"));
 
-    public string name;
     public Shader shader;
 
     public FShader(string name, Shader shader)
     {
-        this.name = name;
         this.shader = shader;
     }
 }

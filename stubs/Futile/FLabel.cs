@@ -12,7 +12,6 @@ public class FLabel : FFacetNode
     internal const float GlyphWidth = 20f;
     internal const float LineHeight = 40f;
 
-    protected string _fontName;
     protected string _text;
     protected FTextParams _textParams;
     protected Color _color = Futile.white;
@@ -25,7 +24,6 @@ public class FLabel : FFacetNode
 
     public FLabel(string fontName, string text, FTextParams textParams)
     {
-        _fontName = fontName;
         _text = text ?? string.Empty;
         _textParams = textParams;
         Init(FFacetType.Quad, Futile.atlasManager.GetElementWithName(fontName).atlas, 0);

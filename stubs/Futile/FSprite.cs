@@ -133,19 +133,11 @@ public class FSliceSprite : FSprite
 {
     private float _width;
     private float _height;
-    private float _insetTop;
-    private float _insetRight;
-    private float _insetBottom;
-    private float _insetLeft;
 
     public FSliceSprite(string elementName, float width, float height, float insetTop, float insetRight, float insetBottom, float insetLeft)
     {
         _width = width;
         _height = height;
-        _insetTop = insetTop;
-        _insetRight = insetRight;
-        _insetBottom = insetBottom;
-        _insetLeft = insetLeft;
         Init(FFacetType.Quad, Futile.atlasManager.GetElementWithName(elementName), 9);
         _isAlphaDirty = true;
         UpdateLocalVertices();
@@ -197,14 +189,10 @@ public class FWipeSprite : FSprite
 // A sprite shown as a pie slice of percentage (0..1) from baseAngle.
 public class FRadialWipeSprite : FSprite
 {
-    private bool _isClockwise;
-    private float _baseAngle;
     private float _percentage;
 
     public FRadialWipeSprite(string elementName, bool isClockwise, float baseAngle, float percentage) : base(elementName)
     {
-        _isClockwise = isClockwise;
-        _baseAngle = baseAngle;
         _percentage = Mathf.Clamp01(percentage);
     }
 

@@ -21,14 +21,9 @@ public class FutileParams
         public float maxLength;
         public float displayScale;
         public float resourceScale;
-        public string resourceSuffix;
     }
 
     internal readonly List<ResolutionLevel> resolutionLevels = new List<ResolutionLevel>();
-    public bool supportsLandscapeLeft;
-    public bool supportsLandscapeRight;
-    public bool supportsPortrait;
-    public bool supportsPortraitUpsideDown;
     public int targetFrameRate = 60;
     public bool shouldLerpToNearestResolutionLevel;
     public FResolutionLevelPickMode resolutionLevelPickMode = FResolutionLevelPickMode.Closest;
@@ -36,10 +31,6 @@ public class FutileParams
 
     public FutileParams(bool supportsLandscapeLeft, bool supportsLandscapeRight, bool supportsPortrait, bool supportsPortraitUpsideDown)
     {
-        this.supportsLandscapeLeft = supportsLandscapeLeft;
-        this.supportsLandscapeRight = supportsLandscapeRight;
-        this.supportsPortrait = supportsPortrait;
-        this.supportsPortraitUpsideDown = supportsPortraitUpsideDown;
     }
 
     public void AddResolutionLevel(float maxLength, float displayScale, float resourceScale, string resourceSuffix)
@@ -48,7 +39,6 @@ public class FutileParams
         level.maxLength = maxLength;
         level.displayScale = displayScale;
         level.resourceScale = resourceScale;
-        level.resourceSuffix = resourceSuffix;
         resolutionLevels.Add(level);
     }
 }
@@ -56,7 +46,6 @@ public class FutileParams
 // Sizes of the screen in points and in pixels.
 public class FScreen
 {
-    public float pixelWidth;
     public float pixelHeight;
     public float width;
     public float height;
@@ -65,7 +54,6 @@ public class FScreen
 
     public FScreen(float pixelWidth, float pixelHeight)
     {
-        this.pixelWidth = pixelWidth;
         this.pixelHeight = pixelHeight;
         width = pixelWidth * Futile.displayScaleInverse;
         height = pixelHeight * Futile.displayScaleInverse;
@@ -105,7 +93,6 @@ public class Futile : MonoBehaviour
     public static float displayScaleInverse = 1f;
     public static float resourceScale = 1f;
     public static float resourceScaleInverse = 1f;
-    public static string resourceSuffix = string.Empty;
     public static FScreen screen = new FScreen(Screen.width, Screen.height);
     public static Color white = Color.white;
 
@@ -137,7 +124,6 @@ public class Futile : MonoBehaviour
     // scaled by shortest side / maxLength (e.g. 720 px on the 750 level gives 1.92).
     public void Init(FutileParams futileParams)
     {
-        Application.targetFrameRate = futileParams.targetFrameRate;
         float length = Mathf.Min(Screen.width, Screen.height);
         FutileParams.ResolutionLevel level = null;
         foreach (FutileParams.ResolutionLevel candidate in futileParams.resolutionLevels)
@@ -150,14 +136,12 @@ public class Futile : MonoBehaviour
             level.maxLength = length;
             level.displayScale = 1f;
             level.resourceScale = 1f;
-            level.resourceSuffix = string.Empty;
         }
         displayScale = level.displayScale;
         if (futileParams.shouldLerpToNearestResolutionLevel && length > 0f) displayScale *= length / level.maxLength;
         displayScaleInverse = 1f / displayScale;
         resourceScale = level.resourceScale;
         resourceScaleInverse = 1f / resourceScale;
-        resourceSuffix = level.resourceSuffix;
         screen = new FScreen(Screen.width, Screen.height);
 
         if (_camera == null)
@@ -169,8 +153,6 @@ public class Futile : MonoBehaviour
         }
         _camera.orthographic = true;
         _camera.orthographicSize = screen.halfHeight;
-        _camera.nearClipPlane = 0f;
-        _camera.farClipPlane = 500f;
     }
 
     public static void AddStage(FStage stage)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: touch, mouse and key input fed by the host.
+// Stand-in for the Unity engine: touch and key input fed by the host.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -40,9 +40,7 @@ namespace UnityEngine
     {
         private static bool s_HasTouch;
         private static Touch s_Touch;
-        private static Vector2 s_LastPosition;
         private static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_PreviousKeys = new HashSet<KeyCode>();
 
         public static DeviceOrientation deviceOrientation
         {
@@ -63,11 +61,6 @@ namespace UnityEngine
             return s_Touch;
         }
 
-        public static Vector3 mousePosition
-        {
-            get { return new Vector3(s_LastPosition.x, s_LastPosition.y, 0f); }
-        }
-
         public static bool GetKey(KeyCode key)
         {
             return s_Keys.Contains(key);
@@ -84,7 +77,6 @@ namespace UnityEngine
             t.phase = phase;
             s_Touch = t;
             s_HasTouch = true;
-            s_LastPosition = position;
         }
 
         internal static void SetKey(KeyCode key, bool down)
@@ -101,8 +93,6 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            s_PreviousKeys.Clear();
-            s_PreviousKeys.UnionWith(s_Keys);
             if (!s_HasTouch)
             {
                 return;
@@ -121,9 +111,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             s_HasTouch = false;
-            s_LastPosition = Vector2.zero;
             s_Keys.Clear();
-            s_PreviousKeys.Clear();
         }
     }
 }

@@ -111,14 +111,7 @@ namespace UnityEngine
     {
         public static bool isEditor { get { return false; } }
         public static string productName { get { return "Game"; } }
-        public static SystemLanguage systemLanguage { get; internal set; }
-        public static int targetFrameRate { get; set; }
-
-        static Application()
-        {
-            systemLanguage = SystemLanguage.English;
-            targetFrameRate = -1;
-        }
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
         public static string persistentDataPath
         {

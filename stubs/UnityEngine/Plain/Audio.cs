@@ -20,13 +20,9 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public int playCount { get; private set; }
-        public AudioClip lastPlayedClip { get; private set; }
 
         public void Play()
         {
-            playCount++;
-            lastPlayedClip = clip;
         }
 
         public void Stop()

@@ -46,8 +46,5 @@ namespace UnityEngine.EventSystems
         }
 
         public InputButton button { get; set; }
-        public Vector2 position { get; set; }
-        public int clickCount { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 }

@@ -16,9 +16,6 @@ namespace UnityEngine
                 return;
             }
             PointerEventData data = new PointerEventData(EventSystems.EventSystem.current);
-            data.position = Input.mousePosition;
-            data.clickCount = 1;
-            data.pointerPress = go;
             foreach (Component c in go.GetComponents<Component>())
             {
                 IPointerClickHandler handler = c as IPointerClickHandler;
