@@ -1,6 +1,4 @@
-// Stand-in for the Futile 2D framework: atlases, elements and fonts. No art is loaded: every
-// element name gives a blank placeholder element of ElementSize x ElementSize points, all in one
-// placeholder atlas; loading an atlas or a font only registers its name.
+// Stand-in for the Futile 2D framework: atlases, elements and fonts; no art is loaded.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -32,6 +30,8 @@ public class FAtlasElement
     }
 }
 
+// Every element name gives a blank placeholder element of ElementSize x ElementSize points, all in
+// one placeholder atlas; loading an atlas or a font only registers its name.
 public class FAtlasManager
 {
     public const float ElementSize = 64f;

@@ -1,9 +1,9 @@
-// Stand-in for the Futile 2D framework: a button made of one sprite. While on a stage it is a
-// single-touch target: a touch that begins on its sprite (grown by expansionAmount on each side)
-// presses it, and the touch's end releases it inside or outside.
+// Stand-in for the Futile 2D framework: a button made of one sprite.
 using System;
 using UnityEngine;
 
+// While on a stage it is a single-touch target: a touch that begins on its sprite (grown by
+// expansionAmount on each side) presses it, and the touch's end releases it inside or outside.
 public class FButton : FContainer, FSingleTouchableInterface
 {
     protected FSprite _sprite;

@@ -1,5 +1,4 @@
-// Stand-in for the Futile 2D framework: FContainer (children and their order), FStage and the
-// debug frame-rate graph.
+// Stand-in for the Futile 2D framework: FContainer (children and their order), FStage and the debug frame-rate graph.
 using System.Collections.Generic;
 
 public class FContainer : FNode

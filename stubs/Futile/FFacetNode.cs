@@ -1,5 +1,4 @@
-// Stand-in for the Futile 2D framework: facet nodes, render layers and shaders. Nothing is drawn;
-// each facet node gets its own render layer whose arrays are sized on demand.
+// Stand-in for the Futile 2D framework: facet nodes, render layers and shaders; nothing is drawn.
 using System;
 using UnityEngine;
 
@@ -49,6 +48,7 @@ public class FShader
     }
 }
 
+// Each facet node gets its own render layer whose arrays are sized on demand.
 public class FFacetNode : FNode
 {
     protected FAtlas _atlas;

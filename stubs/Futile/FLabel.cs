@@ -1,5 +1,4 @@
-// Stand-in for the Futile 2D framework: text labels. Every font is a placeholder whose glyphs are
-// all GlyphWidth x LineHeight points; nothing is drawn.
+// Stand-in for the Futile 2D framework: text labels; nothing is drawn.
 using UnityEngine;
 
 public class FTextParams
@@ -7,6 +6,7 @@ public class FTextParams
     public float kerningOffset;
 }
 
+// Every font is a placeholder whose glyphs are all GlyphWidth x LineHeight points.
 public class FLabel : FFacetNode
 {
     internal const float GlyphWidth = 20f;

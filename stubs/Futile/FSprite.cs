@@ -1,7 +1,7 @@
-// Stand-in for the Futile 2D framework: sprites (plain, sliced, wiped and radially wiped). Sizes
-// come from the placeholder atlas elements; nothing is drawn.
+// Stand-in for the Futile 2D framework: sprites (plain, sliced, wiped and radially wiped); nothing is drawn.
 using UnityEngine;
 
+// Sizes come from the placeholder atlas elements.
 public class FSprite : FFacetNode
 {
     protected FAtlasElement _element;

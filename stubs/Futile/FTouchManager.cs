@@ -1,8 +1,4 @@
-// Stand-in for the Futile 2D framework: the touch manager and its interfaces. Each frame Futile
-// hands it Unity's touches; it turns them into FTouch records (positions in global points, see
-// FNode.cs) and gives each new touch to the single-touch targets, front-most (highest
-// touchPriority) first, until one takes it; that target has captured the touch and gets its
-// moves and its end.
+// Stand-in for the Futile 2D framework: the touch manager and its interfaces.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -27,6 +23,10 @@ public class FTouchSlot
     internal bool wasSeen;
 }
 
+// Each frame Futile hands it Unity's touches; it turns them into FTouch records (positions in
+// global points, see FNode.cs) and gives each new touch to the single-touch targets, front-most
+// (highest touchPriority) first, until one takes it; that target has captured the touch and gets
+// its moves and its end.
 public class FTouchManager
 {
     private readonly List<FSingleTouchableInterface> _singleTouchables = new List<FSingleTouchableInterface>();

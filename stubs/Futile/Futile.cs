@@ -1,5 +1,4 @@
-// Stand-in for the Futile 2D framework: the Futile behaviour (resolution level, camera, stages,
-// update listeners, delayed callbacks, touches), its parameters and the screen sizes.
+// Stand-in for the Futile 2D framework: the Futile behaviour, its parameters and the screen sizes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
-// Stand-in for Futile's RX utilities: colours, maths, angles, a drag scroller and the list and
-// colour extensions.
+// Stand-in for Futile's RX utilities: colours, maths, angles, a drag scroller and list and colour extensions.
 using System.Collections.Generic;
 using UnityEngine;
 
