@@ -54,6 +54,7 @@ namespace UnityEngine
         {
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
         }
+
         // Critically damped spring toward target: x(t) = target + (c + (v + w c) t) e^(-w t), c = current - target.
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
