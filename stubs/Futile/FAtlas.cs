@@ -1,24 +1,19 @@
-// Stand-in for the Futile 2D framework: atlases, elements and fonts. No art is loaded: every
-// element name gives a blank placeholder element of ElementSize x ElementSize points, all in one
-// placeholder atlas; loading an atlas or a font only registers its name.
+// Stand-in for the Futile 2D framework: atlases, elements and fonts; no art is loaded.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class FAtlas
 {
-    public string name;
     public Vector2 textureSize;
 
     public FAtlas(string name, Vector2 textureSize)
     {
-        this.name = name;
         this.textureSize = textureSize;
     }
 }
 
 public class FAtlasElement
 {
-    public string name;
     public FAtlas atlas;
     public Rect sourceRect;
     public Vector2 sourceSize;
@@ -35,6 +30,8 @@ public class FAtlasElement
     }
 }
 
+// Every element name gives a blank placeholder element of ElementSize x ElementSize points, all in
+// one placeholder atlas; loading an atlas or a font only registers its name.
 public class FAtlasManager
 {
     public const float ElementSize = 64f;
@@ -65,7 +62,6 @@ public class FAtlasManager
         FAtlasElement element;
         if (_elements.TryGetValue(elementName, out element)) return element;
         element = new FAtlasElement();
-        element.name = elementName;
         element.atlas = _atlas;
         element.sourceRect = new Rect(0f, 0f, ElementSize, ElementSize);
         element.sourceSize = new Vector2(ElementSize, ElementSize);

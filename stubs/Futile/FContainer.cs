@@ -1,5 +1,4 @@
-// Stand-in for the Futile 2D framework: FContainer (children and their order), FStage and the
-// debug frame-rate graph.
+// Stand-in for the Futile 2D framework: FContainer (children and their order), FStage and the debug frame-rate graph.
 using System.Collections.Generic;
 
 public class FContainer : FNode
@@ -118,12 +117,10 @@ public class FContainer : FNode
 
 public class FStage : FContainer
 {
-    public string name;
     public int layer;
 
     public FStage(string name)
     {
-        this.name = name;
         _stage = this;
     }
 

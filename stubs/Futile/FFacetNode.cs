@@ -1,5 +1,4 @@
-// Stand-in for the Futile 2D framework: facet nodes, render layers and shaders. Nothing is drawn;
-// each facet node gets its own render layer whose arrays are sized on demand.
+// Stand-in for the Futile 2D framework: facet nodes, render layers and shaders; nothing is drawn.
 using System;
 using UnityEngine;
 
@@ -41,16 +40,15 @@ public class FShader
     public static readonly FShader Additive = new FShader("Additive", Shader.Find("Futile/Additive"));
     public static readonly FShader SolidColored = new FShader("SolidColored", Shader.Find("Futile/SolidColored"));
 
-    public string name;
     public Shader shader;
 
     public FShader(string name, Shader shader)
     {
-        this.name = name;
         this.shader = shader;
     }
 }
 
+// Each facet node gets its own render layer whose arrays are sized on demand.
 public class FFacetNode : FNode
 {
     protected FAtlas _atlas;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: touch, mouse and key input fed by the host.
+// Stand-in for the Unity engine: touch and key input fed by the host.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,7 +14,6 @@ namespace UnityEngine
 
     public enum DeviceOrientation
     {
-        Unknown = 0,
         Portrait = 1,
         LandscapeLeft = 3,
         LandscapeRight = 4
@@ -41,9 +40,7 @@ namespace UnityEngine
     {
         private static bool s_HasTouch;
         private static Touch s_Touch;
-        private static Vector2 s_LastPosition;
         private static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_PreviousKeys = new HashSet<KeyCode>();
 
         public static DeviceOrientation deviceOrientation
         {
@@ -55,11 +52,6 @@ namespace UnityEngine
             get { return s_HasTouch ? 1 : 0; }
         }
 
-        public static Touch[] touches
-        {
-            get { return s_HasTouch ? new Touch[] { s_Touch } : new Touch[0]; }
-        }
-
         public static Touch GetTouch(int index)
         {
             if (!s_HasTouch || index != 0)
@@ -69,39 +61,9 @@ namespace UnityEngine
             return s_Touch;
         }
 
-        public static Vector3 mousePosition
-        {
-            get { return new Vector3(s_LastPosition.x, s_LastPosition.y, 0f); }
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && s_HasTouch && s_Touch.phase != TouchPhase.Ended && s_Touch.phase != TouchPhase.Canceled;
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && s_HasTouch && s_Touch.phase == TouchPhase.Began;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && s_HasTouch && (s_Touch.phase == TouchPhase.Ended || s_Touch.phase == TouchPhase.Canceled);
-        }
-
         public static bool GetKey(KeyCode key)
         {
             return s_Keys.Contains(key);
-        }
-
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return s_Keys.Contains(key) && !s_PreviousKeys.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return !s_Keys.Contains(key) && s_PreviousKeys.Contains(key);
         }
 
         internal static void SetTouch(Vector2 position, TouchPhase phase)
@@ -115,12 +77,6 @@ namespace UnityEngine
             t.phase = phase;
             s_Touch = t;
             s_HasTouch = true;
-            s_LastPosition = position;
-        }
-
-        internal static void ClearTouch()
-        {
-            s_HasTouch = false;
         }
 
         internal static void SetKey(KeyCode key, bool down)
@@ -137,8 +93,6 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            s_PreviousKeys.Clear();
-            s_PreviousKeys.UnionWith(s_Keys);
             if (!s_HasTouch)
             {
                 return;
@@ -157,9 +111,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             s_HasTouch = false;
-            s_LastPosition = Vector2.zero;
             s_Keys.Clear();
-            s_PreviousKeys.Clear();
         }
     }
 }
