@@ -27,7 +27,7 @@ namespace Tests
 
         private static void Near(Vector2 expected, Vector2 actual)
         {
-            Assert.True(Vector2.Distance(expected, actual) < 0.01f, expected + " != " + actual);
+            Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
         }
 
         [Fact]
