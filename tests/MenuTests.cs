@@ -65,12 +65,10 @@ namespace Tests
             return Children(Node(list + "/content").transform).Where(t => t.gameObject.activeSelf).ElementAt(index).gameObject;
         }
 
-        // ShopUI's Object is shown only by its open tween, which the placeholder scene lacks, so
-        // the shop's widgets can't be clicked: this calls what a cell's click hook calls.
+        // A cell's name is the template's, the same for every cell: it is clicked as an object.
         private static void ShopCell(Commands c, string list, int index)
         {
-            GameObject cell = Cell("ShopUI/Object/" + list, index);
-            cell.GetComponent<Zensano.EventTrigger>().onClick(cell);
+            EngineHost.Click(Cell("ShopUI/Object/" + list, index));
             c.Run("wait 1");
         }
 
@@ -182,8 +180,7 @@ namespace Tests
             Click(c, "MainUI/Object/cannonButton");
             Assert.True(Menu.instance.dialogOpen);
             Assert.True(Shown("ShopUI/Object/cannonContent"));
-            ShopUI.Instance.RandomClick(null);
-            c.Run("wait 1");
+            Click(c, "ShopUI/Object/randomButton");
             Assert.Equal(50, Stats.instance.coinsBalance);
             string won = Settings.instance.activeCannon;
             Assert.NotEqual("Default", won);
@@ -191,8 +188,7 @@ namespace Tests
             Assert.True(SavedList<CannonInfo>("Cannons").Single(i => i.cannonId == won).unlocked);
             ShopCell(c, "cannonLoop", 0);
             Assert.Equal("Default", Settings.instance.activeCannon);
-            ShopUI.Instance.CloseClick(null);
-            c.Run("wait 1");
+            Click(c, "ShopUI/Object/closeButton");
             Assert.False(Menu.instance.dialogOpen);
         }
 
