@@ -29,6 +29,7 @@ namespace Tests
             Assert.Equal(1, closed);
             Assert.False(Menu.instance.dialogOpen);
             Assert.Null(dialog.container);
+            Assert.Null(GameObject.Find("LanguageUI/Object"));
             commands.Run("click LanguageUI/Object/closeButton");
             commands.Run("wait 1");
             Assert.Equal(1, closed);
