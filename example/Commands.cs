@@ -103,7 +103,7 @@ namespace Example
                 case "screen":
                     foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
                     {
-                        if (text.isActiveAndEnabled)
+                        if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
                         {
                             _output.WriteLine(PathOf(text.transform) + ": " + text.text);
                         }
