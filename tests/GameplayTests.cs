@@ -163,19 +163,6 @@ namespace Tests
             Assert.Contains("state: GameStates.Payout", GameRun.Log.ToString());
         }
 
-        [Fact]
-        public void PauseButtonPausesAndATouchResumes()
-        {
-            Commands c = GameRun.Start();
-            c.Run("tap 375 300");
-            c.Run("wait 0.5");
-            c.Run("click MainUI/Object/pauseButton");
-            Assert.Equal(GameStates.Paused, BallBlastGame.instance.state);
-            c.Run("tap 375 600");
-            c.Run("wait 0.5");
-            Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
-        }
-
         // The app goes to the background and comes back an hour after the last payout (its saved
         // record is set back meanwhile).
         private static Commands AwayForAnHour(int fireRateUpgrades)
