@@ -72,6 +72,8 @@ public class SecondChanceUI : UIBase
     protected void UpdateVisible() {
     	watchButton.SetActive(SecondChance.instance.secondChanceButtonIsVisible);
     	watchExtraLife.SetActive(SecondChance.instance.secondChanceButtonIsVisible);
+    	buyExtraLife.SetActive(SecondChance.instance.buyExtraLifeButtonIsVisible);
+    	useExtraLife.SetActive(SecondChance.instance.useExtraLifeButtonIsVisible);
     }
 
     public void RefreshUI()

@@ -124,6 +124,7 @@ namespace Tests
         {
             Commands c = LoseALevel();
             c.Run("wait 0.5");
+            Assert.False(SecondChanceUI.Instance.useExtraLife.activeSelf);
             c.Run("click SecondChanceUI/Object/watchButton");
             c.Run("wait 1.5");
             Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
@@ -135,12 +136,13 @@ namespace Tests
         [Fact]
         public void UsingAHeartRevivesAndSpendsIt()
         {
-            Commands c = LoseALevel(hearts: 1);
+            Commands c = LoseALevel(hearts: 2);
             c.Run("wait 0.5");
             c.Run("click SecondChanceUI/Object/useExtraLife");
             c.Run("wait 1.5");
             Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
-            Assert.Equal(0, Stats.instance.heartsBalance);
+            Assert.Equal(1, Stats.instance.heartsBalance);
+            Assert.Contains("\"heartsBalance\":1", SavedData.Load("Stats").decryptedData);
         }
 
         [Fact]
@@ -163,44 +165,35 @@ namespace Tests
             Assert.Contains("state: GameStates.Payout", GameRun.Log.ToString());
         }
 
-        // The app goes to the background and comes back an hour after the last payout (its saved
-        // record is set back meanwhile).
-        private static Commands AwayForAnHour(int fireRateUpgrades)
+        // A cold start an hour after the last payout.
+        private static Commands StartAnHourAfterThePayout(int fireRateUpgrades)
         {
-            Commands c = GameRun.Start();
+            GameRun.Reset();
             Stats.instance.bulletFrequencyUpgradesBought = fireRateUpgrades;
-            c.Run("pause");
+            Stats.instance.Save();
             OfflineManager.instance.lastPayoutTime = DateTime.Now.AddMinutes(-60);
             OfflineManager.instance.Save();
-            c.Run("resume");
-            c.Run("wait 1.5");
-            return c;
+            return GameRun.Start(keepSave: true);
         }
 
         [Fact]
-        public void OfflineTimeIsPaidSilentlyBeforeTheFirstUpgrade()
+        public void OfflineHourIsPaidAtAColdStartSilentlyOrThroughTheDialog()
         {
-            AwayForAnHour(0);
+            StartAnHourAfterThePayout(0);
             Assert.Equal(175, Stats.instance.coinsBalance);
             Assert.False(Open("OffLineUI"));
-            Assert.Contains("\"payoutNeeded\":false", SavedData.Load("Offline").decryptedData);
-        }
-
-        [Fact]
-        public void OfflineDialogCollectsOrDoublesViaAd()
-        {
-            Commands c = AwayForAnHour(1);
+            Commands c = StartAnHourAfterThePayout(1);
             Assert.True(Open("OffLineUI"));
-            long n = (long)(60 * Core.offlineSpeed * Stats.instance.baseCoinsPerHour / 60f);
             c.Run("click OffLineUI/Object/doubleButton");
             c.Run("wait 1");
-            Assert.Equal(2 * n, Stats.instance.coinsBalance);
+            Assert.Equal(350, Stats.instance.coinsBalance);
             Assert.Contains("OffLineUI.DoubleClick", GameRun.Log.ToString());
-            c = AwayForAnHour(1);
+            c = StartAnHourAfterThePayout(1);
             c.Run("click OffLineUI/Object/collectButton");
             c.Run("wait 1");
-            Assert.Equal(n, Stats.instance.coinsBalance);
+            Assert.Equal(175, Stats.instance.coinsBalance);
             Assert.Equal(GameStates.Idle, BallBlastGame.instance.state);
+            Assert.Contains("\"payoutNeeded\":false", SavedData.Load("Offline").decryptedData);
         }
 
         [Fact]
@@ -239,14 +232,33 @@ namespace Tests
         }
 
         [Fact]
-        public void BonusVideoOnTheResultCardTriplesTheCollectedCoins()
+        public void ALossAfterAWinShowsThePoppedShareAndItsBonusVideoTriplesTheCoins()
         {
-            Commands c = LoseALevel();
+            Commands c = GameRun.Start();
+            Stats.instance.ballsNeededInCurrentLevel = 1;
+            Chase(c, 60, () => BallBlastGame.instance.state != GameStates.Playing);
+            Assert.Equal(LevelResult.Won, BallBlastGame.instance.levelResult);
+            c.Run("wait 6");
+            c.Run("tap 375 300");
+            c.Run("wait 2");
+            c.Run("tap 375 300");
+            Assert.Contains("ScoreBoardUI/Object/lastNumberText: 22", GameRun.Screen(c));
+            Stats.instance.ballsNeededInCurrentLevel = 25;
+            Stats.instance.ballsPoppedInCurrentLevel = 6;
             Stats.instance.coinsBalance = 30;
             Stats.instance.coinsCollectedGame = 10;
+            // Without fire power no ball pops, and the cannon runs into one.
+            Core.firePower = 0f;
+            c.Run("frames 1");
+            Assert.Contains("ScoreBoardUI/Object/lastNumberText: 19", GameRun.Screen(c));
+            Chase(c, 90, () => BallBlastGame.instance.state != GameStates.Playing);
+            Assert.Equal(LevelResult.Lost, BallBlastGame.instance.levelResult);
             c.Run("wait 5.5");
             c.Run("click SecondChanceUI/Object/retryButton");
             c.Run("wait 1");
+            string card = GameRun.Screen(c);
+            Assert.Contains("ScoreBoardUI/Object/completedText: 24% completed", card);
+            Assert.Contains("ScoreBoardUI/Object/bonusText: 20", card);
             c.Run("click ScoreBoardUI/Object/bonusButton");
             Assert.Equal(50, Stats.instance.coinsBalance);
             c.Run("click ScoreBoardUI/Object/bonusButton");

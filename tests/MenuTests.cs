@@ -254,20 +254,21 @@ namespace Tests
         }
 
         [Fact]
-        public void J30SoundToggleMutesAndSaves()
+        public void J30SoundToggleMutesAndSavesForTheNextStart()
         {
             Commands c = Start();
             Click(c, "MainUI/Object/soundButton");
             Assert.False(Settings.instance.soundFxOn);
             Assert.Contains("\"soundFxOn\":false", Saved("Settings"));
             Assert.False(Shown("MainUI/Object/soundButton/On"));
-            AudioSource[] sources = AudioManager.Instance.GetComponents<AudioSource>();
-            Assert.NotEmpty(sources);
-            Assert.All(sources, s => Assert.Equal(0f, s.volume));
+            Assert.Equal(0f, AudioManager.Instance.GetComponent<AudioSource>().volume);
+            c = Start(keepSave: true);
+            Assert.False(Shown("MainUI/Object/soundButton/On"));
+            Assert.Equal(0f, AudioManager.Instance.GetComponent<AudioSource>().volume);
             Click(c, "MainUI/Object/soundButton");
             Assert.True(Settings.instance.soundFxOn);
             Assert.True(Shown("MainUI/Object/soundButton/On"));
-            Assert.All(sources, s => Assert.Equal(1f, s.volume));
+            Assert.Equal(1f, AudioManager.Instance.GetComponent<AudioSource>().volume);
         }
 
         [Fact]

@@ -71,6 +71,18 @@ namespace Tests
             Assert.False(animator.GetBool("happy"));
             UserEventManager.TriggerEvent("Ball_Split");
             Assert.True(animator.GetBool("happy"));
+
+            // The backdrop starts aligned; in play it moves with the play field, and the mushroom
+            // keeps lapping on its ground line.
+            Near(Vector3.zero, scene.position);
+            Transform mushroom = scene03.mushroomAutoRunning.transform;
+            Vector3 start = mushroom.localPosition;
+            commands.Run("tap 375 300");
+            commands.Run("wait 30");
+            Assert.NotEqual(Vector3.zero, scene.position);
+            Assert.Equal(start.x, mushroom.localPosition.x, 3);
+            Assert.Equal(start.y, mushroom.localPosition.y, 3);
+            Assert.InRange(mushroom.localPosition.z, start.z - 10f, start.z + 10f);
         }
 
         [Fact]

@@ -132,13 +132,13 @@ namespace JalneRen
 			InitGame();
 
 			SoundPlayer.instance.Init();
-			//when the sound fx are disabled only their volume goes down to 0, so the volume is set to enforce the actual setting
-			SoundPlayer.instance.SetVolume("Sound FXs", !Settings.instance.soundFxOn ? 0.0f : 1.0f);
-			AudioManager.Instance.SetVolume(!Settings.instance.soundFxOn ? 0.0f : 1.0f);
 			
 			// Loading loads assets and scales the GUI now; the first Update then switches to Game,
 			// so SetupGame runs one frame later.
 			SwitchToState(BallBlastMainStates.Loading);
+			//when the sound fx are disabled only their volume goes down to 0, so the volume is set to enforce the actual setting
+			SoundPlayer.instance.SetVolume("Sound FXs", !Settings.instance.soundFxOn ? 0.0f : 1.0f);
+			AudioManager.Instance.SetVolume(!Settings.instance.soundFxOn ? 0.0f : 1.0f);
 		}
 		
 		/// <summary>

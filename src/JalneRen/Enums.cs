@@ -23,7 +23,9 @@ namespace JalneRen
 
 	public enum LaserStates { Disabled, Appearing, Normal, Disappearing }
 
-	public enum LevelResult { Unknown, Normal, Won, Lost }
+	// A level in play is Unknown, and LevelProgress counts a level in play as Normal, so both are
+	// one value.
+	public enum LevelResult { Unknown, Normal = Unknown, Won, Lost }
 
 	public enum MenuStates { Closed, Opening, Open, Closing }
 

@@ -34,7 +34,7 @@ namespace Zensano
 
 		private void Start()
 		{
-			startPos = base.transform.position;
+			startPos = base.transform.localPosition;
 			if (null != animator)
 			{
 				animator.SetFloat("speed", speed);
@@ -65,7 +65,7 @@ namespace Zensano
 					base.enabled = loop;
 					if (loopMode == LoopMode.Repart)
 					{
-						base.transform.position = startPos;
+						base.transform.localPosition = startPos;
 					}
 				}
 				OnChangeTarget();

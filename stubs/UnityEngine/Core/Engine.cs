@@ -282,6 +282,8 @@ namespace UnityEngine
                         mb.m_Started = true;
                         any = true;
                         Send(mb, Message.Start);
+                        // As at start-up, each script hears once that the app has the focus.
+                        Send(mb, Message.OnApplicationFocus, true);
                     }
                 }
                 if (!any)
