@@ -77,7 +77,24 @@ namespace Example
                     break;
                 case "click":
                     string path = line.Trim().Substring(6).Trim();
-                    GameObject target = GameObject.Find(path);
+                    // PATH#N: the N-th (from 1) of the objects at that path, as list cells are.
+                    int hash = path.LastIndexOf('#');
+                    int nth;
+                    if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out nth))
+                    {
+                        nth = 1;
+                        hash = path.Length;
+                    }
+                    path = path.Substring(0, hash);
+                    GameObject target = null;
+                    foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+                    {
+                        if (PathOf(t) == path && --nth == 0)
+                        {
+                            target = t.gameObject;
+                            break;
+                        }
+                    }
                     if (target != null)
                     {
                         EngineHost.Click(target);

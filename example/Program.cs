@@ -13,7 +13,7 @@ namespace Example
                 if (args[i] == "--width") width = int.Parse(args[i + 1]);
                 if (args[i] == "--height") height = int.Parse(args[i + 1]);
             }
-            Scenes.Start(width, height);
+            Scenes.Start(width, height, Array.IndexOf(args, "--show-old-objects") >= 0);
             Commands commands = new Commands(Console.Out);
             string line;
             while ((line = Console.ReadLine()) != null)

@@ -14,20 +14,23 @@ namespace Example
         public const string Splash = "Splash";
         public const string Main = "MainScene";
 
-        public static void Start(int width, int height)
+        /// <summary>
+        /// showOldObjects is GameRoomMgr.showOldObject, the scene's value that shows the Futile UI.
+        /// </summary>
+        public static void Start(int width, int height, bool showOldObjects = false)
         {
             EngineHost.SetScreen(width, height);
             EngineHost.RegisterScene(Splash, () => Root<SplashManager>("SplashManager"));
-            EngineHost.RegisterScene(Main, BuildMain);
+            EngineHost.RegisterScene(Main, () => BuildMain(showOldObjects));
             SceneManager.LoadScene(Splash);
         }
 
-        private static void BuildMain()
+        private static void BuildMain(bool showOldObjects)
         {
             Root<TapjoyUnityInit>("TapjoyUnityInit");
             Root<Futile>("Futile");
             Root<BallBlastMain>("BallBlastMain");
-            Root<GameRoomMgr>("GameRoomMgr");
+            Root<GameRoomMgr>("GameRoomMgr").GetComponent<GameRoomMgr>().showOldObject = showOldObjects;
             Root<UIRootMgr>("UIRootMgr");
             Screen<MainUI>("MainUI", true);
             Screen<ShopUI>("ShopUI", true);

@@ -1,9 +1,11 @@
 using System;
+using Example;
 using JalneRen;
 using UnityEngine;
 using UnityEngine.UI;
 using Voodoo.Sauce.Internal.GDPR.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -36,21 +38,41 @@ namespace Tests
         }
 
         [Fact]
-        public void SecretPopUpAddsDoublingCoinsAndCloses()
+        public void J42HoldingTheFutileSettingsButtonOverTenSecondsOpensTheSecretPopUp()
         {
-            var commands = GameRun.Start();
-            // What ButtonBar.SettingClick does after a hold of more than 10 s.
-            GameObject go = new GameObject();
-            SecretPopUp popUp = go.AddComponent<SecretPopUp>();
-            long coins = Stats.instance.coinsBalance;
+            Commands commands = GameRun.Start(showOldObjects: true);
+            Vector2 settings = ButtonBar.instance.buttonSettings.LocalToScreen(Vector2.zero);
+            string touch = "touch " + settings.x + " " + settings.y;
+            commands.Run(touch);
+            commands.Run("wait 5");
+            commands.Run("release");
             commands.Run("click Add coins");
-            commands.Run("click Add coins");
-            Assert.Equal(coins + 6, Stats.instance.coinsBalance);
-            Assert.Contains("\"coinsBalance\":" + (coins + 6), SavedData.Load("Stats").decryptedData);
+            Assert.Empty(Object.FindObjectsOfType<SecretPopUp>());
+            commands.Run(touch);
+            commands.Run("wait 11");
+            commands.Run("release");
+            commands.Run("wait 1");
+            Assert.Single(Object.FindObjectsOfType<SecretPopUp>());
+            Assert.Equal(0, Stats.instance.coinsBalance);
+            foreach (long coins in new long[] { 2, 6, 14 })
+            {
+                commands.Run("click Add coins");
+                Assert.Equal(coins, Stats.instance.coinsBalance);
+            }
+            Assert.Contains("\"coinsBalance\":14", SavedData.Load("Stats").decryptedData);
+            commands.Run("click Numbers");
+            Assert.True(Core.hideBallNumbers);
+            commands.Run("click Numbers");
+            Assert.False(Core.hideBallNumbers);
+            commands.Run("click Unlock All Skins");
+            Assert.True(ThemeData.instance.GetThemeInfo("Neon").unlocked);
+            commands.Run("click Reset");
+            Assert.Equal(0, Stats.instance.coinsBalance);
+            Assert.False(ThemeData.instance.GetThemeInfo("Neon").unlocked);
             commands.Run("click Close");
-            Assert.True(popUp == null);
+            Assert.Empty(Object.FindObjectsOfType<SecretPopUp>());
             commands.Run("click Add coins");
-            Assert.Equal(coins + 6, Stats.instance.coinsBalance);
+            Assert.Equal(0, Stats.instance.coinsBalance);
         }
 
         [Fact]

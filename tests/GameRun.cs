@@ -63,10 +63,10 @@ namespace Tests
         /// <summary>
         /// Starts the splash scene and runs until the idle menu.
         /// </summary>
-        public static Commands Start(bool keepSave = false)
+        public static Commands Start(bool keepSave = false, bool showOldObjects = false)
         {
             Reset(keepSave);
-            Scenes.Start(750, 1334);
+            Scenes.Start(750, 1334, showOldObjects);
             Commands commands = new Commands(Log);
             commands.Run("wait 5");
             return commands;

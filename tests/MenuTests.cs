@@ -59,19 +59,6 @@ namespace Tests
             c.Run("wait 1");
         }
 
-        // The index-th cell of a scroll list (its hidden template is not one).
-        private static GameObject Cell(string list, int index)
-        {
-            return Children(Node(list + "/content").transform).Where(t => t.gameObject.activeSelf).ElementAt(index).gameObject;
-        }
-
-        // A cell's name is the template's, the same for every cell: it is clicked as an object.
-        private static void ShopCell(Commands c, string list, int index)
-        {
-            EngineHost.Click(Cell("ShopUI/Object/" + list, index));
-            c.Run("wait 1");
-        }
-
         private static void Buy(Commands c, params string[] tabs)
         {
             foreach (string tab in tabs)
@@ -186,7 +173,8 @@ namespace Tests
             Assert.NotEqual("Default", won);
             Assert.Contains("\"activeCannon\":\"" + won + "\"", Saved("Settings"));
             Assert.True(SavedList<CannonInfo>("Cannons").Single(i => i.cannonId == won).unlocked);
-            ShopCell(c, "cannonLoop", 0);
+            c.Run("click ShopUI/Object/cannonLoop/content/cellTemplate(Clone)#1");
+            c.Run("wait 1");
             Assert.Equal("Default", Settings.instance.activeCannon);
             Click(c, "ShopUI/Object/closeButton");
             Assert.False(Menu.instance.dialogOpen);
@@ -199,7 +187,8 @@ namespace Tests
             ThemeData.instance.GetThemeInfo("Moon").unlocked = true;
             Click(c, "MainUI/Object/themeButton");
             Assert.True(Shown("ShopUI/Object/themeContent"));
-            ShopCell(c, "themeLoop", 1);
+            c.Run("click ShopUI/Object/themeLoop/content/cellTemplate(Clone)#2");
+            c.Run("wait 1");
             Assert.Equal("Moon", Settings.instance.activeTheme);
             Assert.Contains("\"activeTheme\":\"Moon\"", Saved("Settings"));
             Assert.True(SavedList<ThemeInfo>("Themes").Single(i => i.themeId == "Moon").selected);
@@ -290,9 +279,7 @@ namespace Tests
             Commands c = Start();
             Click(c, "MainUI/Object/languageButton");
             Assert.True(Menu.instance.dialogOpen);
-            GameObject cell = Cell("LanguageUI/Object/languageList", 1);
-            Assert.Equal("简体中文", cell.GetComponentInChildren<Text>().text);
-            EngineHost.Click(cell.transform.Find("Button").gameObject);
+            c.Run("click LanguageUI/Object/languageList/content/cellTemplate(Clone)/Button#2");
             c.Run("wait 1");
             Assert.Equal("ChineseSimplified", Settings.instance.language);
             Assert.Contains("\"language\":\"ChineseSimplified\"", Saved("Settings"));

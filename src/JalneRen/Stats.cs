@@ -244,6 +244,8 @@ namespace JalneRen
 			}
 			
 
+			RemoteSettings.Updated += HandleRemoteUpdate;
+
 			// The day check runs before the resets; each reset also calls it, but a second call on
 			// the same day changes nothing.
 			CheckDailyRecordAndConsecutiveDays();

@@ -330,8 +330,11 @@ namespace UnityEngine
             RunCoroutines();
             Broadcast(Message.LateUpdate, true);
             Broadcast(Message.OnGUI, true);
+            // A click on a label that no OnGUI drew this frame falls on nothing.
+            EngineHost.ClearHostClicks();
             RunDestroys();
             SceneManager.RunPendingLoad();
+            RemoteSettings.Fetch();
             Input.EndFrame();
         }
 
@@ -370,6 +373,7 @@ namespace UnityEngine
             Time.Clear();
             Input.Clear();
             PlayerPrefs.Clear();
+            RemoteSettings.Clear();
         }
     }
 }
