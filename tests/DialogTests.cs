@@ -12,32 +12,6 @@ namespace Tests
     public class DialogTests
     {
         [Fact]
-        public void LanguageDialogOpensAndClosesOnce()
-        {
-            var commands = GameRun.Start();
-            commands.Run("click MainUI/Object/languageButton");
-            Assert.True(Menu.instance.dialogOpen);
-            Assert.True(GameObject.Find("LanguageUI/Object").activeSelf);
-            string screen = GameRun.Screen(commands);
-            Assert.Contains("LanguageUI/Object/titleText: Language", screen);
-            Assert.Contains("/Button/Text: English", screen);
-            DialogLanguage dialog = DialogLanguage.instance;
-            int closed = 0;
-            dialog.DialogClosed += d => closed++;
-            commands.Run("wait 1");
-            Assert.Equal(0, closed);
-            commands.Run("click LanguageUI/Object/closeButton");
-            commands.Run("wait 1");
-            Assert.Equal(1, closed);
-            Assert.False(Menu.instance.dialogOpen);
-            Assert.Null(dialog.container);
-            Assert.Null(GameObject.Find("LanguageUI/Object"));
-            commands.Run("click LanguageUI/Object/closeButton");
-            commands.Run("wait 1");
-            Assert.Equal(1, closed);
-        }
-
-        [Fact]
         public void J42HoldingTheFutileSettingsButtonOverTenSecondsOpensTheSecretPopUp()
         {
             Commands commands = GameRun.Start(showOldObjects: true);

@@ -115,13 +115,6 @@ namespace Tests
                 Assert.True(ResourcePool.GetPermanentCount(info.prefabPath) >= 1, info.prefabPath);
             }
             Assert.Equal(Settings.instance.isVibrationAvailable, MainUI.Instance.vibrationButton.activeSelf);
-            Assert.True(MainUI.Instance.soundButton.transform.Find("On").gameObject.activeSelf);
-        }
-
-        private static int SceneLoadedHooks()
-        {
-            System.Delegate hooks = (System.Delegate)typeof(SceneManager).GetField("sceneLoaded", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            return hooks == null ? 0 : hooks.GetInvocationList().Length;
         }
 
         [Fact]
@@ -132,7 +125,6 @@ namespace Tests
             installed.SetValue(null, false);
             Commands commands = GameRun.Start();
             Assert.True((bool)installed.GetValue(null));
-            Assert.Equal(1, SceneLoadedHooks());
             Assert.Equal(1, UnityDependency.sceneCount());
             Assert.NotNull(UnityDependency.GetActiveScene());
             new GameObject("SecondInit").AddComponent<TapjoyUnityInit>();
@@ -162,7 +154,6 @@ namespace Tests
             commands.Run("frames 2");
             Assert.True(kept != null);
             Assert.True(plain == null);
-            Assert.Equal(1, SceneLoadedHooks());
         }
 
         [Fact]

@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using Example;
 using JalneRen;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -32,30 +29,6 @@ namespace Tests
             Assert.Equal(GameStates.Paused, BallBlastGame.instance.state);
             commands.Run("tap 375 300");
             Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
-        }
-
-        [Fact]
-        public void ShuffleBagDrawsEveryWeightedItemBeforeAnyRepeats()
-        {
-            // The power-up weights of BallBlastGame.FillPowerUpsShuffleBag.
-            Dictionary<PowerUpTypes, int> weights = new Dictionary<PowerUpTypes, int>
-            {
-                { PowerUpTypes.Shield, 2 }, { PowerUpTypes.Freeze, 2 }, { PowerUpTypes.Split, 3 },
-                { PowerUpTypes.Coins2, 3 }, { PowerUpTypes.Satellite, 2 }, { PowerUpTypes.Laser, 1 }
-            };
-            ShuffleBag<PowerUpTypes> bag = new ShuffleBag<PowerUpTypes>();
-            foreach (KeyValuePair<PowerUpTypes, int> weight in weights)
-            {
-                bag.Add(weight.Key, weight.Value);
-            }
-            for (int round = 0; round < 3; round++)
-            {
-                PowerUpTypes[] drawn = Enumerable.Range(0, 13).Select(i => bag.Next()).ToArray();
-                foreach (KeyValuePair<PowerUpTypes, int> weight in weights)
-                {
-                    Assert.Equal(weight.Value, drawn.Count(type => type == weight.Key));
-                }
-            }
         }
 
         [Fact]

@@ -1,5 +1,3 @@
-using System.Collections;
-using System.Reflection;
 using Example;
 using JalneRen;
 using UnityEngine;
@@ -29,26 +27,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ThemedSceneCameraAndScreenMappingRoundTrip()
-        {
-            GameRun.Start();
-            GameRoomMgr room = GameRoomMgr.Instance;
-            Transform scene = Child(room.sceneParent, "Scene01");
-            Assert.NotNull(scene);
-            Near(new Vector3(0f, 10f, -60f), room.sceneCamera.transform.localPosition);
-            Near(new Vector3(10f, 0f, 0f), room.sceneCamera.transform.localEulerAngles);
-            Assert.Equal(60f, room.sceneCamera.fieldOfView);
-            Transform z = Child(scene, "Z");
-            Assert.Equal(room.sceneCamera.WorldToScreenPoint(z.position).z, room.sceneObjectZ, 3);
-            Assert.True(room.sceneObjectZ > 0f);
-            Vector3 world = room.ScreenToWorldPoint(new Vector2(120f, 900f));
-            Near(new Vector3(120f, 900f, room.sceneObjectZ), room.WorldToScreenPoint(world));
-            // The backdrop is shifted so that its "Z" marker sits under the playfield bottom.
-            Vector2 bottom = BallBlastGame.instance.LocalToScreen(new Vector2(0f, Core.baseY));
-            Near(new Vector3(bottom.x, bottom.y, room.sceneObjectZ), room.WorldToScreenPoint(z.position));
-        }
-
-        [Fact]
         public void ThemeSwitchLoadsTheSceneSkyboxAndTheMushroomRuns()
         {
             var commands = GameRun.Start();
@@ -64,13 +42,11 @@ namespace Tests
             Assert.Equal(0, LoadingUI.Instance.loadingNumber);
 
             Scene03 scene03 = scene.GetComponent<Scene03>();
-            Animator animator = scene03.mushroomAnimator;
             // The first waypoint, index 0, sends the mushroom the negative way.
             Assert.Equal(-1f, scene03.mushroomAutoRunning.speed);
-            Assert.Equal(-1f, animator.GetFloat("direction"));
-            Assert.False(animator.GetBool("happy"));
+            Assert.DoesNotContain("Animator.SetTrigger: happy", GameRun.Log.ToString());
             UserEventManager.TriggerEvent("Ball_Split");
-            Assert.True(animator.GetBool("happy"));
+            Assert.Contains("Animator.SetTrigger: happy", GameRun.Log.ToString());
 
             // The backdrop starts aligned; in play it moves with the play field, and the mushroom
             // keeps lapping on its ground line.

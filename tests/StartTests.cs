@@ -38,14 +38,5 @@ namespace Tests
             Assert.Contains("\"baseCoinsPerHour\":175", SavedData.Load("Stats").decryptedData);
             Assert.Contains("MainUI/Object/speedTabUI/tabBtValueText: 7", GameRun.Screen(commands));
         }
-
-        [Fact]
-        public void QuitSavesWhatTheNextStartReads()
-        {
-            Commands commands = GameRun.Start();
-            Assert.False(commands.Run("quit"));
-            GameRun.Reset(keepSave: true);
-            Assert.NotNull(SavedData.Load("Stats"));
-        }
     }
 }

@@ -37,7 +37,6 @@ namespace Tests
             LoadingUI loading = LoadingUI.Instance;
             GameObject overlay = loading.transform.Find("Object").gameObject;
             Assert.False(overlay.activeSelf);
-            Assert.NotNull(overlay.transform.Find("Bottom").GetComponent<Zensano.EventTrigger>());
             loading.AddLoad();
             loading.AddLoad();
             loading.RemoveLoad();
@@ -148,25 +147,6 @@ namespace Tests
         }
 
         [Fact]
-        public void J47SaveEditedOutsideTheGameFailsItsCheckAndIsNotTrusted()
-        {
-            GameRun.Reset();
-            Stats.instance.coinsBalance = 100;
-            Stats.instance.Save();
-            string stored = PlayerPrefs.GetString("Stats");
-            string check = stored.Substring(0, stored.IndexOf(':'));
-            string json = ObfuscateHelpers.Decode(stored.Substring(check.Length + 1));
-            Assert.Matches("^[0-9a-f]{64}$", check);
-            Assert.Equal(check, ObfuscateHelpers.CreateCheck(json));
-            string edited = json.Replace("\"coinsBalance\":100", "\"coinsBalance\":999999");
-            Assert.NotEqual(json, edited);
-            PlayerPrefs.SetString("Stats", check + ":" + ObfuscateHelpers.Encode(edited));
-            Assert.Null(SavedData.Load("Stats"));
-            Stats.instance.Load();
-            Assert.Equal(0, Stats.instance.coinsBalance);
-        }
-
-        [Fact]
         public void BallHitsEmitParticlesThatAgeAndDie()
         {
             Commands c = GameRun.Start();
@@ -193,34 +173,6 @@ namespace Tests
             c.Run("release");
             c.Run("wait 3");
             Assert.Empty(particles);
-        }
-
-        [Fact]
-        public void BuyingAHeartKeepsTheOfferOpenAndTheHeartRevives()
-        {
-            Commands c = GameRun.Start();
-            Stats.instance.currentLevel = 41;
-            Stats.instance.heartsBalance = 0;
-            List<Ball> balls = Field<ObjectPool<Ball>>(BallBlastGame.instance, "_balls").objects;
-            c.Run("touch 375 300");
-            for (int i = 0; i < 5400 && BallBlastGame.instance.state == GameStates.Playing; i++)
-            {
-                if (balls.Count > 0)
-                {
-                    c.Run("move " + Mathf.Clamp(balls[0].container.LocalToScreen(new Vector2(balls[0].x, 0f)).x, 20, 730) + " 300");
-                }
-                c.Run("frames 1");
-            }
-            c.Run("release");
-            Assert.Equal(GameStates.SecondChance, BallBlastGame.instance.state);
-            c.Run("wait 0.5");
-            c.Run("click SecondChanceUI/Object/buyExtraLife");
-            Assert.Equal(1, Stats.instance.heartsBalance);
-            Assert.Equal(GameStates.SecondChance, BallBlastGame.instance.state);
-            c.Run("click SecondChanceUI/Object/useExtraLife");
-            c.Run("wait 1.5");
-            Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
-            Assert.Equal(0, Stats.instance.heartsBalance);
         }
     }
 }

@@ -26,7 +26,6 @@ namespace JalneRen
 				new JsonWriter(builder, new JsonWriterSettings()).Write(data);
 				json = builder.ToString();
 			}
-			json = EscapeNonAscii(json);
 			PlayerPrefs.SetString(key, ObfuscateHelpers.CreateCheck(json) + ":" + ObfuscateHelpers.Encode(json));
 			PlayerPrefs.Save();
 		}
@@ -59,30 +58,6 @@ namespace JalneRen
 				Debug.LogWarning("SavedData: unreadable data under " + key);
 				return null;
 			}
-		}
-
-		// The encoding keeps ASCII only; other characters only occur inside JSON strings, where
-		// a \u escape reads back the same.
-		private static string EscapeNonAscii(string json)
-		{
-			StringBuilder builder = null;
-			for (int i = 0; i < json.Length; i++)
-			{
-				char c = json[i];
-				if (c > 127)
-				{
-					if (builder == null)
-					{
-						builder = new StringBuilder(json, 0, i, json.Length + 16);
-					}
-					builder.Append("\\u").Append(((int)c).ToString("x4"));
-				}
-				else if (builder != null)
-				{
-					builder.Append(c);
-				}
-			}
-			return builder == null ? json : builder.ToString();
 		}
 	}
 }

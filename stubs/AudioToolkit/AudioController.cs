@@ -1,25 +1,11 @@
-// Stand-in for the audio toolkit's controller: audio items kept by name, nothing is heard.
-using System.Collections.Generic;
+// Stand-in for the audio toolkit's controller: the scene holds no controller, so no audio item is found; nothing is heard.
 using UnityEngine;
 
 public class AudioController : MonoBehaviour
 {
-    private static readonly Dictionary<string, AudioItem> _items = new Dictionary<string, AudioItem>();
-
-    public AudioItem[] audioItems = new AudioItem[0];
-
-    private void Awake()
-    {
-        foreach (AudioItem item in audioItems)
-        {
-            _items[item.Name] = item;
-        }
-    }
-
     public static AudioItem GetAudioItem(string name)
     {
-        AudioItem item;
-        return _items.TryGetValue(name, out item) ? item : null;
+        return null;
     }
 }
 

@@ -31,24 +31,20 @@ public class FAtlasElement
 }
 
 // Every element name gives a blank placeholder element of ElementSize x ElementSize points, all in
-// one placeholder atlas; loading an atlas or a font only registers its name.
+// one placeholder atlas; loading an atlas or a font loads nothing.
 public class FAtlasManager
 {
     public const float ElementSize = 64f;
 
     private readonly FAtlas _atlas = new FAtlas("Placeholder", new Vector2(2048f, 2048f));
     private readonly Dictionary<string, FAtlasElement> _elements = new Dictionary<string, FAtlasElement>();
-    private readonly List<string> _atlasPaths = new List<string>();
-    private readonly List<string> _fontNames = new List<string>();
 
     public void LoadAtlas(string atlasPath)
     {
-        if (!_atlasPaths.Contains(atlasPath)) _atlasPaths.Add(atlasPath);
     }
 
     public void LoadFont(string name, string elementName, string configPath, float offsetX, float offsetY)
     {
-        if (!_fontNames.Contains(name)) _fontNames.Add(name);
     }
 
     public bool DoesContainElementWithName(string elementName)

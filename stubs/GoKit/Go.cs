@@ -1,4 +1,4 @@
-// Replacement for the GoKit tween library: Go.to/from move named float and Color members of any object along an ease curve, ticked every frame.
+// Replacement for the GoKit tween library: Go.to moves named float members of any object along an ease curve, ticked every frame.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,7 +19,7 @@ public static class Go
 
     public static GoTween to(object target, float duration, TweenConfig config)
     {
-        return Add(new GoTween(target, duration, config, false));
+        return Add(new GoTween(target, duration, config));
     }
 
     private static GoTween Add(GoTween tween)

@@ -13,7 +13,7 @@ public class TweenConfig
 
     public TweenConfig floatProp(string propertyName, float endValue, bool isRelative = false)
     {
-        properties.Add(new TweenProperty(propertyName, false, endValue, default(Color), isRelative));
+        properties.Add(new TweenProperty(propertyName, endValue, isRelative));
         return this;
     }
 
@@ -55,18 +55,16 @@ public class GoTween
     public readonly float duration;
     private readonly TweenConfig _config;
     private readonly List<TweenProperty> _properties;
-    private readonly bool _isFrom;
     private float _elapsed;
     private bool _started;
     internal bool isDone;
 
-    internal GoTween(object target, float duration, TweenConfig config, bool isFrom)
+    internal GoTween(object target, float duration, TweenConfig config)
     {
         this.target = target;
         this.duration = duration;
         _config = config;
         _properties = config.properties.ConvertAll(p => p.Clone());
-        _isFrom = isFrom;
     }
 
     internal void Tick(float deltaTime)
@@ -81,7 +79,7 @@ public class GoTween
             _started = true;
             foreach (TweenProperty property in _properties)
             {
-                property.Begin(target, _isFrom);
+                property.Begin(target);
             }
         }
         // Summed frame times fall a hair short of the duration: within 1e-4 s counts as the end.
@@ -106,21 +104,16 @@ public class GoTween
 internal class TweenProperty
 {
     private readonly string _name;
-    private readonly bool _isColor;
     private readonly bool _isRelative;
     private readonly float _value;
-    private readonly Color _colorValue;
     private PropertyInfo _property;
     private FieldInfo _field;
     private float _start, _end;
-    private Color _colorStart, _colorEnd;
 
-    internal TweenProperty(string name, bool isColor, float value, Color colorValue, bool isRelative)
+    internal TweenProperty(string name, float value, bool isRelative)
     {
         _name = name;
-        _isColor = isColor;
         _value = value;
-        _colorValue = colorValue;
         _isRelative = isRelative;
     }
 
@@ -129,7 +122,7 @@ internal class TweenProperty
         return (TweenProperty)MemberwiseClone();
     }
 
-    internal void Begin(object target, bool isFrom)
+    internal void Begin(object target)
     {
         // The most derived declaration wins, so members hidden with `new` are found too.
         const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -148,20 +141,8 @@ internal class TweenProperty
             return;
         }
         object current = _property != null ? _property.GetValue(target, null) : _field.GetValue(target);
-        if (_isColor)
-        {
-            Color now = (Color)current;
-            Color other = _isRelative ? now + _colorValue : _colorValue;
-            _colorStart = isFrom ? other : now;
-            _colorEnd = isFrom ? now : other;
-        }
-        else
-        {
-            float now = Convert.ToSingle(current);
-            float other = _isRelative ? now + _value : _value;
-            _start = isFrom ? other : now;
-            _end = isFrom ? now : other;
-        }
+        _start = Convert.ToSingle(current);
+        _end = _isRelative ? _start + _value : _value;
     }
 
     internal void Apply(object target, float eased)
@@ -170,15 +151,7 @@ internal class TweenProperty
         {
             return;
         }
-        object value;
-        if (_isColor)
-        {
-            value = _colorStart + (_colorEnd - _colorStart) * eased;
-        }
-        else
-        {
-            value = _start + (_end - _start) * eased;
-        }
+        object value = _start + (_end - _start) * eased;
         if (_property != null)
         {
             _property.SetValue(target, value, null);

@@ -30,11 +30,6 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        public T[] GetComponents<T>()
-        {
-            return m_GameObject.GetComponents<T>();
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return m_GameObject.GetComponentsInChildren<T>(false);

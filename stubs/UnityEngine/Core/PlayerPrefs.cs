@@ -5,57 +5,27 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
+    // Only strings are set by the game, so only strings are kept.
     public static class PlayerPrefs
     {
-        private static Dictionary<string, object> s_Values;
+        private static Dictionary<string, string> s_Values;
 
         private static string FilePath
         {
             get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); }
         }
 
-        private static Dictionary<string, object> Values
+        private static Dictionary<string, string> Values
         {
             get
             {
                 if (s_Values == null)
                 {
-                    s_Values = new Dictionary<string, object>();
-                    if (File.Exists(FilePath))
-                    {
-                        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
-                        {
-                            Read(doc.RootElement, "int");
-                            Read(doc.RootElement, "float");
-                            Read(doc.RootElement, "string");
-                        }
-                    }
+                    s_Values = File.Exists(FilePath)
+                        ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
+                        : new Dictionary<string, string>();
                 }
                 return s_Values;
-            }
-        }
-
-        private static void Read(JsonElement root, string kind)
-        {
-            JsonElement group;
-            if (!root.TryGetProperty(kind, out group))
-            {
-                return;
-            }
-            foreach (JsonProperty p in group.EnumerateObject())
-            {
-                if (kind == "int")
-                {
-                    s_Values[p.Name] = p.Value.GetInt32();
-                }
-                else if (kind == "float")
-                {
-                    s_Values[p.Name] = p.Value.GetSingle();
-                }
-                else
-                {
-                    s_Values[p.Name] = p.Value.GetString();
-                }
             }
         }
 
@@ -64,15 +34,10 @@ namespace UnityEngine
             Values[key] = value ?? "";
         }
 
-        private static T Get<T>(string key, T defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is T ? (T)v : defaultValue;
-        }
-
         public static string GetString(string key)
         {
-            return Get(key, "");
+            string value;
+            return Values.TryGetValue(key, out value) ? value : "";
         }
 
         public static bool HasKey(string key)
@@ -87,16 +52,8 @@ namespace UnityEngine
 
         public static void Save()
         {
-            Dictionary<string, Dictionary<string, object>> groups = new Dictionary<string, Dictionary<string, object>>();
-            groups["int"] = new Dictionary<string, object>();
-            groups["float"] = new Dictionary<string, object>();
-            groups["string"] = new Dictionary<string, object>();
-            foreach (KeyValuePair<string, object> kv in Values)
-            {
-                groups[kv.Value is int ? "int" : kv.Value is float ? "float" : "string"][kv.Key] = kv.Value;
-            }
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(groups, new JsonSerializerOptions { WriteIndented = true }));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
         }
 
         internal static void Clear()

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: Animator and its controller; parameters are stored, nothing animates.
-using System.Collections.Generic;
+// Stand-in for the Unity engine: Animator and its controller; nothing animates.
 
 namespace UnityEngine
 {
@@ -17,27 +16,13 @@ namespace UnityEngine
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
     }
 
+    // The game only sets parameters; a trigger is logged, as the one event a player would see.
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
-
         public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
 
-        public void SetFloat(string name, float value) { _floats[name] = value; }
-        public void SetBool(string name, bool value) { _bools[name] = value; }
-        public void SetTrigger(string name) { _bools[name] = true; }
-
-        public float GetFloat(string name)
-        {
-            float v;
-            return _floats.TryGetValue(name, out v) ? v : 0f;
-        }
-
-        public bool GetBool(string name)
-        {
-            bool v;
-            return _bools.TryGetValue(name, out v) && v;
-        }
+        public void SetFloat(string name, float value) { }
+        public void SetBool(string name, bool value) { }
+        public void SetTrigger(string name) { Debug.Log("Animator.SetTrigger: " + name); }
     }
 }

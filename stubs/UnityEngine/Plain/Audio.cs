@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: audio sources, clips and listener; play is recorded, nothing is heard.
+// Stand-in for the Unity engine: audio sources, clips and listener; sources keep their settings, nothing is heard.
 namespace UnityEngine
 {
     public class AudioClip : Object
