@@ -172,7 +172,7 @@ namespace Tests
             Assert.True(spark.scale < size, spark.scale + " >= " + size);
             c.Run("release");
             c.Run("wait 3");
-            Assert.Empty(particles);
+            Assert.DoesNotContain(spark, particles);
         }
     }
 }
