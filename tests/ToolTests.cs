@@ -171,7 +171,11 @@ namespace Tests
             Assert.NotEqual(start, new Vector2(spark.x, spark.y));
             Assert.True(spark.scale < size, spark.scale + " >= " + size);
             c.Run("release");
-            c.Run("wait 3");
+            // The spark leaves the layer at the end of its life; a later particle may reuse its sprite.
+            for (int i = 0; i < 180 && particles.Contains(spark); i++)
+            {
+                c.Run("frames 1");
+            }
             Assert.DoesNotContain(spark, particles);
         }
     }
