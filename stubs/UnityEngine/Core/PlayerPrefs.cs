@@ -5,7 +5,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    // Only strings are set by the game, so only strings are kept.
+    // Only strings are set by the game, so only strings are kept (under "string" in the file).
     public static class PlayerPrefs
     {
         private static Dictionary<string, string> s_Values;
@@ -22,7 +22,7 @@ namespace UnityEngine
                 if (s_Values == null)
                 {
                     s_Values = File.Exists(FilePath)
-                        ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
+                        ? JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(FilePath))["string"]
                         : new Dictionary<string, string>();
                 }
                 return s_Values;
@@ -53,7 +53,8 @@ namespace UnityEngine
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
+            Dictionary<string, Dictionary<string, string>> file = new Dictionary<string, Dictionary<string, string>> { { "string", Values } };
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(file, new JsonSerializerOptions { WriteIndented = true }));
         }
 
         internal static void Clear()
