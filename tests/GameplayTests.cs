@@ -211,7 +211,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ClearingTheQuotaWinsAndATapLeadsIntoTheNextLevel()
+        public void ClearingTheQuotaWinsAndALossOnTheNextLevelShowsThePoppedShareAndTriplesTheCoins()
         {
             Commands c = GameRun.Start();
             Stats.instance.ballsNeededInCurrentLevel = 1;
@@ -229,19 +229,8 @@ namespace Tests
             Assert.Equal(22, Stats.instance.ballsNeededInCurrentLevel);
             c.Run("tap 375 300");
             Assert.Equal(GameStates.Playing, BallBlastGame.instance.state);
-        }
 
-        [Fact]
-        public void ALossAfterAWinShowsThePoppedShareAndItsBonusVideoTriplesTheCoins()
-        {
-            Commands c = GameRun.Start();
-            Stats.instance.ballsNeededInCurrentLevel = 1;
-            Chase(c, 60, () => BallBlastGame.instance.state != GameStates.Playing);
-            Assert.Equal(LevelResult.Won, BallBlastGame.instance.levelResult);
-            c.Run("wait 6");
-            c.Run("tap 375 300");
-            c.Run("wait 2");
-            c.Run("tap 375 300");
+            // A loss after the win shows the popped share, and its bonus video triples the coins.
             Assert.Contains("ScoreBoardUI/Object/lastNumberText: 22", GameRun.Screen(c));
             Stats.instance.ballsNeededInCurrentLevel = 25;
             Stats.instance.ballsPoppedInCurrentLevel = 6;
