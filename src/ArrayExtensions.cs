@@ -6,11 +6,12 @@ public static class ArrayExtensions
     {
         int count = items.Length;
         
-        // Swaps count random pairs; x may equal y, leaving that step without effect.
+        // Fisher-Yates: each place in turn takes an item picked from those not yet placed, which
+        // may be the one already there.
         for (int i = 0; i < count; i++)
         {
-            int x = NMRandom.Int(count);
-            int y = NMRandom.Int(count);
+            int x = i;
+            int y = i + NMRandom.Int(count - i);
             
             T temp = items[x];
             items[x] = items[y];

@@ -132,7 +132,8 @@ public class BallObject : BindFNode
     {
         base.OnLoad();
         // The label arrives through a callback. If this ball went back to the pool in the
-        // meantime, the label is returned instead of bound.
+        // meantime, the label is returned instead of bound. It is bound before it is set, so the
+        // cached text goes to the pair that Init shows.
         UIRootMgr.AddBallLabel(delegate (BallLabel label) {
             if (this.inPool)
             {
@@ -140,8 +141,8 @@ public class BallObject : BindFNode
             }
             else
             {
+                label.Init(this);
                 this.ballLabel = label;
-                this.ballLabel.Init(this);
             }
         });
     }

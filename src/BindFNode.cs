@@ -62,6 +62,12 @@ public class BindFNode : PrefabNode
     
     public virtual void Init(FNode fN, string path)
     {
+        // A pooled object comes back bound to its previous node, whose handlers go first.
+        if (fNode != null)
+        {
+            fNode.onAddToParent -= OnAddToParent;
+            fNode.onRemoveFromParent -= OnRemoveFromParent;
+        }
         fNode = fN;
         _prefabPath = path;
         // A null node is accepted. The object still counts as initialised, but the node-driven
@@ -150,7 +156,7 @@ public class BindFNode : PrefabNode
         UpdateRotation();
         UpdateScale(true, true);
         UpdatePosition(true, true, true);
-        if (isInited && !objectNode.activeSelf)
+        if (isInited && !objectNode.activeSelf && (null == fNode || fNode.isVisible))
         {
             objectNode.SetActive(true);
         }

@@ -101,7 +101,7 @@ public class FSpacer : FContainer
 
     public FSpacerType type {
       get { return _type; }
-      set { _type = value; }
+      set { _type = value; _isDirty = true; }
     }
 
     /// <summary>
@@ -172,8 +172,11 @@ public class FSpacer : FContainer
                     FButton child = (node as FButton);
                     total += child.sprite.width * child.scaleX;
                 }
-                // Counts every non-ignored child, including a type none of the branches measure,
-                // so such a child still adds a gap.
+                else
+                {
+                    // A type none of the branches measure is not laid out either, so it adds no gap.
+                    continue;
+                }
                 count++;
             }
         }
@@ -221,6 +224,10 @@ public class FSpacer : FContainer
                     FButton child = (node as FButton);
                     total += child.sprite.height * child.scaleY;
                 }
+                else
+                {
+                    continue;
+                }
                 count++;
             }
         }
@@ -237,7 +244,7 @@ public class FSpacer : FContainer
     private float CalculateTop()
     {
         // Starts at a sentinel so the first measured child replaces it. If nothing is measured,
-        // the sentinel itself is returned.
+        // 0 is returned.
         float total = -99999;
         for (int n = 0; n < _childNodes.Count; ++n)
         {
@@ -276,11 +283,11 @@ public class FSpacer : FContainer
             }
         }
         
-        return total;
+        return total == -99999 ? 0 : total;
     }
     private float CalculateBottom()
     {
-        // Mirror of CalculateTop. 99999 comes back when nothing is measured.
+        // Mirror of CalculateTop. 0 comes back when nothing is measured.
         float total = 99999;
         for (int n = 0; n < _childNodes.Count; ++n)
         {
@@ -315,7 +322,7 @@ public class FSpacer : FContainer
             }
         }
         
-        return total;
+        return total == 99999 ? 0 : total;
     }    
     private float CalculateLeft()
     {
@@ -353,7 +360,7 @@ public class FSpacer : FContainer
             }
         }
         
-        return total;
+        return total == 99999 ? 0 : total;
     }
     private float CalculateRight()
     {
@@ -391,7 +398,7 @@ public class FSpacer : FContainer
             }
         }
         
-        return total;
+        return total == -99999 ? 0 : total;
     }
     
     //*********************

@@ -213,7 +213,10 @@ public class ShopUI : UIBase
 	public void SelectTheme(string themeId)
 	{
 		// If the cell is not built yet, only the index is stored; CreateThemeCell applies the
-		// highlight when the cell appears.
+		// highlight when the cell appears. The old highlight is cleared first in both cases; the
+		// cell is null when nothing was selected.
+		if(null != selectThemeCell)
+		    selectThemeCell.Find("Select").gameObject.SetActive(false);
 		if (!themeIndexByID.ContainsKey(themeId)) {
 			for(int i = 0; i < ThemeData.instance.GetThemeCount(); ++i)
 			{
@@ -225,9 +228,6 @@ public class ShopUI : UIBase
 				}
 			}
 		} else {
-			// Clears the old highlight before moving it; null when nothing was selected.
-			if(null != selectThemeCell)
-			    selectThemeCell.Find("Select").gameObject.SetActive(false);
 			selectThemeIndex = themeIndexByID[themeId];
 			selectThemeCell.Find("Select").gameObject.SetActive(true);
 		}
@@ -236,6 +236,8 @@ public class ShopUI : UIBase
 	public void SelectCannon(string cannonId)
 	{
 		// Same deferred handling as SelectTheme for cells not yet built.
+		if(null != selectCannonCell)
+		    selectCannonCell.Find("Select").gameObject.SetActive(false);
 		if (!cannonIndexByID.ContainsKey(cannonId)) {
 			for(int i = 0; i < CannonData.instance.GetCannonCount(); ++i)
 			{
@@ -247,8 +249,6 @@ public class ShopUI : UIBase
 				}
 			}
 		} else {
-			if(null != selectCannonCell)
-			    selectCannonCell.Find("Select").gameObject.SetActive(false);
 			selectCannonIndex = cannonIndexByID[cannonId];
 			selectCannonCell.Find("Select").gameObject.SetActive(true);
 		}

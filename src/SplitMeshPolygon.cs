@@ -89,9 +89,8 @@ public class SplitMeshPolygon
 
     public static Vector2 GetSize()
     {
-        // The division is integer division, so the step is truncated when sideCnt does not divide
-        // 360 (7 gives 51, not 51.43), and a sideCnt of 0 throws.
-        float angleStep = 360 / sideCnt;
+        // The step is a float division, so 7 sides give 51.43 degrees each.
+        float angleStep = 360f / sideCnt;
 
 
         Vector2 v = new Vector2(range, 0);
@@ -102,9 +101,9 @@ public class SplitMeshPolygon
 
         for (int i = 0; i < sideCnt; i++)
         {
-            // Starts half a step in, so with 4 sides and range 6 the corners sit at 45, 135, 225
-            // and 315 degrees. That gives a size of about 8.49 by 8.49. rot is not applied here.
-            float angle = (angleStep / 2f) + angleStep * i;
+            // The same corners as getpoints: with 4 sides, range 6 and rot 0 they sit at 0, 90,
+            // 180 and 270 degrees, which gives a size of 12 by 12.
+            float angle = angleStep * i + rot;
             // Rotates about Y and reads x and z, so the extents are on the ground plane.
             Vector3 v3 = Quaternion.Euler(0, angle, 0) * v;
             leftMost = Mathf.Min(leftMost, v3.x);
@@ -118,7 +117,7 @@ public class SplitMeshPolygon
 
     public static Vector2[] getpoints()
     {
-        float angleStep = 360 / sideCnt;
+        float angleStep = 360f / sideCnt;
 
         Vector2[] points = new Vector2[sideCnt];
         for (int i = 0; i < sideCnt; i++)

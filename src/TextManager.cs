@@ -89,7 +89,7 @@ public class TextManager
             
             if (key == null || value == null)
             {
-                break;
+                continue;
             }
 
             // Turns escape sequences in the JSON text, such as \n, into real characters.

@@ -63,7 +63,7 @@ namespace Tests
             screen.SendRequest();
             string log = GameRun.Log.ToString();
             Assert.Contains("Application.OpenURL: mailto:?subject=" + Uri.EscapeDataString("GDPR Modify request") + "&body=", log);
-            foreach (string field in new[] { "Request: Modify\n", "IDFA: idfa-1\n", "Description: Please fix\n", "Name: Ann Lee\n", "Email: ann@mail.test\n", "App version: 3.3.1\n" })
+            foreach (string field in new[] { "Request: Modify\n", "IDFA: idfa-1\n", "Description: Please fix\n", "Name: Ann Lee\n", "Email: ann@mail.test\n", "App version: " + Application.version + "\n" })
             {
                 Assert.Contains(Uri.EscapeDataString(field), log);
             }

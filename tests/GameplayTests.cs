@@ -106,6 +106,21 @@ namespace Tests
             Assert.True(Stats.instance.ballsBlastedTotal > Stats.instance.ballsPoppedInCurrentLevel);
             Assert.True(Stats.instance.coinsBalance > 0);
             Assert.Equal(Stats.instance.coinsBalance, Stats.instance.coinsCollectedGame);
+
+            // A coin left lying blinks over its last 2 s, and its 3D model with it.
+            MainCannon().MakeInvincible(1000);
+            Coin coin = Field<ObjectPool<Coin>>(BallBlastGame.instance, "_coins").GetObject();
+            coin.Reset(MainCannon().x > 0 ? -Core.playAreaHalfWidth + 10 : Core.playAreaHalfWidth - 10, 0, 1);
+            Field<FContainer>(BallBlastGame.instance, "_coinsLayer").AddChild(coin);
+            GameObject model = Field<Coin3DObject>(Field<CoinSprite>(coin, "coin"), "coin3DObject").transform.Find("Object").gameObject;
+            bool blinked = false;
+            for (int frame = 0; frame < 1200 && !coin.obsolete; frame++)
+            {
+                c.Run("frames 1");
+                blinked |= !model.activeSelf;
+            }
+            Assert.True(coin.obsolete);
+            Assert.True(blinked);
         }
 
         [Fact]

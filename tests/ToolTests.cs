@@ -72,7 +72,7 @@ namespace Tests
         public void J46PolygonSplitsIntoTrianglesSharingTheirCornersAndShowMeshMirrorsAMesh()
         {
             GameRun.Reset();
-            Near(new Vector2(8.485f, 8.485f), SplitMeshPolygon.GetSize());
+            Near(new Vector2(12f, 12f), SplitMeshPolygon.GetSize());
             Vector2[] corners = SplitMeshPolygon.getpoints();
             Near(new Vector2(6f, 0f), corners[0]);
             Near(new Vector2(0f, -6f), corners[3]);

@@ -111,6 +111,7 @@ namespace UnityEngine
     {
         public static bool isEditor { get { return false; } }
         public static string productName { get { return "Game"; } }
+        public static string version { get { return "1.0"; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
         public static string persistentDataPath

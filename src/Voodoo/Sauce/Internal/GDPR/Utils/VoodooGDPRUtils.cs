@@ -114,7 +114,7 @@ namespace Voodoo.Sauce.Internal.GDPR.Utils {
 		}
 
 		public static string GetAppVersion() {
-			return "3.3.1";
+			return Application.version;
 		}
 
 		public static string GetPopupVersion() {
