@@ -121,6 +121,11 @@ namespace Tests
             }
             Assert.True(coin.obsolete);
             Assert.True(blinked);
+
+            // A ball worth billions shows its value in short form.
+            Ball big = Field<ObjectPool<Ball>>(BallBlastGame.instance, "_balls").objects[0];
+            big.Reset(1, 5000000000L);
+            Assert.Equal("5.0b", big.ballObject.labelText);
         }
 
         [Fact]
@@ -303,13 +308,34 @@ namespace Tests
             Func<bool> powered = () => Core.frozen || Core.split || satellites.Count > 0 || MainCannon().IsShieldActive() || MainCannon().isLaserActive;
             Chase(c, 120, powered);
             Assert.True(powered());
+
+            // Side bullets blink over the split's last 2 s. A second split caught while they are
+            // blinked out runs its own 15 s, and they are drawn again once it ends.
+            c = GameRun.Start();
+            c.Run("tap 375 300");
+            MainCannon().MakeInvincible(1000);
+            FContainer sideBullets = Field<FContainer>(BallBlastGame.instance, "_bulletsSubLayer");
+            DropOnTheCannon(c, PowerUpTypes.Split);
+            for (int frame = 0; frame < 2400 && sideBullets.isVisible; frame++)
+            {
+                c.Run("frames 1");
+            }
+            Assert.True(Core.split);
+            DropOnTheCannon(c, PowerUpTypes.Split);
+            Assert.False(sideBullets.isVisible);
+            for (int frame = 0; frame < 2400 && Core.split; frame++)
+            {
+                c.Run("frames 1");
+            }
+            Assert.False(Core.split);
+            Assert.True(sideBullets.isVisible);
         }
 
-        // Drops a laser power-up on the cannon, as AddPowerUpOnSpot drops the type the bag gives.
-        private static void DropLaserOnTheCannon(Commands c)
+        // Drops a power-up on the cannon, as AddPowerUpOnSpot drops the type the bag gives.
+        private static void DropOnTheCannon(Commands c, PowerUpTypes type)
         {
             Coin coin = Field<ObjectPool<Coin>>(BallBlastGame.instance, "_coins").GetObject();
-            coin.Reset(MainCannon().x, MainCannon().y, PowerUpTypes.Laser);
+            coin.Reset(MainCannon().x, MainCannon().y, type);
             Field<FContainer>(BallBlastGame.instance, "_coinsLayer").AddChild(coin);
             c.Run("frames 1");
         }
@@ -328,7 +354,7 @@ namespace Tests
             c.Run("wait 0.5");
             c.Run("release");
             c.Run("wait 1");
-            DropLaserOnTheCannon(c);
+            DropOnTheCannon(c, PowerUpTypes.Laser);
             Assert.True(MainCannon().isLaserActive);
             Assert.True(MainCannon().cannonObject.laserObject.activeSelf);
             // Without a finger on the screen the game runs in slow motion (0.65): 3 s of beam
@@ -345,7 +371,7 @@ namespace Tests
             Assert.True(Field<float>(game, "_shakeAmount") < 1f);
 
             // Picked up again and held under the balls, the beam wears them down without a shot.
-            DropLaserOnTheCannon(c);
+            DropOnTheCannon(c, PowerUpTypes.Laser);
             Chase(c, 10, () => Stats.instance.ballsBlastedTotal > 0);
             Assert.True(Stats.instance.ballsBlastedTotal > 0);
             Assert.True(Stats.instance.scoreGame > 0);

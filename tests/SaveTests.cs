@@ -32,6 +32,9 @@ namespace Tests
             Stats.instance.currentLevel = 7;
             Stats.instance.consecutiveDays = 4;
             Stats.instance.lastPlayedDate = DateTime.Today.AddDays(-1);
+            // Saved while an ad held the session: the next load keeps the session record once.
+            Stats.instance.scoreSessionRecord = 300;
+            Stats.instance.skipNextSessionReset = true;
             Stats.instance.Save();
             CannonData.instance.GetCannonInfo("Tank").unlocked = true;
             CannonData.instance.GetCannonInfo("Tank").used = 2;
@@ -51,6 +54,8 @@ namespace Tests
             Assert.Equal(7, Stats.instance.currentLevel);
             // Last played yesterday: the date came back, so the streak grows by one.
             Assert.Equal(5, Stats.instance.consecutiveDays);
+            Assert.Equal(300, Stats.instance.scoreSessionRecord);
+            Assert.False(Stats.instance.skipNextSessionReset);
             CannonInfo tank = CannonData.instance.GetCannonInfo("Tank");
             Assert.True(tank.unlocked);
             Assert.Equal(2, tank.used);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Example;
 using JalneRen;
@@ -18,6 +19,20 @@ namespace Tests
             Assert.Contains("ballsNeededInCurrentLevel: 20", GameRun.Log.ToString());
             Assert.Equal(MenuStates.Open, Menu.instance.menuState);
             Assert.Contains("MainUI/Object/tutorialText: Swipe to shoot", GameRun.Screen(commands));
+
+            // On a device that writes decimals with a comma, the bundled data still reads right.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                GameRun.Start();
+                Assert.Equal(0.01f, ThemeData.instance.GetThemeInfo("Mountain").fogDensity);
+                Assert.Equal(15.7f, CannonData.instance.GetCannonInfo("Default").wheelLenght);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -324,7 +324,7 @@ namespace JalneRen
 		
 		public virtual void UpdateLabels()
 		{
-			_labelShadow.text = ToSimpleK((int)_value);
+			_labelShadow.text = ToSimpleK(_value);
 			_label.text = _labelShadow.text;
 			_ball.color = CalcBallColor(_value);
 

@@ -2083,7 +2083,7 @@ namespace JalneRen
 			float x = _cannon.x;
 			float num2 = _cannon.y + _cannon.height * 1.5f;
 			Vector2 vector = _cannon.GetBulletOut();
-			if (vector != Vector2.positiveInfinity)
+			if (!vector.Equals(Vector2.positiveInfinity))
 			{
 				x = vector.x;
 				num2 = vector.y;
@@ -2929,7 +2929,7 @@ namespace JalneRen
 				}
 				if (Core.splitTimer <= 0f)
 				{
-					_borderSubContainer.isVisible = true;
+					_bulletsSubLayer.isVisible = true;
 					Core.split = false;
 				}
 			}

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -232,7 +233,7 @@ namespace JalneRen {
             {
                 // A satellite starts at one side of the screen, picked at random by PlusMin,
                 // offset one cannon width, and slides in from there.
-                x = Core.gameHalfWidth + width * NMRandom.PlusMin();
+                x = (Core.gameHalfWidth + width) * NMRandom.PlusMin();
                 y = Core.baseY + _block.height * 0.5f + 1.0f;
             }  
 
@@ -457,6 +458,8 @@ namespace JalneRen {
             _block.color = ThemeManager.instance.textColor;
             _turret.color = _block.color;
             _cannon.color = Color.white;
+            _wheelLeft.color = Color.white;
+            _wheelRight.color = Color.white;
         }
 
         private void UpdateWheels()
@@ -758,10 +761,11 @@ namespace JalneRen {
             RemoveCannonObject();
             string prefab = _cannonInfo.prefabPath;
             // The load is asynchronous. If the cannon was taken off the stage meanwhile, fx is
-            // null and the loaded object goes back to the resource manager.
+            // null, or if its skin changed since, the path differs; either way the loaded object
+            // goes back to the resource manager.
             Zensano.ResourceManager.LoadResource<GameObject>(prefab, false, delegate (GameObject obj)
             {
-                if (null != this.fx)
+                if (null != this.fx && this._cannonInfo.prefabPath == prefab)
                 {
                     // Clears an object that arrived earlier for the same path, so only one stays
                     // attached.
@@ -964,18 +968,18 @@ namespace JalneRen {
                 string cannonElement = (string)content["cannonElement"];
                 string wheelElement = (string)content["wheelElement"];
                 // Every value in the data file is a string; booleans are compared to "true" and
-                // numbers go through float.Parse, which follows the current culture.
+                // numbers go through float.Parse, with a decimal point whatever the culture.
                 string rotateWheels = (string)content["rotateWheels"];
-                float shadowWidth = float.Parse((string)content["shadowWidth"]);
-                float cannonY = float.Parse((string)content["cannonY"]);
-                float wheelLeftX = float.Parse((string)content["wheelLeftX"]);
-                float wheelRightX = float.Parse((string)content["wheelRightX"]);
-                float wheelsY = float.Parse((string)content["wheelsY"]);
+                float shadowWidth = float.Parse((string)content["shadowWidth"], CultureInfo.InvariantCulture);
+                float cannonY = float.Parse((string)content["cannonY"], CultureInfo.InvariantCulture);
+                float wheelLeftX = float.Parse((string)content["wheelLeftX"], CultureInfo.InvariantCulture);
+                float wheelRightX = float.Parse((string)content["wheelRightX"], CultureInfo.InvariantCulture);
+                float wheelsY = float.Parse((string)content["wheelsY"], CultureInfo.InvariantCulture);
                 string open = (string)content["open"];
                 string preview = (string)content["preview"];
                 string prefabPath = (string)content["prefabPath"];
                 string bulletPath = (string)content["bulletPath"];
-                float wheelLenght = float.Parse((string)content["wheelLenght"]);
+                float wheelLenght = float.Parse((string)content["wheelLenght"], CultureInfo.InvariantCulture);
 
                 // Skins not marked open are left out of the list, but a saved entry stays
                 // reachable by id.

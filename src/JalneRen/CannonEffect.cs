@@ -175,6 +175,7 @@ namespace JalneRen {
 
                 dot.x = _distance * 0.5f - dist;
                 dot.y = _radius + _offsetY;
+                dot.rotation = 180.0f;
             }
             else
             {

@@ -27,10 +27,11 @@ namespace JalneRen
 			// with a new size, height and speed.
 			if( x - width * 0.5f > Core.gameHalfWidth ) {
 				width = NMRandom.Range( 50, 100 );
-				// The extra random gap of 0–50 makes clouds re-enter at staggered times.
-				x = -Core.gameHalfWidth - width * 0.5f - NMRandom.Range( 0, 50 );
 				y = NMRandom.Range( -Core.gameHalfHeight * 0.5f, Core.gameHalfHeight );
 				scale = NMRandom.Range( 0.5f, 1f );
+				// Placed once the scale has set the final width. The extra random gap of 0–50
+				// makes clouds re-enter at staggered times.
+				x = -Core.gameHalfWidth - width * 0.5f - NMRandom.Range( 0, 50 );
 				speedX = NMRandom.Range( 5, 15 );
 			}
 		}

@@ -18,7 +18,7 @@ namespace JalneRen
 		private float _amplitude = 1.5f;
 		private float _speed = 5f;
 
-		public float speed;
+		public float speed { get { return _speed; } set { _speed = value; } }
 
 		public FSpriteWavy (string elementName, int nrOfSections = 5) : base (elementName)
 		{

@@ -249,7 +249,7 @@ namespace JalneRen
 			// The day check runs before the resets; each reset also calls it, but a second call on
 			// the same day changes nothing.
 			CheckDailyRecordAndConsecutiveDays();
-			ResetSessionRecord();
+			_instance.ResetSessionRecord();
 			_instance.ResetForNewGame();
 			_instance.ResetForNewLevel();
 			

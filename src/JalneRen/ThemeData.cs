@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Random = UnityEngine.Random;
 using JsonFx.Json;
 
@@ -163,7 +164,7 @@ namespace JalneRen {
 				string textId = (string) itemDict["text"];
 				String unlockStat = (string) itemDict["stat"];
 				// Numbers are stored as strings in the JSON, hence Parse rather than a cast.
-				// float.Parse uses the current culture.
+				// Decimals are written with a point, whatever the device's culture.
 				int unlockValue = int.Parse((string) itemDict["value"]);
 				
 			 	string backgroundTopElement = (string) itemDict["backgroundTopElement"];
@@ -174,19 +175,19 @@ namespace JalneRen {
 				string ballElement = (string) itemDict["ballElement"];
 				string ballHighlightElement = (string) itemDict["ballHighlightElement"];
 				string ballExtraElement = (string) itemDict["ballExtraElement"];
-				float ballTextOffsetY = (float) float.Parse((string) itemDict["ballTextOffsetY"]);
-				float backgroundOffsetY = (float) float.Parse((string) itemDict["backgroundOffsetY"]);
+				float ballTextOffsetY = (float) float.Parse((string) itemDict["ballTextOffsetY"], CultureInfo.InvariantCulture);
+				float backgroundOffsetY = (float) float.Parse((string) itemDict["backgroundOffsetY"], CultureInfo.InvariantCulture);
 				string preview = (string) itemDict["preview"];
 				
 				string scenePrefab = (string) itemDict["scenePrefab"];
 				List<float> cameraTransform = Zensano.Function.String2ListFloat((string) itemDict["cameraTransform"]);
-				float cameraFieldOfView = float.Parse((string) itemDict["cameraFieldOfView"]);
+				float cameraFieldOfView = float.Parse((string) itemDict["cameraFieldOfView"], CultureInfo.InvariantCulture);
 				bool fogOpen = ((string) itemDict["fog"]).Equals("true");
 				List<float> fogColor = Zensano.Function.String2ListFloat((string) itemDict["fogColor"]);
 				int fogMode = int.Parse((string) itemDict["fogMode"]);
-				float fogStart = float.Parse((string) itemDict["fogStart"]);
-				float fogEnd = float.Parse((string) itemDict["fogEnd"]);
-				float fogDensity = float.Parse((string) itemDict["fogDensity"]);
+				float fogStart = float.Parse((string) itemDict["fogStart"], CultureInfo.InvariantCulture);
+				float fogEnd = float.Parse((string) itemDict["fogEnd"], CultureInfo.InvariantCulture);
+				float fogDensity = float.Parse((string) itemDict["fogDensity"], CultureInfo.InvariantCulture);
 				string skybox = (string) itemDict["skybox"];
 				List<float> ambientColor = Zensano.Function.String2ListFloat((string) itemDict["ambientColor"]);
 

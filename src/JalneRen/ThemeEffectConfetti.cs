@@ -25,8 +25,9 @@ namespace JalneRen {
 		}
 		///////////////////////////////////////////////////////
 		public override void CleanUp() {
-			// Does not call base.CleanUp, so pooled flashes and blasts are left in place. Confetti
-			// must have been created by Start first.
+			// The base returns the pooled flashes and blasts. Confetti must have been created by
+			// Start first.
+			base.CleanUp();
 			_confetti.Reset();
 		}
 		///////////////////////////////////////////////////////

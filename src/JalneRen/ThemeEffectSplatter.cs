@@ -13,7 +13,7 @@ namespace JalneRen {
 		}
 		///////////////////////////////////////////////////////
 		public override void CleanUp() {
-			// Unlike the confetti effect, this keeps the base cleanup for flashes and blasts.
+			// The base cleanup returns the flashes and blasts.
 			base.CleanUp();
 			while (_splatters.objects.Count != 0) {
 				Splatter splatter = _splatters.objects[0];
