@@ -167,15 +167,18 @@ namespace Tests
             Click(c, "MainUI/Object/cannonButton");
             Assert.True(Menu.instance.dialogOpen);
             Assert.True(Shown("ShopUI/Object/cannonContent"));
-            Click(c, "ShopUI/Object/randomButton");
+            c.Run("click ShopUI/Object/randomButton");
             Assert.Equal(50, Stats.instance.coinsBalance);
             string won = Settings.instance.activeCannon;
             Assert.NotEqual("Default", won);
             Assert.Contains("\"activeCannon\":\"" + won + "\"", Saved("Settings"));
             Assert.True(SavedList<CannonInfo>("Cannons").Single(i => i.cannonId == won).unlocked);
+            // Another cannon tapped while the bought one is still unlocking.
             c.Run("click ShopUI/Object/cannonLoop/content/cellTemplate(Clone)#1");
             c.Run("wait 1");
             Assert.Equal("Default", Settings.instance.activeCannon);
+            IEnumerable views = (IEnumerable)typeof(CannonList).GetField("_cannonViews", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(DialogShop.instance.cannonsList);
+            Assert.True(views.Cast<CannonView>().Single(v => v.cannonId == won).unlocked);
             Click(c, "ShopUI/Object/closeButton");
             Assert.False(Menu.instance.dialogOpen);
         }

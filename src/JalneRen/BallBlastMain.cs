@@ -316,10 +316,10 @@ namespace JalneRen
 		void SetupSafeArea()
 		{
 			Rect safeArea = Screen.safeArea;
-			// Converts insets into points with fixed margins: 50 at the top, measured from
-			// safeArea.y, and 25 at the bottom.
-			Core.safeAreaTop = (safeArea.y + 50.0f) * Futile.displayScaleInverse; 
-			Core.safeAreaBottom = ( Futile.screen.pixelHeight - safeArea.height - safeArea.y + 25.0f) * Futile.displayScaleInverse;
+			// Converts insets into points with fixed margins: 50 at the top and 25 at the bottom.
+			// The safe area's origin is its bottom left, so safeArea.y is the bottom inset.
+			Core.safeAreaTop = ( Futile.screen.pixelHeight - safeArea.height - safeArea.y + 50.0f) * Futile.displayScaleInverse; 
+			Core.safeAreaBottom = (safeArea.y + 25.0f) * Futile.displayScaleInverse;
 		} 
 		
 		private void OnApplicationFocus(bool focusStatus)

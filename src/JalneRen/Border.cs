@@ -141,6 +141,8 @@ namespace JalneRen
 		/// </summary>
 		public void SetDimensions(float newWidth, float newHeight)
 		{
+			_width = newWidth;
+			_height = newHeight;
 			float wHalf = newWidth * 0.5f;
 			float hHalf = newHeight * 0.5f;
 			

@@ -53,14 +53,14 @@ namespace JalneRen
 			base.HandleAddedToStage();
 			
 			ListenForUpdate(Update);
-			// This subscribes every time the banner is added to a stage, and the remove handler
-			// never unsubscribes, so repeated adds leave extra handlers.
+			// Subscribed while on a stage; the remove handler unsubscribes again.
 			ThemeManager.instance.ThemeSwitched += new ThemeManager.ThemeManagerEventHandler(UpdateColors);
 		}
 		
 		public override void HandleRemovedFromStage()
 		{
 			RemoveListenForUpdate();
+			ThemeManager.instance.ThemeSwitched -= new ThemeManager.ThemeManagerEventHandler(UpdateColors);
 
 			base.HandleRemovedFromStage();
 		}

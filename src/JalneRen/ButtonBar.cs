@@ -345,7 +345,7 @@ namespace JalneRen
 					subButton.y = buttonSettings.y + buttonPosY * NMMath.EaseOutBack(_openProgress);
 					y = Mathf.Min(y, subButton.y);
 					
-					buttonPosY -= buttonSpacing * NMMath.EaseOutBack(_openProgress);
+					buttonPosY -= buttonSpacing;
 				}
 			}
 			

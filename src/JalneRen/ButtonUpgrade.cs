@@ -86,10 +86,6 @@ namespace JalneRen {
 			UpdateWidth (_mainSpacer.width);
 			UpdateLabels ();
 			UpdateColors (); 
-
-			// The subscription is never removed here, so the theme manager keeps this button alive
-			// and recolours it after it leaves the stage.
-			ThemeManager.instance.ThemeSwitched += new ThemeManager.ThemeManagerEventHandler (UpdateColors);
 		}
 
 		public float width {
@@ -123,11 +119,16 @@ namespace JalneRen {
 			// Update runs only while on stage, so the wobble and scale pulse pause when the button
 			// is removed.
 			ListenForUpdate (new Futile.FutileUpdateDelegate(Update));
+			// Recoloured on theme switches only while on stage, so a removed button is not kept
+			// alive by the theme manager; it catches up with the theme when it comes back.
+			ThemeManager.instance.ThemeSwitched += new ThemeManager.ThemeManagerEventHandler (UpdateColors);
+			UpdateColors ();
 		}
 
 		public override void HandleRemovedFromStage ()
 		{
 			RemoveListenForUpdate ();
+			ThemeManager.instance.ThemeSwitched -= new ThemeManager.ThemeManagerEventHandler (UpdateColors);
 			base.HandleRemovedFromStage ();
 		}
 
@@ -222,6 +223,9 @@ namespace JalneRen {
 		}
 
 		public void UpdateLabels (long price) {
+			// The full refresh lays out the row first; the price from the argument then takes the
+			// place of the one it computed from Stats.
+			UpdateLabels ();
 			_priceLabel.text = price.ToSimpleK();
 			if (_coin != null) {
 				_coin.scale = 0.7f;
@@ -231,10 +235,6 @@ namespace JalneRen {
 			_mainSpacer.UpdatePositions ();
 			UpdateWidth (_mainSpacer.width - 20f);
 			UpdateColors ();
-
-			// The full refresh recomputes the price from Stats and overwrites the text set from
-			// the argument.
-			UpdateLabels ();
 		}
 
 		public void Update() {			

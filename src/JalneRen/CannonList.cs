@@ -41,6 +41,7 @@ namespace JalneRen
 		private ButtonUpgrade _buttonUnlock;
 		private bool _unlocking;
 		private float _unlockProgress;
+		private CannonView _unlockingView;
 		private Selector _cannonSelector;
 		private float _cannonSelectorProgress;
 		private CannonView _selectedCannonView;
@@ -296,9 +297,9 @@ namespace JalneRen
 				// The unlock animation starts half a second after purchase, which gives MoveToView
 				// time to bring the view on screen first.
 				if( _unlockProgress >= 0.5f ) {
-					// Unlock
-					if( _selectedCannonView is CannonView ) {
-						CannonView cannonView = _selectedCannonView as CannonView;
+					// Unlocks the bought view, even if another one was selected since.
+					if( _unlockingView is CannonView ) {
+						CannonView cannonView = _unlockingView as CannonView;
 						if( cannonView != null ) {
 							CannonInfo cannonInfo = CannonData.instance.GetCannonInfo( cannonView.cannonId );
 							if( cannonInfo != null ) {
@@ -406,6 +407,7 @@ namespace JalneRen
 						Menu.instance.UpdateLabels();
 						_unlocking = true;
 						_unlockProgress = 0f;
+						_unlockingView = cannonView;
 						if( CannonBought != null ) {
 							CannonBought();
 						}

@@ -148,6 +148,7 @@ namespace JalneRen
 			} else {
 				_collectCombo = 0;
 			}
+			_lastCoinCollectedTime = Time.timeSinceLevelLoad;
 		}
 
 		private void PositionCoinBalance()

@@ -30,7 +30,7 @@ namespace JalneRen
 
 			StartContent();
 
-			AddHeader (TextManager.GetInstance().GetText("SKINS") + "2");
+			AddHeader (TextManager.GetInstance().GetText("SKINS"));
 			AddDummy (10f, _content);
 
 			FSpacer verticalSpacer = new FSpacer (FSpacerType.Vertical, false);

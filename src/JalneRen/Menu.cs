@@ -720,7 +720,7 @@ namespace JalneRen
 				{
 					this.dialogOpen = false;
 					d.RemoveFromContainer();
-					this._buttonBar.UpdateNewThemesBadge();
+					this._buttonBar.UpdateNewCannonsBadge();
 				};
 			}
 			else

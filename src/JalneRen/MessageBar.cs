@@ -291,6 +291,8 @@ namespace JalneRen
               _spacerMain.y = Futile.screen.height;
               _messagePool.PutObject(_message);
               _message = null;
+              // The next message's delay counts from zero.
+              _progress = 0f;
               RemoveFromContainer();
             }
             break;

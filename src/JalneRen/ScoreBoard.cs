@@ -69,8 +69,8 @@ namespace JalneRen
 			this._backgroundCoinSpacer.MoveToBack();
 
 
-			// Read once at construction. ShowGameOver branches on this flag, while ShowGame checks
-			// Core.gameMode directly.
+			// Read at construction. ShowGame and ShowGameOver check Core.gameMode directly, so they
+			// follow a mode switched later.
 			ScoreBoard.showLevelProgress = (Core.gameMode == GameModes.Levels);
 			this._levelSpacer = new FSpacer(FSpacerType.Vertical, false);
 			this._levelSpacer.spacing = Defines.GUI_SPACING * 2f;
@@ -393,7 +393,7 @@ namespace JalneRen
 
 			// Up to 99999 the full number is shown with group separators. Above that, the short
 			// form keeps the label narrow.
-			if (Stats.instance.scoreLast <= 99999)
+			if (Stats.instance.scoreGame <= 99999)
 			{
 				this._scoreLabel.text = Stats.instance.scoreGame.ToString("#,##0");
 			}
@@ -649,7 +649,7 @@ namespace JalneRen
 			{
 				BallBlastMain.stageGui.AddChild(ScoreBoard.instance);
 			}
-			if (ScoreBoard.showLevelProgress)
+			if (Core.gameMode == GameModes.Levels)
 			{
 				// Progress is brought up to date before isFull is read; otherwise the branch would
 				// judge the previous state.
@@ -747,7 +747,7 @@ namespace JalneRen
 				// The sine runs from -1 to 1, so the colour swings between label and highlight
 				// colour. The scale pulses ±2.5%; with a base of 0.8 it ranges from 0.78 to 0.82.
 				this._recordLabel.color = Color.Lerp(this._labelColor, ThemeManager.instance.gameOverHightLightColor, Mathf.Sin(this._colorShiftProgress));
-				this._recordLabelContainer.scale = this._recordLabelScale + Mathf.Sin(this._colorShiftProgress) * this._recordLabelScale * 0.025f;
+				this._recordLabel.scale = this._recordLabelScale + Mathf.Sin(this._colorShiftProgress) * this._recordLabelScale * 0.025f;
 			}
 			if (this._colorshiftLevelLabel && this._levelLabel != null)
 			{
@@ -775,14 +775,14 @@ namespace JalneRen
 		/// </summary>
 		public void TripleClick()
 		{
-			// Once the reward callback has run, further clicks this game are ignored.
+			// Once the video has been asked for, further clicks this game are ignored, also while
+			// its result is still on the way.
 			if (!this._tripleButtonUsed)
 			{
+				this._tripleButtonUsed = true;
 				SDKManager.ShowVideoAds(25, (bool result) =>
 				{
 					this.RewardedVideoComplete(result);
-					// The flag is set inside the callback, after the video result arrives.
-					this._tripleButtonUsed = true;
 				});
 			}
 		}

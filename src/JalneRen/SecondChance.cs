@@ -212,6 +212,7 @@ public class SecondChance : FSpacer
 		{
 			_buttonSkip.SetColors(ThemeManager.instance.buttonColor, ThemeManager.instance.buttonColor);
 			_buttonSkip.label.color = ThemeManager.instance.buttonTextColor;
+			_buttonSkip.badge.color = ThemeManager.instance.buttonTextColor;
 		};
 	}
 
