@@ -69,9 +69,6 @@ namespace JalneRen
 			this._backgroundCoinSpacer.MoveToBack();
 
 
-			// Read at construction. ShowGame and ShowGameOver check Core.gameMode directly, so they
-			// follow a mode switched later.
-			ScoreBoard.showLevelProgress = (Core.gameMode == GameModes.Levels);
 			this._levelSpacer = new FSpacer(FSpacerType.Vertical, false);
 			this._levelSpacer.spacing = Defines.GUI_SPACING * 2f;
 			this._levelSpacer.marginTop = Defines.GUI_SPACING * 2f;
@@ -786,8 +783,6 @@ namespace JalneRen
 				});
 			}
 		}
-
-		private static bool showLevelProgress;
 
 		private static ScoreBoard _instance;
 
