@@ -81,10 +81,10 @@ public class BallObject : BindFNode
         }
 	}
     
-    public void Init(Ball obj, string _prefabPath)
+    public void Init(Ball node, string path)
     {
-        base.Init(obj, _prefabPath);
-        this.ball = obj;
+        base.Init(node, path);
+        this.ball = node;
         // Each axis spins at 20 to 40 degrees per second, and a coin flip picks the direction.
         _rotationSpeedX = UnityEngine.Random.Range(20f, 40f) * (UnityEngine.Random.Range(0, 2) == 0 ? -1 : 1);
         _rotationSpeedY = UnityEngine.Random.Range(20f, 40f) * (UnityEngine.Random.Range(0, 2) == 0 ? -1 : 1);

@@ -60,7 +60,7 @@ public class BindFNode : PrefabNode
         objectNode.SetActive(false);
     }
     
-    public virtual void Init(FNode fN, string path)
+    public virtual void Init(FNode node, string path)
     {
         // A pooled object comes back bound to its previous node, whose handlers go first.
         if (fNode != null)
@@ -68,7 +68,7 @@ public class BindFNode : PrefabNode
             fNode.onAddToParent -= OnAddToParent;
             fNode.onRemoveFromParent -= OnRemoveFromParent;
         }
-        fNode = fN;
+        fNode = node;
         _prefabPath = path;
         // A null node is accepted. The object still counts as initialised, but the node-driven
         // steps do nothing.

@@ -31,9 +31,9 @@ public class BulletObject : BindFNode
         transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, GameRoomMgr.Instance.sceneCamera.transform.localEulerAngles.y, transform.localEulerAngles.z);
     }
     
-    public void Init(Bullet obj, string _prefabPath)
+    public void Init(Bullet node, string path)
     {
-        base.Init(obj, _prefabPath);
-        this.bullet = obj;
+        base.Init(node, path);
+        this.bullet = node;
     }
 }

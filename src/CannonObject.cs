@@ -82,10 +82,10 @@ public class CannonObject : BindFNode
         }
 	}
     
-    public void Init(Cannon obj, string _prefabPath)
+    public void Init(Cannon node, string path)
     {
-        base.Init(obj, _prefabPath);
-        this.cannon = obj;
+        base.Init(node, path);
+        this.cannon = node;
         _cannonInfo = cannon.cannonInfo;
         this.prefabPath = _cannonInfo.prefabPath;
     }

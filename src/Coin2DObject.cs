@@ -51,9 +51,9 @@ public class Coin2DObject : BindFNode
         }
     }
     
-    public void Init(CoinSprite obj, string _prefabPath)
+    public void Init(CoinSprite node, string path)
     {
-        base.Init(obj, _prefabPath);
-        _coinSprite = obj;
+        base.Init(node, path);
+        _coinSprite = node;
     }
 }

@@ -43,10 +43,10 @@ public class Coin3DObject : BindFNode
         oldPosX = transform.position.x;
     }
     
-    public void Init(CoinSprite obj, string _prefabPath)
+    public void Init(CoinSprite node, string path)
     {
-        base.Init(obj, _prefabPath);
-        _coinSprite = obj;
+        base.Init(node, path);
+        _coinSprite = node;
         this.powerUpType = _coinSprite.powerUpType;
     }
 }

@@ -45,9 +45,9 @@ public class CoinDummyObject : BindFNode
         }
     }
     
-    public void Init(CoinDummy obj, string _prefabPath)
+    public void Init(CoinDummy node, string path)
     {
-        base.Init(obj, _prefabPath);
-        _coinDummy = obj;
+        base.Init(node, path);
+        _coinDummy = node;
     }
 }

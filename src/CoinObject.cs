@@ -44,10 +44,10 @@ public class CoinObject : BindFNode
         oldPosX = transform.position.x;
     }
     
-    public void Init(Coin obj, string _prefabPath)
+    public void Init(Coin node, string path)
     {
-        base.Init(obj, _prefabPath);
-        this.coin = obj;
+        base.Init(node, path);
+        this.coin = node;
         this.powerUpType = coin.powerUpType;
     }
 }
