@@ -7,9 +7,9 @@ public static class ColorExtensions
     /// </summary>
     public static Color Darken(Color color, float amount)
     {
-        RXColorHSL rXColorHSL = RXColor.HSLFromColor(color);
-        rXColorHSL.l += amount;
-        rXColorHSL.l = Mathf.Min(rXColorHSL.l, 1f);
-        return RXColor.ColorFromHSL(rXColorHSL);
+        RXColorHSL hsl = RXColor.HSLFromColor(color);
+        hsl.l += amount;
+        hsl.l = Mathf.Min(hsl.l, 1f);
+        return RXColor.ColorFromHSL(hsl);
     }
 }
