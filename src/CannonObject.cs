@@ -51,10 +51,10 @@ public class CannonObject : BindFNode
         // Falls back to the children of "CollisionPoints" when none are assigned in the inspector.
         if (collisionPoints.Count == 0)
         {
-            Transform spawnInParent = transform.Find("CollisionPoints");
-            for(int i = 0; i < spawnInParent.childCount; i++)
+            Transform collisionParent = transform.Find("CollisionPoints");
+            for(int i = 0; i < collisionParent.childCount; i++)
             {
-                collisionPoints.Add(spawnInParent.GetChild(i));
+                collisionPoints.Add(collisionParent.GetChild(i));
             }
         }
         if (collisionPoints.Count == 0)
