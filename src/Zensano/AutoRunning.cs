@@ -48,11 +48,11 @@ namespace Zensano
 			// Each waypoint child must be named by its index ("0", "1", ...), or Find returns null
 			// and this line throws.
 			Vector3 position = posObject.Find(curTarget.ToString()).position;
-			Vector3 b = Vector3.Normalize(position - base.transform.position);
-			if (!b.Equals(base.transform.forward))
+			Vector3 direction = Vector3.Normalize(position - base.transform.position);
+			if (!direction.Equals(base.transform.forward))
 			{
-				Quaternion b2 = Quaternion.Lerp(Quaternion.Euler(base.transform.forward), Quaternion.Euler(b), Time.deltaTime * rotateSpeed);
-				base.transform.forward = Function.Deg2Rad(b2.eulerAngles);
+				Quaternion rotation = Quaternion.Lerp(Quaternion.Euler(base.transform.forward), Quaternion.Euler(direction), Time.deltaTime * rotateSpeed);
+				base.transform.forward = Function.Deg2Rad(rotation.eulerAngles);
 			}
 			if (Vector3.Distance(base.transform.position, position) <= distanceRange)
 			{
