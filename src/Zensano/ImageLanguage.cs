@@ -28,11 +28,10 @@ namespace Zensano
 
 		public void OnLoadLanguage(string language)
 		{
-			if (!(null == image) && !string.IsNullOrEmpty(imageName))
+			if (null != image && !string.IsNullOrEmpty(imageName))
 			{
 				// Example: language "en" with imageName "Start" loads LanguageImages/en/Start.
-				string text = $"LanguageImages/{language}/{imageName}";
-				Function.SetImage(image, text, autoSize);
+				Function.SetImage(image, $"LanguageImages/{language}/{imageName}", autoSize);
 			}
 		}
 
