@@ -39,9 +39,9 @@ namespace Zensano
 			}
 			else
 			{
-				BCUITweener bCUITweener = tweenList[index];
-				AddListener(bCUITweener, callback);
-				bCUITweener.PlayForward();
+				BCUITweener tweener = tweenList[index];
+				AddListener(tweener, callback);
+				tweener.PlayForward();
 			}
 		}
 
@@ -53,9 +53,9 @@ namespace Zensano
 			}
 			else
 			{
-				BCUITweener bCUITweener = tweenList[index];
-				AddListener(bCUITweener, callback);
-				bCUITweener.PlayForwardForce();
+				BCUITweener tweener = tweenList[index];
+				AddListener(tweener, callback);
+				tweener.PlayForwardForce();
 			}
 		}
 
@@ -67,9 +67,9 @@ namespace Zensano
 			}
 			else
 			{
-				BCUITweener bCUITweener = tweenList[index];
-				AddListener(bCUITweener, callback);
-				bCUITweener.PlayReverse();
+				BCUITweener tweener = tweenList[index];
+				AddListener(tweener, callback);
+				tweener.PlayReverse();
 			}
 		}
 
@@ -81,9 +81,9 @@ namespace Zensano
 			}
 			else
 			{
-				BCUITweener bCUITweener = tweenList[index];
-				AddListener(bCUITweener, callback);
-				bCUITweener.PlayReverseForce();
+				BCUITweener tweener = tweenList[index];
+				AddListener(tweener, callback);
+				tweener.PlayReverseForce();
 			}
 		}
 
@@ -99,8 +99,7 @@ namespace Zensano
 			}
 			else
 			{
-				BCUITweener bCUITweener = tweenList[index];
-				bCUITweener.Stop();
+				tweenList[index].Stop();
 			}
 		}
 	}
