@@ -72,10 +72,10 @@ public class GameRoomMgr : MonoBehaviour
 
     protected void Init(object param)
     {
-        List<CannonInfo> listArray = CannonData.instance.GetAllCannon();
-        for (int i = 0; i < listArray.Count; i++)
+        List<CannonInfo> cannonInfos = CannonData.instance.GetAllCannon();
+        for (int i = 0; i < cannonInfos.Count; i++)
         {
-            ResourceManager.LoadPermanentPoolResource<GameObject>(listArray[i].prefabPath, false);
+            ResourceManager.LoadPermanentPoolResource<GameObject>(cannonInfos[i].prefabPath, false);
         }
     }
 
@@ -83,14 +83,14 @@ public class GameRoomMgr : MonoBehaviour
     /// Projects onto the depth plane of the scene's "Z" marker. This depth stays 0 until InitScene
     /// finds that marker.
     /// </summary>
-    public Vector3 ScreenToWorldPoint(Vector2 sereenVec2)
+    public Vector3 ScreenToWorldPoint(Vector2 screenPos)
     {
-        Vector3 outVec3 = sceneCamera.ScreenToWorldPoint(new Vector3(sereenVec2.x, sereenVec2.y, sceneObjectZ));
+        Vector3 outVec3 = sceneCamera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, sceneObjectZ));
         return outVec3;
     }
-    public Vector3 WorldToScreenPoint(Vector3 sereenVec3)
+    public Vector3 WorldToScreenPoint(Vector3 worldPos)
     {
-        Vector3 outVec3 = sceneCamera.WorldToScreenPoint(sereenVec3);
+        Vector3 outVec3 = sceneCamera.WorldToScreenPoint(worldPos);
         return outVec3;
     }
 
@@ -218,9 +218,9 @@ public class GameRoomMgr : MonoBehaviour
     }
 
     // callback(ParticleManager)
-    public static void AddParticle(string prefaPath, Vector3 screenPos, System.Action<ParticleManager> callback = null)
+    public static void AddParticle(string prefabPath, Vector3 screenPos, System.Action<ParticleManager> callback = null)
     {
-        ResourceManager.LoadResource<GameObject>(prefaPath, false, (GameObject obj) =>
+        ResourceManager.LoadResource<GameObject>(prefabPath, false, (GameObject obj) =>
         {
             // Particles are placed at the scene depth for the given screen point.
             obj.transform.SetParent(Instance.particleParent, false);
