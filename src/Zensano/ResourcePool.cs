@@ -48,56 +48,56 @@ namespace Zensano
         internal static GameObject Take(string path)
         {
             Pool pool = Get(path);
-            GameObject obj = Pop(pool.permanent);
-            if (null == obj)
+            GameObject instance = Pop(pool.permanent);
+            if (null == instance)
             {
-                obj = Pop(pool.cache);
+                instance = Pop(pool.cache);
             }
-            if (null == obj)
+            if (null == instance)
             {
                 if (null == pool.template)
                 {
                     return null;
                 }
-                obj = NewInstance(pool);
+                instance = NewInstance(pool);
             }
-            obj.SetActive(true);
-            foreach (PrefabNode node in obj.GetComponents<PrefabNode>())
+            instance.SetActive(true);
+            foreach (PrefabNode node in instance.GetComponents<PrefabNode>())
             {
                 node.OnLoad();
             }
-            return obj;
+            return instance;
         }
 
-        internal static void Return(string path, GameObject obj)
+        internal static void Return(string path, GameObject instance)
         {
-            if (null == obj)
+            if (null == instance)
             {
                 return;
             }
             Pool pool = Get(path);
-            if (pool.permanent.Contains(obj) || pool.cache.Contains(obj))
+            if (pool.permanent.Contains(instance) || pool.cache.Contains(instance))
             {
                 return;
             }
-            foreach (PrefabNode node in obj.GetComponents<PrefabNode>())
+            foreach (PrefabNode node in instance.GetComponents<PrefabNode>())
             {
                 node.OnRemove();
             }
-            obj.SetActive(false);
-            obj.transform.SetParent(Root, false);
+            instance.SetActive(false);
+            instance.transform.SetParent(Root, false);
             // A member beyond a lowered permanent count becomes an ordinary cached instance.
-            if (pool.members.Contains(obj) && pool.members.Count > pool.permanentCount)
+            if (pool.members.Contains(instance) && pool.members.Count > pool.permanentCount)
             {
-                pool.members.Remove(obj);
+                pool.members.Remove(instance);
             }
-            if (pool.members.Contains(obj))
+            if (pool.members.Contains(instance))
             {
-                pool.permanent.Add(obj);
+                pool.permanent.Add(instance);
             }
             else
             {
-                pool.cache.Add(obj);
+                pool.cache.Add(instance);
             }
         }
 
@@ -115,20 +115,20 @@ namespace Zensano
             pool.permanentCount = overwrite ? count : Mathf.Max(pool.permanentCount, count);
             while (pool.members.Count < pool.permanentCount)
             {
-                GameObject obj = Pop(pool.cache);
-                if (null == obj)
+                GameObject instance = Pop(pool.cache);
+                if (null == instance)
                 {
-                    obj = NewInstance(pool);
-                    obj.SetActive(false);
+                    instance = NewInstance(pool);
+                    instance.SetActive(false);
                 }
-                pool.members.Add(obj);
-                pool.permanent.Add(obj);
+                pool.members.Add(instance);
+                pool.permanent.Add(instance);
             }
             while (pool.members.Count > pool.permanentCount && pool.permanent.Count > 0)
             {
-                GameObject obj = Pop(pool.permanent);
-                pool.members.Remove(obj);
-                Object.Destroy(obj);
+                GameObject instance = Pop(pool.permanent);
+                pool.members.Remove(instance);
+                Object.Destroy(instance);
             }
             return true;
         }
@@ -177,10 +177,10 @@ namespace Zensano
 
         private static GameObject NewInstance(Pool pool)
         {
-            GameObject obj = Object.Instantiate(pool.template);
-            obj.name = pool.template.name;
-            obj.transform.SetParent(Root, false);
-            return obj;
+            GameObject instance = Object.Instantiate(pool.template);
+            instance.name = pool.template.name;
+            instance.transform.SetParent(Root, false);
+            return instance;
         }
 
         private static GameObject Pop(List<GameObject> list)
@@ -189,9 +189,9 @@ namespace Zensano
             {
                 return null;
             }
-            GameObject obj = list[list.Count - 1];
+            GameObject instance = list[list.Count - 1];
             list.RemoveAt(list.Count - 1);
-            return obj;
+            return instance;
         }
     }
 }
