@@ -14,27 +14,27 @@ namespace Zensano
 
         public static void LoadResource<T>(string path, bool isAsync, Action<T> callback) where T : Object
         {
-            GameObject obj = ResourcePool.Take(path);
-            if (null == obj)
+            GameObject instance = ResourcePool.Take(path);
+            if (null == instance)
             {
                 Debug.LogError("ResourceManager.LoadResource: not found " + path);
                 return;
             }
             if (null != callback)
             {
-                callback(obj as T);
+                callback(instance as T);
             }
         }
 
         // destroy: true destroys the object instead of returning it to its pool.
-        public static void RemoveResource(string path, bool destroy, GameObject obj)
+        public static void RemoveResource(string path, bool destroy, GameObject instance)
         {
             if (destroy)
             {
-                Object.Destroy(obj);
+                Object.Destroy(instance);
                 return;
             }
-            ResourcePool.Return(path, obj);
+            ResourcePool.Return(path, instance);
         }
 
         // The callback gets the prefab template, or null when the path has no prefab (it is still
@@ -68,14 +68,14 @@ namespace Zensano
                 GameObject template = asset as GameObject;
                 if (null != template)
                 {
-                    GameObject obj = Object.Instantiate(template);
-                    obj.name = template.name;
-                    obj.SetActive(true);
-                    foreach (PrefabNode node in obj.GetComponents<PrefabNode>())
+                    GameObject instance = Object.Instantiate(template);
+                    instance.name = template.name;
+                    instance.SetActive(true);
+                    foreach (PrefabNode node in instance.GetComponents<PrefabNode>())
                     {
                         node.OnLoad();
                     }
-                    res = obj;
+                    res = instance;
                 }
                 singles[path] = res;
             }
@@ -93,14 +93,14 @@ namespace Zensano
                 return;
             }
             singles.Remove(path);
-            GameObject obj = res as GameObject;
-            if (null != obj)
+            GameObject instance = res as GameObject;
+            if (null != instance)
             {
-                foreach (PrefabNode node in obj.GetComponents<PrefabNode>())
+                foreach (PrefabNode node in instance.GetComponents<PrefabNode>())
                 {
                     node.OnRemove();
                 }
-                Object.Destroy(obj);
+                Object.Destroy(instance);
             }
         }
     }
