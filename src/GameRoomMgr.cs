@@ -85,13 +85,11 @@ public class GameRoomMgr : MonoBehaviour
     /// </summary>
     public Vector3 ScreenToWorldPoint(Vector2 screenPos)
     {
-        Vector3 outVec3 = sceneCamera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, sceneObjectZ));
-        return outVec3;
+        return sceneCamera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, sceneObjectZ));
     }
     public Vector3 WorldToScreenPoint(Vector3 worldPos)
     {
-        Vector3 outVec3 = sceneCamera.WorldToScreenPoint(worldPos);
-        return outVec3;
+        return sceneCamera.WorldToScreenPoint(worldPos);
     }
 
     public void AddFNode(FNode fNode)
@@ -116,9 +114,7 @@ public class GameRoomMgr : MonoBehaviour
         objectZ = sceneObject.transform.Find("Z");
         if (null != objectZ)
         {
-            Vector3 vec3 = sceneCamera.WorldToScreenPoint(objectZ.position);
-
-            _sceneObjectZ = vec3.z;
+            _sceneObjectZ = sceneCamera.WorldToScreenPoint(objectZ.position).z;
         }
         else
         {
@@ -245,7 +241,6 @@ public class GameRoomMgr : MonoBehaviour
             return Vector3.zero;
         }
 
-        Vector3 showPos = sceneObject.transform.position;
-        return showPos;
+        return sceneObject.transform.position;
     }
 }
