@@ -83,9 +83,9 @@ public class UIRootMgr : MonoBehaviour {
         ResourceManager.RemoveResource("Prefabs/UI/BallOutline", false, outlineObj);
     }
 
-    public static void AddFrameAnim(string prefaPath, Vector3 screenPos, System.Action<FrameAnimation> startCallback = null, System.Action endCallback = null)
+    public static void AddFrameAnim(string prefabPath, Vector3 screenPos, System.Action<FrameAnimation> startCallback = null, System.Action endCallback = null)
     {
-        ResourceManager.LoadResource<GameObject>(prefaPath, false, (obj) => {
+        ResourceManager.LoadResource<GameObject>(prefabPath, false, (obj) => {
             obj.transform.SetParent(Instance.animParent, false);
 
             Vector3 worldPos = ScreenToWorldPoint(screenPos);
@@ -107,7 +107,7 @@ public class UIRootMgr : MonoBehaviour {
 
             // The object is returned before endCallback runs, so endCallback should not touch it.
             script.onPlayFinish += () => {
-                ResourceManager.RemoveResource(prefaPath, false, obj);
+                ResourceManager.RemoveResource(prefabPath, false, obj);
 
                 if (null != endCallback)
                 {
@@ -147,8 +147,6 @@ public class UIRootMgr : MonoBehaviour {
 
     public static Vector3 WorldToScreenPoint(Vector3 worldPos)
     {
-        Vector3 screenPos = Instance.uiCamera.WorldToScreenPoint(worldPos);
-
-        return screenPos;
+        return Instance.uiCamera.WorldToScreenPoint(worldPos);
     }
 }
