@@ -149,46 +149,46 @@ public class ShopUI : UIBase
         }
     }
 
-	protected void CreateThemeCell(Transform go, int index)
+	protected void CreateThemeCell(Transform cell, int index)
 	{
 		ThemeInfo themeInfo = ThemeData.instance.GetThemeInfo(index);
 
 		// A recycled cell object can be passed again for another index; the arrays record the
 		// latest one for each index.
-		themeCells[index] = go;
+		themeCells[index] = cell;
 		themeInfos[index] = themeInfo;
 		themeIndexByID[themeInfo.themeId] = index;
 
-		var m_Image = go.Find("Image").GetComponent<Image> ();
-		Function.SetImage (m_Image, themeInfo.preview);
+		var image = cell.Find("Image").GetComponent<Image> ();
+		Function.SetImage (image, themeInfo.preview);
 		// The highlight is set here too, so a cell created after selection still shows it.
-		go.Find("Select").gameObject.SetActive(index == selectThemeIndex);
-		go.Find("Lock").gameObject.SetActive(!themeInfo.unlocked);
+		cell.Find("Select").gameObject.SetActive(index == selectThemeIndex);
+		cell.Find("Lock").gameObject.SetActive(!themeInfo.unlocked);
 
-		EventTrigger.Get(go.gameObject).onClick = (obj) => {
-			CellThemeClick(go, index);
+		EventTrigger.Get(cell.gameObject).onClick = (obj) => {
+			CellThemeClick(cell, index);
 		};
 	}
 
-	protected void CreateCannonCell(Transform go, int index)
+	protected void CreateCannonCell(Transform cell, int index)
 	{
 		CannonInfo cannonInfo = CannonData.instance.GetCannonInfo(index);
 
-		cannonCells[index] = go;
+		cannonCells[index] = cell;
 		cannonInfos[index] = cannonInfo;
 		cannonIndexByID[cannonInfo.cannonId] = index;
 
-		var m_Image = go.Find("Image").GetComponent<Image> ();
-		Function.SetImage (m_Image, cannonInfo.preview);
-		go.Find("Select").gameObject.SetActive(index == selectCannonIndex);
-		go.Find("Lock").gameObject.SetActive(!cannonInfo.unlocked);
+		var image = cell.Find("Image").GetComponent<Image> ();
+		Function.SetImage (image, cannonInfo.preview);
+		cell.Find("Select").gameObject.SetActive(index == selectCannonIndex);
+		cell.Find("Lock").gameObject.SetActive(!cannonInfo.unlocked);
 
-		EventTrigger.Get(go.gameObject).onClick = (obj) => {
-            CellCannonClick(go, index);
+		EventTrigger.Get(cell.gameObject).onClick = (obj) => {
+            CellCannonClick(cell, index);
 		};
 	}
 
-	protected void CellThemeClick(Transform go, int index)
+	protected void CellThemeClick(Transform cell, int index)
 	{
 		Debug.Log("ShopUI.CellClick index = " + index);
 
@@ -197,7 +197,7 @@ public class ShopUI : UIBase
         DialogShop.instance.themesList.ThemeClick(themeInfo);
 	}
 
-	protected void CellCannonClick(Transform go, int index)
+	protected void CellCannonClick(Transform cell, int index)
 	{
 		Debug.Log("ShopUI.CellClick index = " + index);
 
@@ -300,9 +300,7 @@ public class ShopUI : UIBase
     {
     	Debug.Log("ShopUI.RandomClick");
 
-    	bool ret = DialogShop.instance.cannonsList.RandomClick();
-
-    	if(ret)
+    	if(DialogShop.instance.cannonsList.RandomClick())
     	{
     		// Cells are redrawn only after a successful unlock so new lock states show.
     		cannonLoop.RefreshCells();
