@@ -49,15 +49,15 @@ public class LanguageUI : UIBase
         titleText.text = DialogLanguage.instance.headerStr;
     }
 
-    protected void CreateCell(Transform go, int index)
+    protected void CreateCell(Transform cell, int index)
     {
-        Text text = go.Find("Button/Text").GetComponent<Text>();
+        Text text = cell.Find("Button/Text").GetComponent<Text>();
         // languageNames is indexed by the same index as languages, so the two must stay the same
         // length.
         text.text = TextManager.languageNames[index];
 
         // Each cell captures its own index for the click.
-        EventTrigger.Get(go.Find("Button").gameObject).onClick = delegate(GameObject obj) {
+        EventTrigger.Get(cell.Find("Button").gameObject).onClick = delegate(GameObject obj) {
             ClickCell(index);
         };
     }
