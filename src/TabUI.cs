@@ -48,10 +48,10 @@ public class TabUI : PrefabNode
     	UpdateButton();
     }
 
-    public void RefreshUI(int _tabIndex) {
+    public void RefreshUI(int index) {
     	Debug.Log("TabUI.RefreshUI");
 
-    	tabIndex = _tabIndex;
+    	tabIndex = index;
     }
 
     protected void UpdateLabel() {
