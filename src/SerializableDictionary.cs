@@ -23,8 +23,8 @@ public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IS
     public void OnAfterDeserialize()
     {
         base.Clear();
-        int num = Mathf.Min(_keys.Count, _values.Count);
-        for (int i = 0; i < num; i++)
+        int count = Mathf.Min(_keys.Count, _values.Count);
+        for (int i = 0; i < count; i++)
         {
             Add(_keys[i], _values[i]);
         }
