@@ -70,9 +70,9 @@ public class ObjectPool<T>
             return item;
         }
 
-        T item2 = _objectGenerator();
-        _objects.Add(item2);
-        return item2;
+        T newItem = _objectGenerator();
+        _objects.Add(newItem);
+        return newItem;
     }
 
     /// <summary>
