@@ -139,27 +139,27 @@ public class SplitMeshPolygon
         float centerHeight = terrain.SampleHeight(new Vector3(centerPoint.x, 0, centerPoint.y));
         for (int i = 0; i < sides.Count; i++)
         {
-            SplitMeshLine linei = sides[i];
-            float heightp1 = terrain.SampleHeight(new Vector3(linei.start.x, 0, linei.start.y));
-            float heightp2 = terrain.SampleHeight(new Vector3(linei.end.x, 0, linei.end.y));
+            SplitMeshLine side = sides[i];
+            float heightp1 = terrain.SampleHeight(new Vector3(side.start.x, 0, side.start.y));
+            float heightp2 = terrain.SampleHeight(new Vector3(side.end.x, 0, side.end.y));
             // Strength is the largest absolute height among the centre and both corners, times
             // percent. For example, heights 2, 5 and 3 with percent 0.5 give 2.5, which RoundToInt
             // makes 2 because halves round to even.
-            int street = Mathf.RoundToInt(Mathf.Max(new float[] { Mathf.Abs(heightp1), Mathf.Abs(heightp2), Mathf.Abs(centerHeight) }) * percent);
+            int strength = Mathf.RoundToInt(Mathf.Max(new float[] { Mathf.Abs(heightp1), Mathf.Abs(heightp2), Mathf.Abs(centerHeight) }) * percent);
             SplitMeshTriangle t = sideTriangles[i];
-            t.ResetForStrength(street);
+            t.ResetForStrength(strength);
 
 
             //Doing this on both sides will effectively recurse to all
-            SplitMeshPolygon connct = connections[i];
-            if (connct != null)
+            SplitMeshPolygon neighbour = connections[i];
+            if (neighbour != null)
             {
                 int endIdx = (i + (sideCnt / 2)) % sideCnt;
-                SplitMeshTriangle splitTriangle = connct.sideTriangles[endIdx];
+                SplitMeshTriangle splitTriangle = neighbour.sideTriangles[endIdx];
 				// A neighbour's shared triangle is only ever raised, never lowered, so the
 				// stronger side of a shared edge wins.
-				if (splitTriangle.Strength < street) {
-					splitTriangle.ResetForStrength(street);
+				if (splitTriangle.Strength < strength) {
+					splitTriangle.ResetForStrength(strength);
 				}
             }
         }
@@ -181,22 +181,22 @@ public class SplitMeshPolygon
     public int GetAllVertexCount()
     {
         // Shared corners are merged only as far as BiasVector2 equality treats them as the same.
-        HashSet<BiasVector2> hs = new HashSet<BiasVector2>();
+        HashSet<BiasVector2> verts = new HashSet<BiasVector2>();
         for (int i = 0; i < sideTriangles.Count; i++)
         {
-            FillVertList(hs, sideTriangles[i]);
+            FillVertList(verts, sideTriangles[i]);
         }
-        return hs.Count;
+        return verts.Count;
     }
 
     public HashSet<BiasVector2> GetAllVerts()
     {
-        HashSet<BiasVector2> hs = new HashSet<BiasVector2>();
+        HashSet<BiasVector2> verts = new HashSet<BiasVector2>();
         for (int i = 0; i < sideTriangles.Count; i++)
         {
-            FillVertList(hs, sideTriangles[i]);
+            FillVertList(verts, sideTriangles[i]);
         }
-        return hs;
+        return verts;
     }
 
     private void FillVertList(HashSet<BiasVector2> verts, SplitMeshTriangle triangle)
