@@ -122,9 +122,7 @@ public class TextManager
     {
         if (textTable.ContainsKey(key))
         {
-            string result = (string)textTable[key];
-
-            return result;
+            return (string)textTable[key];
         }
         // A missing key returns this marker instead of null.
         Debug.Log("UNKNOWN_TEXT_KEY: " + key);
