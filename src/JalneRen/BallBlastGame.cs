@@ -397,66 +397,66 @@ namespace JalneRen
 		private void CreateBorder()
 		{
 			// The border thickness is 20% of the screen width.
-			float num = (float)Futile.screen.width * 0.2f;
-			float num2 = 0.1f;
-			FAtlasElement elementWithName = Futile.atlasManager.GetElementWithName("Border");
-			float width = elementWithName.sourceRect.width;
-			float height = elementWithName.sourceRect.height;
-			// The width cancels, so num3 is always 0.1. The border texture's outer 10% on each
+			float thickness = Futile.screen.width * 0.2f;
+			float edgeFraction = 0.1f;
+			FAtlasElement borderElement = Futile.atlasManager.GetElementWithName("Border");
+			float width = borderElement.sourceRect.width;
+			float height = borderElement.sourceRect.height;
+			// The width cancels, so edgeU is always 0.1. The border texture's outer 10% on each
 			// side provides the corners and edges as UV fractions.
-			float num3 = width * num2 / width;
-			float num4 = height * num2 / height;
-			_borderTop = new FSubSprite("Border", new Rect(num3, 1f - num4, 1f - num3 * 2f, num4));
-			_borderTop.width = (float)Futile.screen.width - num * 2f;
-			_borderTop.height = num;
+			float edgeU = width * edgeFraction / width;
+			float edgeV = height * edgeFraction / height;
+			_borderTop = new FSubSprite("Border", new Rect(edgeU, 1f - edgeV, 1f - edgeU * 2f, edgeV));
+			_borderTop.width = Futile.screen.width - thickness * 2f;
+			_borderTop.height = thickness;
 			_borderTop.anchorY = 1f;
 			_borderTop.y = Futile.screen.halfHeight;
 			_borderSubContainer.AddChild(_borderTop);
-			_borderBottom = new FSubSprite("Border", new Rect(num3, 0f, 1f - num3 * 2f, num4));
-			_borderBottom.width = (float)Futile.screen.width - num * 2f;
-			_borderBottom.height = num;
+			_borderBottom = new FSubSprite("Border", new Rect(edgeU, 0f, 1f - edgeU * 2f, edgeV));
+			_borderBottom.width = Futile.screen.width - thickness * 2f;
+			_borderBottom.height = thickness;
 			_borderBottom.anchorY = 0f;
 			_borderBottom.y = (0f - Futile.screen.halfHeight);
 			_borderSubContainer.AddChild(_borderBottom);
-			_borderLeft = new FSubSprite("Border", new Rect(0f, num4, num3, 1f - num4 * 2f));
-			_borderLeft.width = num;
-			_borderLeft.height = (float)Futile.screen.height - _borderTop.height - _borderBottom.height;
+			_borderLeft = new FSubSprite("Border", new Rect(0f, edgeV, edgeU, 1f - edgeV * 2f));
+			_borderLeft.width = thickness;
+			_borderLeft.height = Futile.screen.height - _borderTop.height - _borderBottom.height;
 			_borderLeft.anchorX = 0f;
 			_borderLeft.x = (0f - Futile.screen.halfWidth);
 			_borderSubContainer.AddChild(_borderLeft);
-			_borderRight = new FSubSprite("Border", new Rect(1f - num3, num4, num3, 1f - num4 * 2f));
-			_borderRight.width = num;
-			_borderRight.height = (float)Futile.screen.height - _borderTop.height - _borderBottom.height;
+			_borderRight = new FSubSprite("Border", new Rect(1f - edgeU, edgeV, edgeU, 1f - edgeV * 2f));
+			_borderRight.width = thickness;
+			_borderRight.height = Futile.screen.height - _borderTop.height - _borderBottom.height;
 			_borderRight.anchorX = 1f;
 			_borderRight.x = Futile.screen.halfWidth;
 			_borderSubContainer.AddChild(_borderRight);
-			_borderTopLeft = new FSubSprite("Border", new Rect(0f, 1f - num4, num3, num4));
-			_borderTopLeft.width = num;
-			_borderTopLeft.height = num;
+			_borderTopLeft = new FSubSprite("Border", new Rect(0f, 1f - edgeV, edgeU, edgeV));
+			_borderTopLeft.width = thickness;
+			_borderTopLeft.height = thickness;
 			_borderTopLeft.anchorX = 0f;
 			_borderTopLeft.anchorY = 1f;
 			_borderTopLeft.x = (0f - Futile.screen.halfWidth);
 			_borderTopLeft.y = Futile.screen.halfHeight;
 			_borderSubContainer.AddChild(_borderTopLeft);
-			_borderTopRight = new FSubSprite("Border", new Rect(1f - num3, 1f - num4, num3, num4));
-			_borderTopRight.width = num;
-			_borderTopRight.height = num;
+			_borderTopRight = new FSubSprite("Border", new Rect(1f - edgeU, 1f - edgeV, edgeU, edgeV));
+			_borderTopRight.width = thickness;
+			_borderTopRight.height = thickness;
 			_borderTopRight.anchorX = 1f;
 			_borderTopRight.anchorY = 1f;
 			_borderTopRight.x = Futile.screen.halfWidth;
 			_borderTopRight.y = Futile.screen.halfHeight;
 			_borderSubContainer.AddChild(_borderTopRight);
-			_borderBottomLeft = new FSubSprite("Border", new Rect(0f, 0f, num3, num4));
-			_borderBottomLeft.width = num;
-			_borderBottomLeft.height = num;
+			_borderBottomLeft = new FSubSprite("Border", new Rect(0f, 0f, edgeU, edgeV));
+			_borderBottomLeft.width = thickness;
+			_borderBottomLeft.height = thickness;
 			_borderBottomLeft.anchorX = 0f;
 			_borderBottomLeft.anchorY = 0f;
 			_borderBottomLeft.x = (0f - Futile.screen.halfWidth);
 			_borderBottomLeft.y = (0f - Futile.screen.halfHeight);
 			_borderSubContainer.AddChild(_borderBottomLeft);
-			_borderBottomRight = new FSubSprite("Border", new Rect(1f - num3, 0f, num3, num4));
-			_borderBottomRight.width = num;
-			_borderBottomRight.height = num;
+			_borderBottomRight = new FSubSprite("Border", new Rect(1f - edgeU, 0f, edgeU, edgeV));
+			_borderBottomRight.width = thickness;
+			_borderBottomRight.height = thickness;
 			_borderBottomRight.anchorX = 1f;
 			_borderBottomRight.anchorY = 0f;
 			_borderBottomRight.x = Futile.screen.halfWidth;
@@ -569,10 +569,9 @@ namespace JalneRen
 			}
 			else
 			{
-				Assembly executingAssembly = Assembly.GetExecutingAssembly();
 				// The effect class is found by reflection from the theme id. Ids with no matching
 				// class get the base ThemeEffect.
-				if (executingAssembly.CreateInstance("JalneRen.ThemeEffect" + activeThemeInfo.themeId) is ThemeEffect themeEffect)
+				if (Assembly.GetExecutingAssembly().CreateInstance("JalneRen.ThemeEffect" + activeThemeInfo.themeId) is ThemeEffect themeEffect)
 				{
 					themeEffect.Init(_particleSystem);
 					_themeEffects[activeThemeInfo.themeId] = themeEffect;
@@ -580,10 +579,10 @@ namespace JalneRen
 				}
 				else
 				{
-					ThemeEffect themeEffect2 = new ThemeEffect();
-					themeEffect2.Init(_particleSystem);
-					_themeEffects[activeThemeInfo.themeId] = themeEffect2;
-					_currentThemeEffect = themeEffect2;
+					ThemeEffect baseEffect = new ThemeEffect();
+					baseEffect.Init(_particleSystem);
+					_themeEffects[activeThemeInfo.themeId] = baseEffect;
+					_currentThemeEffect = baseEffect;
 				}
 			}
 			if (_currentThemeEffect != null)
@@ -596,24 +595,24 @@ namespace JalneRen
 
 		private void ScaleGame()
 		{
-			FAtlasElement elementWithName = Futile.atlasManager.GetElementWithName("Cell");
-			Core.cellWidth = elementWithName.sourceRect.width;
-			Core.cellHeight = elementWithName.sourceRect.height;
-			float num = 3f;
-			float num2 = Core.cellWidth * Core.cellsWide;
-			float num3 = Core.cellHeight * ((float)Core.cellsHigh + num);
+			FAtlasElement cellElement = Futile.atlasManager.GetElementWithName("Cell");
+			Core.cellWidth = cellElement.sourceRect.width;
+			Core.cellHeight = cellElement.sourceRect.height;
+			float extraRows = 3f;
+			float gridWidth = Core.cellWidth * Core.cellsWide;
+			float gridHeight = Core.cellHeight * (Core.cellsHigh + extraRows);
 			// The game scale is chosen so the cell grid exactly fills the screen width. The height
 			// is derived from that scale.
-			float num4 = (float)Futile.screen.width / num2;
-			float num5 = ((float)Futile.screen.height - Core.safeAreaTop - Core.safeAreaBottom) / num3;
-			Core.gameScale = num4;
+			float widthScale = Futile.screen.width / gridWidth;
+			float heightScale = (Futile.screen.height - Core.safeAreaTop - Core.safeAreaBottom) / gridHeight;
+			Core.gameScale = widthScale;
 			Core.gameScaleInv = 1f / Core.gameScale;
-			Core.gameWidth = (float)Futile.screen.width * Core.gameScaleInv;
-			Core.gameHeight = (float)Futile.screen.height * Core.gameScaleInv;
+			Core.gameWidth = Futile.screen.width * Core.gameScaleInv;
+			Core.gameHeight = Futile.screen.height * Core.gameScaleInv;
 			Core.gameHalfWidth = Core.gameWidth * 0.5f;
 			Core.gameHalfHeight = Core.gameHeight * 0.5f;
-			Core.playAreaWidth = Core.cellWidth * (float)Core.cellsWide;
-			Core.playAreaHeight = Core.cellHeight * (float)Core.cellsHigh;
+			Core.playAreaWidth = Core.cellWidth * Core.cellsWide;
+			Core.playAreaHeight = Core.cellHeight * Core.cellsHigh;
 			Core.playAreaHalfWidth = Core.playAreaWidth * 0.5f;
 			Core.playAreaHalfHeight = Core.playAreaHeight * 0.5f;
 			Core.baseY = 0f - Core.playAreaHalfHeight;
@@ -625,15 +624,15 @@ namespace JalneRen
 			// The play area sits 120 GUI units plus the bottom safe area above the screen bottom,
 			// converted into game units.
 			y = 0f - Core.gameHalfHeight + Core.playAreaHalfHeight + (120f + Core.safeAreaBottom) * Core.gameScaleInv;
-			float num6 = Core.gameHalfHeight - Core.baseY - y;
-			Core.verticalScale = num6 / Core.playAreaHeight;
+			float heightAboveBase = Core.gameHalfHeight - Core.baseY - y;
+			Core.verticalScale = heightAboveBase / Core.playAreaHeight;
 			// verticalScale is the fraction of the play-area height that fits between the base
 			// line and the screen top, capped at 1.
 			Core.verticalScale = Mathf.Min(Core.verticalScale, 1f);
 			_playingY = y;
 			_idleY = _playingY + Core.cellHeight * 1f;
 			// The idle position leaves room for the menu tabs plus 20 units.
-			_idleY = 0f - Core.gameHalfHeight + Core.playAreaHalfHeight + ((float)Menu.instance.tabHeight * Core.guiScale + 20f) * Core.gameScaleInv;
+			_idleY = 0f - Core.gameHalfHeight + Core.playAreaHalfHeight + (Menu.instance.tabHeight * Core.guiScale + 20f) * Core.gameScaleInv;
 			y = _idleY;
 		}
 
