@@ -674,18 +674,15 @@ namespace JalneRen
 		{
 			for (int i = 0; i < 12; i++)
 			{
-				FSprite fSprite = new FSprite("Heart");
-				fSprite.scale = 2f;
-				fSprite.color = Color.red;
-				fSprite.rotation = NMRandom.Range(-40, 40);
+				FSprite heart = new FSprite("Heart");
+				heart.scale = 2f;
+				heart.color = Color.red;
+				heart.rotation = NMRandom.Range(-40, 40);
 				float delay = NMRandom.Range(0.15f, 0.35f);
-				TweenConfig config = new TweenConfig().floatProp("x", NMRandom.Range(0f - Core.guiHalfWidth, Core.guiHalfWidth)).setEaseType(EaseType.CubeOut);
-				Go.to(fSprite, delay, config);
-				TweenConfig config2 = new TweenConfig().floatProp("y", NMRandom.Range(0f - Core.guiHalfHeight, Core.guiHalfHeight)).setEaseType(EaseType.CubeOut);
-				Go.to(fSprite, delay, config2);
-				TweenConfig config3 = new TweenConfig().setDelay(delay + NMRandom.Range(0.4f, 0.7f)).floatProp("scale", 0f).setEaseType(EaseType.BackIn).removeWhenComplete();
-				Go.to(fSprite, 0.25f, config3);
-				BallBlastMain.stageTabs.AddChild(fSprite);
+				Go.to(heart, delay, new TweenConfig().floatProp("x", NMRandom.Range(0f - Core.guiHalfWidth, Core.guiHalfWidth)).setEaseType(EaseType.CubeOut));
+				Go.to(heart, delay, new TweenConfig().floatProp("y", NMRandom.Range(0f - Core.guiHalfHeight, Core.guiHalfHeight)).setEaseType(EaseType.CubeOut));
+				Go.to(heart, 0.25f, new TweenConfig().setDelay(delay + NMRandom.Range(0.4f, 0.7f)).floatProp("scale", 0f).setEaseType(EaseType.BackIn).removeWhenComplete());
+				BallBlastMain.stageTabs.AddChild(heart);
 			}
 		}
 
@@ -695,49 +692,46 @@ namespace JalneRen
 			// remainder after 75 is not shown.
 			for (int i = 0; coinsEarned > 0 && i < 75; i++)
 			{
-				int num = 1;
+				int coinValue = 1;
 				if (coinsEarned >= 3000)
 				{
-					num = 1000;
+					coinValue = 1000;
 				}
 				else if (coinsEarned >= 1000)
 				{
-					num = 250;
+					coinValue = 250;
 				}
 				else if (coinsEarned >= 500)
 				{
-					num = 100;
+					coinValue = 100;
 				}
 				else if (coinsEarned >= 250)
 				{
-					num = 50;
+					coinValue = 50;
 				}
 				else if (coinsEarned >= 100)
 				{
-					num = 10;
+					coinValue = 10;
 				}
 				else if (coinsEarned >= 25)
 				{
-					num = 5;
+					coinValue = 5;
 				}
 				else if (coinsEarned >= 10)
 				{
-					num = 2;
+					coinValue = 2;
 				}
 				// The amount is subtracted before the coin is built, so the loop condition sees
 				// the balance left over.
-				coinsEarned -= num;
+				coinsEarned -= coinValue;
 				Coin coin = new Coin(1f, CoinObjectType.Sprite);
 				coin.scale = 3f;
 				coin.rotation = NMRandom.Range(-40, 40);
 				float delay = NMRandom.Range(0.15f, 0.35f);
-				coin.Reset(0f, 0f, num);
-				TweenConfig config = new TweenConfig().floatProp("x", NMRandom.Range(0f - Core.guiHalfWidth, Core.guiHalfWidth)).setEaseType(EaseType.CubeOut);
-				Go.to(coin, delay, config);
-				TweenConfig config2 = new TweenConfig().floatProp("y", NMRandom.Range(0f - Core.guiHalfHeight, Core.guiHalfHeight)).setEaseType(EaseType.CubeOut);
-				Go.to(coin, delay, config2);
-				TweenConfig config3 = new TweenConfig().setDelay(delay + NMRandom.Range(0.4f, 0.7f)).floatProp("scale", 0f).setEaseType(EaseType.BackIn).removeWhenComplete();
-				Go.to(coin, 0.25f, config3);
+				coin.Reset(0f, 0f, coinValue);
+				Go.to(coin, delay, new TweenConfig().floatProp("x", NMRandom.Range(0f - Core.guiHalfWidth, Core.guiHalfWidth)).setEaseType(EaseType.CubeOut));
+				Go.to(coin, delay, new TweenConfig().floatProp("y", NMRandom.Range(0f - Core.guiHalfHeight, Core.guiHalfHeight)).setEaseType(EaseType.CubeOut));
+				Go.to(coin, 0.25f, new TweenConfig().setDelay(delay + NMRandom.Range(0.4f, 0.7f)).floatProp("scale", 0f).setEaseType(EaseType.BackIn).removeWhenComplete());
 				BallBlastMain.stageTabs.AddChild(coin);
 			}
 		}
@@ -746,20 +740,17 @@ namespace JalneRen
 		{
 			for (int i = 0; i < 25; i++)
 			{
-				FSprite fSprite = new FSprite("Particles/Freeze");
-				fSprite.x = xPos;
-				fSprite.y = yPos;
-				fSprite.alpha = 0.75f;
-				fSprite.scale = NMRandom.Range(0.1f, 0.3f);
-				fSprite.rotation = NMRandom.Range(-40, 40);
+				FSprite flake = new FSprite("Particles/Freeze");
+				flake.x = xPos;
+				flake.y = yPos;
+				flake.alpha = 0.75f;
+				flake.scale = NMRandom.Range(0.1f, 0.3f);
+				flake.rotation = NMRandom.Range(-40, 40);
 				float delay = NMRandom.Range(0.25f, 0.45f);
-				TweenConfig config = new TweenConfig().floatProp("x", NMRandom.Range(0f - Core.gameHalfWidth, Core.gameHalfWidth)).setEaseType(EaseType.CubeOut);
-				Go.to(fSprite, delay, config);
-				TweenConfig config2 = new TweenConfig().floatProp("y", NMRandom.Range(0f - Core.gameHalfHeight, Core.gameHalfHeight)).setEaseType(EaseType.CubeOut);
-				Go.to(fSprite, delay, config2);
-				TweenConfig config3 = new TweenConfig().setDelay(delay + NMRandom.Range(0.4f, 1f)).floatProp("scale", 0f).setEaseType(EaseType.BackIn).removeWhenComplete();
-				Go.to(fSprite, 0.25f, config3);
-				_floaterLayer.AddChild(fSprite);
+				Go.to(flake, delay, new TweenConfig().floatProp("x", NMRandom.Range(0f - Core.gameHalfWidth, Core.gameHalfWidth)).setEaseType(EaseType.CubeOut));
+				Go.to(flake, delay, new TweenConfig().floatProp("y", NMRandom.Range(0f - Core.gameHalfHeight, Core.gameHalfHeight)).setEaseType(EaseType.CubeOut));
+				Go.to(flake, 0.25f, new TweenConfig().setDelay(delay + NMRandom.Range(0.4f, 1f)).floatProp("scale", 0f).setEaseType(EaseType.BackIn).removeWhenComplete());
+				_floaterLayer.AddChild(flake);
 			}
 		}
 
@@ -777,24 +768,24 @@ namespace JalneRen
 			// branch, so the timer restarts either way.
 			if (OfflineManager.instance.payoutNeeded && minutesSinceLastPayout >= 5.0)
 			{
-				if (minutesSinceLastPayout > (double)Stats.instance.maxOfflinePayoutMinutes)
+				if (minutesSinceLastPayout > Stats.instance.maxOfflinePayoutMinutes)
 				{
 					minutesSinceLastPayout = Stats.instance.maxOfflinePayoutMinutes;
 				}
 				// Offline coins equal the minutes away times offlineSpeed times the per-minute
 				// rate. For example, 60 minutes at speed 1 with 120 coins per hour gives 120. The
 				// minutes are capped at maxOfflinePayoutMinutes before this calculation.
-				long num = (long)(minutesSinceLastPayout * (double)Core.offlineSpeed * (double)(Stats.instance.baseCoinsPerHour / 60f));
+				long offlineCoins = (long)(minutesSinceLastPayout * Core.offlineSpeed * (Stats.instance.baseCoinsPerHour / 60f));
 				// Small payouts, or players with no fire-rate upgrade, are credited silently. Only
 				// larger payouts get a dialog.
-				if (num < 10 || Stats.instance.bulletFrequencyUpgradesBought < 1)
+				if (offlineCoins < 10 || Stats.instance.bulletFrequencyUpgradesBought < 1)
 				{
-					Stats.instance.coinsBalance += num;
+					Stats.instance.coinsBalance += offlineCoins;
 					Stats.instance.Save();
 				}
 				else
 				{
-					_dialog = new DialogOfflinePayout(num);
+					_dialog = new DialogOfflinePayout(offlineCoins);
 					BallBlastMain.stageTabs.AddChild(_dialog);
 					_dialog.Show(DialogAnimations.SlideDown);
 					_dialog.DialogClosed += HandleDialogClosed;
