@@ -263,7 +263,7 @@ namespace JalneRen
 
 		public FContainer playerLayer => _playerLayer;
 
-		public bool isGameing => 3 == _stateMachine.state;
+		public bool isGameing => GameStates.Playing == _stateMachine.state;
 
 		public BallBlastGame()
 		{
@@ -512,11 +512,11 @@ namespace JalneRen
 			ThemeManager.instance.ThemeSwitched += UpdateColors;
 			SecondChance.instance.SecondChanceRequested += delegate
 			{
-				_stateMachine.HandleEvent(3);
+				_stateMachine.HandleEvent(GameEvents.Second_Chance);
 			};
 			SecondChance.instance.SecondChanceDeclined += delegate
 			{
-				_stateMachine.HandleEvent(4);
+				_stateMachine.HandleEvent(GameEvents.Declined);
 			};
 		}
 
@@ -643,21 +643,21 @@ namespace JalneRen
 		/// </summary>
 		private void InitStateMachine()
 		{
-			_stateMachine = new StateMachine(8, 8);
-			_stateMachine.state = 0;
-			_stateMachine.AddEventHandler(1, 0, Action0);
-			_stateMachine.AddEventHandler(0, 1, Action1);
-			_stateMachine.AddEventHandler(2, 3, Action2);
-			_stateMachine.AddEventHandler(1, 6, Action3);
-			_stateMachine.AddEventHandler(0, 6, Action3);
-			_stateMachine.AddEventHandler(1, 7, Action4);
-			_stateMachine.AddEventHandler(3, 5, Action5);
-			_stateMachine.AddEventHandler(4, 5, Action6);
-			_stateMachine.AddEventHandler(6, 5, Action7);
-			_stateMachine.AddEventHandler(5, 5, Action8);
-			_stateMachine.AddEventHandler(0, 2, Action9);
-			_stateMachine.AddEventHandler(7, 3, Action10);
-			_stateMachine.AddEventHandler(1, 4, Action11);
+			_stateMachine = new StateMachine(GameStates.nrOfStates, GameEvents.nrOfEvents);
+			_stateMachine.state = GameStates.Payout;
+			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.Payout, Action0);
+			_stateMachine.AddEventHandler(GameEvents.Touch, GameStates.Idle, Action1);
+			_stateMachine.AddEventHandler(GameEvents.GameOver, GameStates.Playing, Action2);
+			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.GameOver, Action3);
+			_stateMachine.AddEventHandler(GameEvents.Touch, GameStates.GameOver, Action3);
+			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.Ending, Action4);
+			_stateMachine.AddEventHandler(GameEvents.Second_Chance, GameStates.SecondChance, Action5);
+			_stateMachine.AddEventHandler(GameEvents.Declined, GameStates.SecondChance, Action6);
+			_stateMachine.AddEventHandler(GameEvents.Error, GameStates.SecondChance, Action7);
+			_stateMachine.AddEventHandler(GameEvents.Reward, GameStates.SecondChance, Action8);
+			_stateMachine.AddEventHandler(GameEvents.Touch, GameStates.Waiting, Action9);
+			_stateMachine.AddEventHandler(GameEvents.Pause, GameStates.Playing, Action10);
+			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.Paused, Action11);
 		}
 
 		/// <summary>
@@ -802,7 +802,7 @@ namespace JalneRen
 		private void Action0()
 		{
 			DoOfflinePayoutCheck();
-			SetState(1);
+			SetState(GameStates.Idle);
 		}
 
 		private void Action1()
@@ -825,7 +825,7 @@ namespace JalneRen
 			Go.to(this, 0.5f, new TweenConfig().floatProp("y", _playingY).setEaseType(EaseType.BackInOut));
 			Core.useSpaceBullets = Settings.instance.activeTheme == "Moon" && (Settings.instance.activeCannon == "Space" || Settings.instance.activeCannon == "Spaceship");
 			Core.useCandyBullets = Settings.instance.activeTheme == "Candy_Rainbow" || Settings.instance.activeTheme == "Candy_Trees" || Settings.instance.activeTheme == "Candy_Canes";
-			SetState(3);
+			SetState(GameStates.Playing);
 		}
 
 		private void Action2()
@@ -848,7 +848,7 @@ namespace JalneRen
 				SecondChance.instance.Show();
 				// This sets the state directly instead of using SetState, but clears _progress by
 				// hand. _bossPopTimer is left unchanged.
-				_stateMachine.state = 5;
+				_stateMachine.state = GameStates.SecondChance;
 				_progress = 0f;
 			}
 			else
@@ -877,7 +877,7 @@ namespace JalneRen
 				_cover.color = Color.black;
 				_cover.alpha = 0f;
 				BallBlastMain.stageGui.AddChild(_cover);
-				SetState(7);
+				SetState(GameStates.Ending);
 			}
 		}
 
@@ -892,7 +892,7 @@ namespace JalneRen
 				Menu.instance.CloseTabs(false);
 				Core.useSpaceBullets = Settings.instance.activeTheme == "Moon" && (Settings.instance.activeCannon == "Space" || Settings.instance.activeCannon == "Spaceship");
 				Core.useCandyBullets = Settings.instance.activeTheme == "Candy_Rainbow" || Settings.instance.activeTheme == "Candy_Trees" || Settings.instance.activeTheme == "Candy_Canes";
-				SetState(2);
+				SetState(GameStates.Waiting);
 			}
 			else
 			{
@@ -909,7 +909,7 @@ namespace JalneRen
 					VoodooSauce.TryToShowAppRater();
 				}
 				Debug.Log("state: GameStates.Payout");
-				SetState(0);
+				SetState(GameStates.Payout);
 			}
 		}
 
@@ -933,7 +933,7 @@ namespace JalneRen
 			case SecondChanceResult.Extra_Life:
 				// An extra life re-enters this machine with event 5 in state 5, which runs
 				// Action8.
-				_stateMachine.HandleEvent(5);
+				_stateMachine.HandleEvent(GameEvents.Reward);
 				break;
 			default:
 				GameOver();
@@ -959,11 +959,11 @@ namespace JalneRen
 			// ends the game.
 			if (videoWatched)
 			{
-				_stateMachine.HandleEvent(5);
+				_stateMachine.HandleEvent(GameEvents.Reward);
 			}
 			else
 			{
-				_stateMachine.HandleEvent(6);
+				_stateMachine.HandleEvent(GameEvents.Error);
 			}
 		}
 
@@ -992,7 +992,7 @@ namespace JalneRen
 				_tutorial = null;
 			}
 			ShowPauseButton();
-			SetState(3);
+			SetState(GameStates.Playing);
 		}
 
 		private void Action10()
@@ -1029,7 +1029,7 @@ namespace JalneRen
 			_labelTapToContinue.alpha = 0f;
 			Go.to(_labelTapToContinue, 0.3f, new TweenConfig().setDelay(0.25f).floatProp("alpha", 1f));
 			Debug.Log("state: GameStates.Paused");
-			SetState(4);
+			SetState(GameStates.Paused);
 		}
 
 		private void Action11()
@@ -1041,7 +1041,7 @@ namespace JalneRen
 			Go.to(_labelTapToContinue, 0.5f, new TweenConfig().floatProp("alpha", 0f));
 			// Slowmo restarts from 0 and eases back up, so play resumes gently.
 			Core.slowmo = 0f;
-			SetState(3);
+			SetState(GameStates.Playing);
 		}
 
 		private void OpenThemeUnlockDialog(ThemeInfo themeInfo)
@@ -1085,7 +1085,7 @@ namespace JalneRen
 			// the game again at once.
 			_cannon.MakeInvincible(5f);
 			// This sets the state directly, so the progress and pop timers keep their values.
-			_stateMachine.state = 3;
+			_stateMachine.state = GameStates.Playing;
 			ShowPauseButton();
 		}
 
@@ -1165,7 +1165,7 @@ namespace JalneRen
 			}
 			// The state switches to the result screen before the exit log, which reads attempts
 			// already incremented by MainCannonHit on a loss.
-			SetState(6);
+			SetState(GameStates.GameOver);
 			SDKManager.CommonLog($"exit_level_{Stats.instance.currentLevel}_log", $"result={((_levelResult == LevelResult.Won) ? 1 : 0)},point={Stats.instance.scoreGame},times={Stats.instance.currentLevelAttempts}");
 		}
 
@@ -2499,7 +2499,7 @@ namespace JalneRen
 			{
 				_ballsPauseTime -= Core.time;
 			}
-			else if (_stateMachine.state != 5 && _stateMachine.state != 4)
+			else if (_stateMachine.state != GameStates.SecondChance && _stateMachine.state != GameStates.Paused)
 			{
 				foreach (Ball object2 in _balls.objects)
 				{
@@ -2515,7 +2515,7 @@ namespace JalneRen
 		private void UpdateCoins()
 		{
 			// Coins stay frozen while paused.
-			if (_stateMachine.state == 4)
+			if (_stateMachine.state == GameStates.Paused)
 			{
 				return;
 			}
@@ -2614,7 +2614,7 @@ namespace JalneRen
 						SoundPlayer.instance.PlaySound("Coin");
 						AudioManager.Instance.PlayNewSound("CollectCoin");
 						// The second argument is 3 while playing and 100000 otherwise.
-						CoinBar.instance.CoinCollected(coin, (_stateMachine.state == 3) ? 3 : 100000);
+						CoinBar.instance.CoinCollected(coin, (_stateMachine.state == GameStates.Playing) ? 3 : 100000);
 					}
 					coin.RemoveFromContainer();
 					_coins.PutObject(coin);
@@ -2933,17 +2933,17 @@ namespace JalneRen
 			}
 			switch (_stateMachine.state)
 			{
-			case 4:
+			case GameStates.Paused:
 				break;
-			case 0:
-				_stateMachine.HandleEvent(1);
+			case GameStates.Payout:
+				_stateMachine.HandleEvent(GameEvents.Done);
 				break;
-			case 1:
+			case GameStates.Idle:
 				// The non-short-circuit & evaluates both sides. A touch in the lower half of the
 				// play area starts the game.
 				if (Core.touched & (Core.touchPos.y < 0f))
 				{
-					_stateMachine.HandleEvent(0);
+					_stateMachine.HandleEvent(GameEvents.Touch);
 				}
 				_cannon.UpdateTutorial();
 				_payoutTimer += Core.time;
@@ -2953,7 +2953,7 @@ namespace JalneRen
 					_payoutTimer = 0f;
 				}
 				break;
-			case 2:
+			case GameStates.Waiting:
 				_progress += Core.time;
 				if (_progress > 3f && _tutorial == null)
 				{
@@ -2964,7 +2964,7 @@ namespace JalneRen
 					Go.to(_tutorial, 0.5f, new TweenConfig().setDelay(0.25f).floatProp("x", 0f).setEaseType(EaseType.BackOut));
 				}
 				break;
-			case 3:
+			case GameStates.Playing:
 				if (!Core.touched && Core.slowmoEnabled)
 				{
 					_slowmoDest = 0.65f;
@@ -2972,7 +2972,7 @@ namespace JalneRen
 				if (Core.pauseEnabled && _pauseRequested)
 				{
 					_pauseRequested = false;
-					_stateMachine.HandleEvent(7);
+					_stateMachine.HandleEvent(GameEvents.Pause);
 				}
 				Stats.instance.playTimeWithNoFreeUpgrade += Core.time;
 				_playTimeInLevel += Core.time;
@@ -3067,14 +3067,14 @@ namespace JalneRen
 				}
 				if (_levelResult != LevelResult.Unknown)
 				{
-					_stateMachine.HandleEvent(2);
+					_stateMachine.HandleEvent(GameEvents.GameOver);
 				}
 				break;
-			case 5:
+			case GameStates.SecondChance:
 				UpdateCannon();
 				UpdateBlinks();
 				break;
-			case 6:
+			case GameStates.GameOver:
 			{
 				UpdateBlinks();
 				float progress = _progress;
@@ -3133,11 +3133,11 @@ namespace JalneRen
 				}
 				if (_progress > 30f)
 				{
-					_stateMachine.HandleEvent(1);
+					_stateMachine.HandleEvent(GameEvents.Done);
 				}
 				break;
 			}
-			case 7:
+			case GameStates.Ending:
 			{
 				float progress2 = _progress;
 				_progress += Core.time * 2f;
@@ -3185,7 +3185,7 @@ namespace JalneRen
 				{
 					if (_progress >= 1f)
 					{
-						_stateMachine.HandleEvent(1);
+						_stateMachine.HandleEvent(GameEvents.Done);
 					}
 				}
 				break;
@@ -3200,22 +3200,22 @@ namespace JalneRen
 			Core.touchTime = Time.timeSinceLevelLoad;
 			// Any touch cancels a pending pause request.
 			_pauseRequested = false;
-			if (_stateMachine.state == 1)
+			if (_stateMachine.state == GameStates.Idle)
 			{
 				SDKManager.CommonLog($"enter_level_{Stats.instance.currentLevel}_log", "times=" + Stats.instance.currentLevelAttempts);
 			}
-			if (_stateMachine.state == 2)
+			if (_stateMachine.state == GameStates.Waiting)
 			{
-				_stateMachine.HandleEvent(0);
+				_stateMachine.HandleEvent(GameEvents.Touch);
 			}
 			// After 2 seconds on the result screen, any touch sets the cannon's game-over flag.
-			if (_stateMachine.state == 6 && _progress > 2f)
+			if (_stateMachine.state == GameStates.GameOver && _progress > 2f)
 			{
 				_cannon.gameOver = true;
 			}
-			if (_stateMachine.state == 4)
+			if (_stateMachine.state == GameStates.Paused)
 			{
-				_stateMachine.HandleEvent(1);
+				_stateMachine.HandleEvent(GameEvents.Done);
 			}
 			return true;
 		}
@@ -3229,11 +3229,11 @@ namespace JalneRen
 		{
 			// A quick tap, held for under 0.2 seconds, after continueDelayTime leaves the
 			// game-over screen. A long hold does not.
-			if (_stateMachine.state == 6 && _progress > ScoreBoardUI.continueDelayTime && Time.timeSinceLevelLoad - Core.touchTime < 0.2f)
+			if (_stateMachine.state == GameStates.GameOver && _progress > ScoreBoardUI.continueDelayTime && Time.timeSinceLevelLoad - Core.touchTime < 0.2f)
 			{
-				_stateMachine.HandleEvent(1);
+				_stateMachine.HandleEvent(GameEvents.Done);
 			}
-			if (_stateMachine.state == 6 && _levelResult == LevelResult.Won)
+			if (_stateMachine.state == GameStates.GameOver && _levelResult == LevelResult.Won)
 			{
 				CheckForNewThemeUnlock();
 			}
@@ -3249,7 +3249,7 @@ namespace JalneRen
 		{
 			// Event 7 is registered only for state 3, through Action10. The pause button does
 			// nothing in other states.
-			_stateMachine.HandleEvent(7);
+			_stateMachine.HandleEvent(GameEvents.Pause);
 		}
 	}
 }
