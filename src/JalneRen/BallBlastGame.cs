@@ -638,26 +638,26 @@ namespace JalneRen
 
 		/// <summary>
 		/// Handlers are keyed by (event, state): AddEventHandler(e, s, a) runs a when event e
-		/// arrives in state s. For example, in state 0 Update sends event 1, which runs Action0 and
-		/// moves to state 1.
+		/// arrives in state s. For example, in state 0 Update sends event 1, which runs FinishPayout
+		/// and moves to state 1.
 		/// </summary>
 		private void InitStateMachine()
 		{
 			_stateMachine = new StateMachine(GameStates.nrOfStates, GameEvents.nrOfEvents);
 			_stateMachine.state = GameStates.Payout;
-			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.Payout, Action0);
-			_stateMachine.AddEventHandler(GameEvents.Touch, GameStates.Idle, Action1);
-			_stateMachine.AddEventHandler(GameEvents.GameOver, GameStates.Playing, Action2);
-			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.GameOver, Action3);
-			_stateMachine.AddEventHandler(GameEvents.Touch, GameStates.GameOver, Action3);
-			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.Ending, Action4);
-			_stateMachine.AddEventHandler(GameEvents.Second_Chance, GameStates.SecondChance, Action5);
-			_stateMachine.AddEventHandler(GameEvents.Declined, GameStates.SecondChance, Action6);
-			_stateMachine.AddEventHandler(GameEvents.Error, GameStates.SecondChance, Action7);
-			_stateMachine.AddEventHandler(GameEvents.Reward, GameStates.SecondChance, Action8);
-			_stateMachine.AddEventHandler(GameEvents.Touch, GameStates.Waiting, Action9);
-			_stateMachine.AddEventHandler(GameEvents.Pause, GameStates.Playing, Action10);
-			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.Paused, Action11);
+			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.Payout, FinishPayout);
+			_stateMachine.AddEventHandler(GameEvents.Touch, GameStates.Idle, StartPlaying);
+			_stateMachine.AddEventHandler(GameEvents.GameOver, GameStates.Playing, EndPlaying);
+			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.GameOver, LeaveGameOver);
+			_stateMachine.AddEventHandler(GameEvents.Touch, GameStates.GameOver, LeaveGameOver);
+			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.Ending, FinishEnding);
+			_stateMachine.AddEventHandler(GameEvents.Second_Chance, GameStates.SecondChance, TakeSecondChance);
+			_stateMachine.AddEventHandler(GameEvents.Declined, GameStates.SecondChance, DeclineSecondChance);
+			_stateMachine.AddEventHandler(GameEvents.Error, GameStates.SecondChance, FailSecondChance);
+			_stateMachine.AddEventHandler(GameEvents.Reward, GameStates.SecondChance, RewardSecondChance);
+			_stateMachine.AddEventHandler(GameEvents.Touch, GameStates.Waiting, EndWaiting);
+			_stateMachine.AddEventHandler(GameEvents.Pause, GameStates.Playing, PauseGame);
+			_stateMachine.AddEventHandler(GameEvents.Done, GameStates.Paused, ResumeGame);
 		}
 
 		/// <summary>
@@ -799,13 +799,13 @@ namespace JalneRen
 			}
 		}
 
-		private void Action0()
+		private void FinishPayout()
 		{
 			DoOfflinePayoutCheck();
 			SetState(GameStates.Idle);
 		}
 
-		private void Action1()
+		private void StartPlaying()
 		{
 			Menu.instance.Close(instant: false);
 			ShowPauseButton();
@@ -828,7 +828,7 @@ namespace JalneRen
 			SetState(GameStates.Playing);
 		}
 
-		private void Action2()
+		private void EndPlaying()
 		{
 			if (Core.gameMode == GameModes.Levels && _levelResult == LevelResult.Won)
 			{
@@ -857,10 +857,10 @@ namespace JalneRen
 			}
 		}
 
-		private void Action3()
+		private void LeaveGameOver()
 		{
-			// Action3 acts only once the state timer has reached 1. Before that the handler does
-			// nothing.
+			// LeaveGameOver acts only once the state timer has reached 1. Before that the handler
+			// does nothing.
 			if (!(_progress < 1f))
 			{
 				if (_cannon != null)
@@ -881,9 +881,9 @@ namespace JalneRen
 			}
 		}
 
-		private void Action4()
+		private void FinishEnding()
 		{
-			// The cover is always created by Action3 or Action10 before this point.
+			// The cover is always created by LeaveGameOver or PauseGame before this point.
 			_cover.RemoveFromContainer();
 			if (Core.gameMode == GameModes.Levels && _goToNextLevel)
 			{
@@ -913,7 +913,7 @@ namespace JalneRen
 			}
 		}
 
-		private void Action5()
+		private void TakeSecondChance()
 		{
 			switch (SecondChance.instance.secondChanceResult)
 			{
@@ -932,7 +932,7 @@ namespace JalneRen
 				break;
 			case SecondChanceResult.Extra_Life:
 				// An extra life re-enters this machine with event 5 in state 5, which runs
-				// Action8.
+				// RewardSecondChance.
 				_stateMachine.HandleEvent(GameEvents.Reward);
 				break;
 			default:
@@ -941,7 +941,7 @@ namespace JalneRen
 			}
 		}
 
-		private void Action6()
+		private void DeclineSecondChance()
 		{
 			GameOver();
 		}
@@ -955,8 +955,8 @@ namespace JalneRen
 		private void RewardedVideoComplete(bool videoWatched)
 		{
 			Stats.instance.skipNextSessionReset = false;
-			// Event 5 grants the second chance through Action8. Event 6 goes to Action7, which
-			// ends the game.
+			// Event 5 grants the second chance through RewardSecondChance. Event 6 goes to
+			// FailSecondChance, which ends the game.
 			if (videoWatched)
 			{
 				_stateMachine.HandleEvent(GameEvents.Reward);
@@ -967,12 +967,12 @@ namespace JalneRen
 			}
 		}
 
-		private void Action7()
+		private void FailSecondChance()
 		{
 			GameOver();
 		}
 
-		private void Action8()
+		private void RewardSecondChance()
 		{
 			// Clearing the result keeps Update from immediately sending event 2 again after
 			// revival.
@@ -981,7 +981,7 @@ namespace JalneRen
 			GiveSecondChance();
 		}
 
-		private void Action9()
+		private void EndWaiting()
 		{
 			if (_tutorial != null)
 			{
@@ -995,7 +995,7 @@ namespace JalneRen
 			SetState(GameStates.Playing);
 		}
 
-		private void Action10()
+		private void PauseGame()
 		{
 			if (_cover == null)
 			{
@@ -1032,7 +1032,7 @@ namespace JalneRen
 			SetState(GameStates.Paused);
 		}
 
-		private void Action11()
+		private void ResumeGame()
 		{
 			Debug.Log("state: GameStates.Playing");
 			Go.to(_cover, 0.5f, new TweenConfig().floatProp("alpha", 0f).removeWhenComplete());
@@ -1360,7 +1360,7 @@ namespace JalneRen
 			case GameModes.Normal:
 				Core.UpdateFireStatsNormal();
 				// Normal and Easy modes reset the second chance here. Levels mode keeps it until
-				// the game ends in Action4.
+				// the game ends in FinishEnding.
 				Core.secondChanceUsed = false;
 				Stats.instance.ResetForNewGame();
 				_shuffleBagBallValueMultipliers.Add(0.03f, 10);
@@ -3247,7 +3247,7 @@ namespace JalneRen
 
 		public void PauseClick()
 		{
-			// Event 7 is registered only for state 3, through Action10. The pause button does
+			// Event 7 is registered only for state 3, through PauseGame. The pause button does
 			// nothing in other states.
 			_stateMachine.HandleEvent(GameEvents.Pause);
 		}
