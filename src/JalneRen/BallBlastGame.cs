@@ -1193,9 +1193,9 @@ namespace JalneRen
 
 		public void RemoveAllSatellites()
 		{
-			for (int num = _satellites.Count - 1; num >= 0; num--)
+			for (int i = _satellites.Count - 1; i >= 0; i--)
 			{
-				Cannon cannon = _satellites[num];
+				Cannon cannon = _satellites[i];
 				cannon.RemoveFromContainer();
 				_satellites.Remove(cannon);
 				_cannons.PutObject(cannon);
@@ -1237,9 +1237,9 @@ namespace JalneRen
 				_coins.PutObject(coin);
 			}
 			// Alive satellites survive a new game. Only dead ones are removed.
-			for (int num = _satellites.Count - 1; num >= 0; num--)
+			for (int i = _satellites.Count - 1; i >= 0; i--)
 			{
-				Cannon cannon = _satellites[num];
+				Cannon cannon = _satellites[i];
 				if (cannon.satelliteState != SatelliteStates.Alive)
 				{
 					cannon.RemoveFromContainer();
@@ -1264,34 +1264,34 @@ namespace JalneRen
 
 		private void AddSatellite()
 		{
-			Cannon cannon = _cannon;
+			Cannon leader = _cannon;
 			if (_satellites.Count > 0)
 			{
 				// A new satellite follows the last one in the chain, or the main cannon when none
 				// exist.
-				cannon = _satellites.GetLastItem();
+				leader = _satellites.GetLastItem();
 			}
-			Cannon cannon2 = _cannons.GetObject();
-			cannon2.MakeSatellite(cannon);
+			Cannon satellite = _cannons.GetObject();
+			satellite.MakeSatellite(leader);
 			string activeCannonId = CannonData.instance.GetActiveCannonId();
 			CannonInfo cannonInfo = CannonData.instance.GetCannonInfo(activeCannonId);
-			cannon2.Reset(cannonInfo);
-			cannon2.MakeInvincible(3f);
-			_playerLayer.AddChild(cannon2);
-			_satellites.Add(cannon2);
+			satellite.Reset(cannonInfo);
+			satellite.MakeInvincible(3f);
+			_playerLayer.AddChild(satellite);
+			_satellites.Add(satellite);
 		}
 
 		private void ReAttachSatellites()
 		{
 			// This rebuilds the follow chain so that each alive satellite targets the previous
 			// alive one, starting from the main cannon.
-			Cannon cannon = _cannon;
+			Cannon leader = _cannon;
 			foreach (Cannon satellite in _satellites)
 			{
 				if (satellite.satelliteState == SatelliteStates.Alive)
 				{
-					satellite.target = cannon;
-					cannon = satellite;
+					satellite.target = leader;
+					leader = satellite;
 				}
 			}
 		}
@@ -1390,7 +1390,7 @@ namespace JalneRen
 				Stats.instance.ResetForNewLevel();
 				// In Levels mode, the maximum ball count grows by 0.01 per level, capped at 5. For
 				// example, level 100 gives 3.
-				_maxNrOfBalls = 2f + (float)Stats.instance.currentLevel * 0.01f;
+				_maxNrOfBalls = 2f + Stats.instance.currentLevel * 0.01f;
 				_maxNrOfBalls = Mathf.Min(_maxNrOfBalls, 5f);
 				_shuffleBagBallValueMultipliers.Add(0.02f, 10);
 				_shuffleBagBallValueMultipliers.Add(0.05f, 4);
@@ -1408,8 +1408,8 @@ namespace JalneRen
 
 		private int CalcBallsNeededForLevel(int levelNr)
 		{
-			float num = 20f;
-			float num2 = 2f;
+			float ballsNeeded = 20f;
+			float step = 2f;
 			// The per-level increment starts at 2 and shrinks every level, and each count band has
 			// its own step and floor. For example, level 1 returns 20. Level 2 adds 2 to reach 22
 			// and the step drops to 1.9. Level 3 reaches 23.9 and the step drops to 1.8. Level 4
@@ -1417,36 +1417,36 @@ namespace JalneRen
 			// low as 0.25. The result is truncated, so level 3 needs 23 balls.
 			for (int i = 0; i < levelNr - 1; i++)
 			{
-				num += num2;
-				if (num < 25f)
+				ballsNeeded += step;
+				if (ballsNeeded < 25f)
 				{
-					num2 -= 0.1f;
-					num2 = Mathf.Max(num2, 1f);
+					step -= 0.1f;
+					step = Mathf.Max(step, 1f);
 				}
-				else if (num < 50f)
+				else if (ballsNeeded < 50f)
 				{
-					num2 -= 0.1f;
-					num2 = Mathf.Max(num2, 0.25f);
+					step -= 0.1f;
+					step = Mathf.Max(step, 0.25f);
 				}
-				else if (num < 75f)
+				else if (ballsNeeded < 75f)
 				{
-					num2 -= 0.025f;
-					num2 = Mathf.Max(num2, 0.1f);
+					step -= 0.025f;
+					step = Mathf.Max(step, 0.1f);
 				}
-				else if (num < 100f)
+				else if (ballsNeeded < 100f)
 				{
-					num2 -= 0.0125f;
-					num2 = Mathf.Max(num2, 0.05f);
+					step -= 0.0125f;
+					step = Mathf.Max(step, 0.05f);
 				}
 				else
 				{
-					num2 -= 0.00625f;
-					num2 = Mathf.Max(num2, 0.025f);
+					step -= 0.00625f;
+					step = Mathf.Max(step, 0.025f);
 				}
 			}
 			// The cast truncates the fractional part, so the running float total only takes effect
 			// once it crosses the next whole number.
-			return (int)num;
+			return (int)ballsNeeded;
 		}
 
 		public void AddFloater(float x, float y, string text, float baseScale, float lifeTime = 0.5f)
@@ -1475,8 +1475,8 @@ namespace JalneRen
 
 		public void PreUpdate()
 		{
-			float num = 0f;
-			float num2 = 0f;
+			float shakeX = 0f;
+			float shakeY = 0f;
 			// The laser keeps the screen shaking for as long as it is active, whatever the timer
 			// says.
 			if (_shaking || _cannon.isLaserActive)
@@ -1484,8 +1484,8 @@ namespace JalneRen
 				if (_shakeTime > 0f || _cannon.isLaserActive)
 				{
 					_shakeTime -= Core.time;
-					num = NMRandom.Range(0f - _shakeAmount, _shakeAmount);
-					num2 = NMRandom.Range(0f - _shakeAmount, _shakeAmount);
+					shakeX = NMRandom.Range(0f - _shakeAmount, _shakeAmount);
+					shakeY = NMRandom.Range(0f - _shakeAmount, _shakeAmount);
 				}
 				else
 				{
@@ -1498,14 +1498,14 @@ namespace JalneRen
 			{
 				_shakeAmount = 2f;
 			}
-			_gameStage.x = Core.offset.x + num;
-			_gameStage.y = Core.offset.y + num2;
-			_gameStageFixed.x = num;
-			_gameStageFixed.y = num2;
-			_guiStage.x = num;
-			_guiStage.y = num2;
-			BallBlastMain.stageBackground.x = num;
-			BallBlastMain.stageBackground.y = num2;
+			_gameStage.x = Core.offset.x + shakeX;
+			_gameStage.y = Core.offset.y + shakeY;
+			_gameStageFixed.x = shakeX;
+			_gameStageFixed.y = shakeY;
+			_guiStage.x = shakeX;
+			_guiStage.y = shakeY;
+			BallBlastMain.stageBackground.x = shakeX;
+			BallBlastMain.stageBackground.y = shakeY;
 			// The visible vertical bounds in game units follow the camera offset.
 			Core.topY = (0f - Core.offset.y) * Core.gameScaleInv + Core.gameHalfHeight;
 			Core.bottomY = (0f - Core.offset.y) * Core.gameScaleInv - Core.gameHalfHeight;
@@ -1520,11 +1520,11 @@ namespace JalneRen
 			// Container power is (bullets per second − 3 + power upgrades − 1 + level) × 3, with a
 			// minimum of 3. For example, 5 bullets per second, 2 power upgrades and level 4 give
 			// 21.
-			int num = Stats.instance.bulletsPerSecond - 3 + (Stats.instance.bulletPowerUpgradesBought - 1) + Stats.instance.currentLevel;
-			num *= 3;
-			num = Math.Max(3, num);
+			int containerPower = Stats.instance.bulletsPerSecond - 3 + (Stats.instance.bulletPowerUpgradesBought - 1) + Stats.instance.currentLevel;
+			containerPower *= 3;
+			containerPower = Math.Max(3, containerPower);
 			_ballsLayer1.AddChild(_powerUpContainerBounce);
-			_powerUpContainerBounce.Reset(1, num);
+			_powerUpContainerBounce.Reset(1, containerPower);
 			_specials.Add(_powerUpContainerBounce);
 		}
 
@@ -1534,11 +1534,11 @@ namespace JalneRen
 			{
 				_powerUpContainerBounceSparkle = new PowerUpContainerBounceSparkle();
 			}
-			int num = Stats.instance.bulletsPerSecond - 3 + (Stats.instance.bulletPowerUpgradesBought - 1) + Stats.instance.currentLevel;
-			num *= 3;
-			num = Math.Max(3, num);
+			int containerPower = Stats.instance.bulletsPerSecond - 3 + (Stats.instance.bulletPowerUpgradesBought - 1) + Stats.instance.currentLevel;
+			containerPower *= 3;
+			containerPower = Math.Max(3, containerPower);
 			_ballsLayer1.AddChild(_powerUpContainerBounceSparkle);
-			_powerUpContainerBounceSparkle.Reset(1, num);
+			_powerUpContainerBounceSparkle.Reset(1, containerPower);
 			_specials.Add(_powerUpContainerBounceSparkle);
 		}
 
@@ -1555,9 +1555,9 @@ namespace JalneRen
 		private void UpdateEffects(float time)
 		{
 			_particleSystem.Update(Core.time, 0f, 0f);
-			for (int num = _floaters.objects.Count - 1; num >= 0; num--)
+			for (int i = _floaters.objects.Count - 1; i >= 0; i--)
 			{
-				Floater floater = _floaters.objects[num];
+				Floater floater = _floaters.objects[i];
 				floater.Update(time);
 				if (floater.state == FloaterStates.Done)
 				{
@@ -1565,9 +1565,9 @@ namespace JalneRen
 					_floaters.PutObject(floater);
 				}
 			}
-			for (int num2 = _bulletPool.objects.Count - 1; num2 >= 0; num2--)
+			for (int i = _bulletPool.objects.Count - 1; i >= 0; i--)
 			{
-				Bullet bullet = _bulletPool.objects[num2];
+				Bullet bullet = _bulletPool.objects[i];
 				bullet.Update();
 				if (bullet.obsolete)
 				{
