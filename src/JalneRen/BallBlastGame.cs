@@ -1586,45 +1586,45 @@ namespace JalneRen
 			// The coins owed grow on every small-ball pop, even when the random check below
 			// returns early. A later pop therefore pays out the accumulated difference.
 			_totalCoinsNeeded += Core.coinSpeed * _coinMultiplier;
-			int num = (int)(_totalCoinsNeeded - _totalCoinsCreated);
+			int coinsOwed = (int)(_totalCoinsNeeded - _totalCoinsCreated);
 			// From the third coin upgrade onward, only 80% of pops spawn coins. Below that, every
 			// pop does.
-			int num2 = ((Stats.instance.coinUpgradesBought <= 2) ? 100 : 80);
-			if (NMRandom.Int(100) >= num2)
+			int spawnChance = ((Stats.instance.coinUpgradesBought <= 2) ? 100 : 80);
+			if (NMRandom.Int(100) >= spawnChance)
 			{
 				return;
 			}
 			// At most 3 coins are spawned per pop. The value is split greedily into denominations,
 			// for example 137 owed becomes 100 + 10 + 10, and the remaining 17 stays owed for
 			// later pops.
-			for (int i = 0; num > 0 && i < 3; i++)
+			for (int i = 0; coinsOwed > 0 && i < 3; i++)
 			{
 				int coinValue = 1;
-				if (num >= 1000)
+				if (coinsOwed >= 1000)
 				{
 					coinValue = 1000;
 				}
-				else if (num >= 250)
+				else if (coinsOwed >= 250)
 				{
 					coinValue = 250;
 				}
-				else if (num >= 100)
+				else if (coinsOwed >= 100)
 				{
 					coinValue = 100;
 				}
-				else if (num >= 50)
+				else if (coinsOwed >= 50)
 				{
 					coinValue = 50;
 				}
-				else if (num >= 10)
+				else if (coinsOwed >= 10)
 				{
 					coinValue = 10;
 				}
-				else if (num >= 5)
+				else if (coinsOwed >= 5)
 				{
 					coinValue = 5;
 				}
-				else if (num >= 2)
+				else if (coinsOwed >= 2)
 				{
 					coinValue = 2;
 				}
@@ -1632,159 +1632,159 @@ namespace JalneRen
 				_totalCoinsCreated += coinValue;
 				coin.Reset(xPos, yPos, coinValue);
 				_coinsLayer.AddChild(coin);
-				num -= coinValue;
+				coinsOwed -= coinValue;
 			}
 		}
 
 		public void SpawnCoinBurst(Coin coin)
 		{
 			Vector2 pos = coin.container.LocalToOther(coin.GetPosition(), CoinBar.instance.stage);
-			long cannonSpeedUpgradePrice = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true);
+			long payout = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true);
 			// This averages four upgrade prices and pays 25–35% of that average, with a minimum of
 			// 50. For example, an average of 1000 gives 250–350.
-			long num = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true) + Stats.instance.CalcCurrentBulletPowerPrice(needFree: true) + Stats.instance.CalcCurrentCoinUpgradePrice(needFree: true) + Stats.instance.CalcCurrentOfflineUpgradePrice(needFree: true);
-			long num2 = num / 4;
-			cannonSpeedUpgradePrice = (long)((float)num2 * NMRandom.Range(0.25f, 0.35f));
-			cannonSpeedUpgradePrice = Math.Max(50L, cannonSpeedUpgradePrice);
-			int num3 = 0;
-			while (cannonSpeedUpgradePrice > 0 && num3 < 15)
+			long priceSum = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true) + Stats.instance.CalcCurrentBulletPowerPrice(needFree: true) + Stats.instance.CalcCurrentCoinUpgradePrice(needFree: true) + Stats.instance.CalcCurrentOfflineUpgradePrice(needFree: true);
+			long averagePrice = priceSum / 4;
+			payout = (long)(averagePrice * NMRandom.Range(0.25f, 0.35f));
+			payout = Math.Max(50L, payout);
+			int coinCount = 0;
+			while (payout > 0 && coinCount < 15)
 			{
 				int amount = 1;
-				if (cannonSpeedUpgradePrice >= 1000)
+				if (payout >= 1000)
 				{
 					amount = 1000;
 				}
-				else if (cannonSpeedUpgradePrice >= 250)
+				else if (payout >= 250)
 				{
 					amount = 250;
 				}
-				else if (cannonSpeedUpgradePrice >= 100)
+				else if (payout >= 100)
 				{
 					amount = 100;
 				}
-				else if (cannonSpeedUpgradePrice >= 50)
+				else if (payout >= 50)
 				{
 					amount = 50;
 				}
-				else if (cannonSpeedUpgradePrice >= 10)
+				else if (payout >= 10)
 				{
 					amount = 10;
 				}
-				else if (cannonSpeedUpgradePrice >= 5)
+				else if (payout >= 5)
 				{
 					amount = 5;
 				}
-				else if (cannonSpeedUpgradePrice >= 2)
+				else if (payout >= 2)
 				{
 					amount = 2;
 				}
 				CoinBar.instance.CoinCollected(pos, amount, 3f);
-				cannonSpeedUpgradePrice -= amount;
-				num3++;
+				payout -= amount;
+				coinCount++;
 			}
 			// Filler coins worth 1, 2, 5 or 10 bring the total coin count up to 25.
-			for (int i = num3; i < 25; i++)
+			for (int i = coinCount; i < 25; i++)
 			{
-				int amount2 = 1;
+				int amount = 1;
 				switch (NMRandom.Int(4))
 				{
 				case 1:
-					amount2 = 2;
+					amount = 2;
 					break;
 				case 2:
-					amount2 = 5;
+					amount = 5;
 					break;
 				case 3:
-					amount2 = 10;
+					amount = 10;
 					break;
 				}
-				CoinBar.instance.CoinCollected(pos, amount2, 3f);
+				CoinBar.instance.CoinCollected(pos, amount, 3f);
 			}
 		}
 
 		public void SpawnPowerUpCoins(float xPos, float yPos, bool doAveragePrice)
 		{
 			Debug.Log("BallBlastGame.SpawnPowerUpCoins ============");
-			long cannonSpeedUpgradePrice = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true);
+			long payout = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true);
 			if (doAveragePrice)
 			{
 				// For the container reward, the payout is 15–25% of the average upgrade price,
 				// with a minimum of 50.
-				long num = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true) + Stats.instance.CalcCurrentBulletPowerPrice(needFree: true) + Stats.instance.CalcCurrentCoinUpgradePrice(needFree: true) + Stats.instance.CalcCurrentOfflineUpgradePrice(needFree: true);
-				long num2 = num / 4;
-				cannonSpeedUpgradePrice = (long)((float)num2 * NMRandom.Range(0.15f, 0.25f));
-				cannonSpeedUpgradePrice = Math.Max(50L, cannonSpeedUpgradePrice);
+				long priceSum = Stats.instance.CalcCurrentBulletFrequencePrice(needFree: true) + Stats.instance.CalcCurrentBulletPowerPrice(needFree: true) + Stats.instance.CalcCurrentCoinUpgradePrice(needFree: true) + Stats.instance.CalcCurrentOfflineUpgradePrice(needFree: true);
+				long averagePrice = priceSum / 4;
+				payout = (long)(averagePrice * NMRandom.Range(0.15f, 0.25f));
+				payout = Math.Max(50L, payout);
 			}
 			else
 			{
 				// Otherwise the payout is the cheapest of the four upgrade prices, with a minimum
 				// of 100.
-				cannonSpeedUpgradePrice = Math.Min(cannonSpeedUpgradePrice, Stats.instance.CalcCurrentBulletPowerPrice(needFree: true));
-				cannonSpeedUpgradePrice = Math.Min(cannonSpeedUpgradePrice, Stats.instance.CalcCurrentCoinUpgradePrice(needFree: true));
-				cannonSpeedUpgradePrice = Math.Min(cannonSpeedUpgradePrice, Stats.instance.CalcCurrentOfflineUpgradePrice(needFree: true));
-				cannonSpeedUpgradePrice = Math.Max(100L, cannonSpeedUpgradePrice);
+				payout = Math.Min(payout, Stats.instance.CalcCurrentBulletPowerPrice(needFree: true));
+				payout = Math.Min(payout, Stats.instance.CalcCurrentCoinUpgradePrice(needFree: true));
+				payout = Math.Min(payout, Stats.instance.CalcCurrentOfflineUpgradePrice(needFree: true));
+				payout = Math.Max(100L, payout);
 			}
-			int num3 = 0;
-			while (cannonSpeedUpgradePrice > 0 && num3 < 15)
+			int coinCount = 0;
+			while (payout > 0 && coinCount < 15)
 			{
 				int coinValue = 1;
-				if (cannonSpeedUpgradePrice >= 1000)
+				if (payout >= 1000)
 				{
 					coinValue = 1000;
 				}
-				else if (cannonSpeedUpgradePrice >= 250)
+				else if (payout >= 250)
 				{
 					coinValue = 250;
 				}
-				else if (cannonSpeedUpgradePrice >= 100)
+				else if (payout >= 100)
 				{
 					coinValue = 100;
 				}
-				else if (cannonSpeedUpgradePrice >= 50)
+				else if (payout >= 50)
 				{
 					coinValue = 50;
 				}
-				else if (cannonSpeedUpgradePrice >= 10)
+				else if (payout >= 10)
 				{
 					coinValue = 10;
 				}
-				else if (cannonSpeedUpgradePrice >= 5)
+				else if (payout >= 5)
 				{
 					coinValue = 5;
 				}
-				else if (cannonSpeedUpgradePrice >= 2)
+				else if (payout >= 2)
 				{
 					coinValue = 2;
 				}
 				Coin coin = _coins.GetObject();
 				coin.ResetForPowerUp(xPos, yPos, coinValue);
 				_coinsLayer.AddChild(coin);
-				cannonSpeedUpgradePrice -= coinValue;
-				num3++;
+				payout -= coinValue;
+				coinCount++;
 			}
 			// Average-price payouts get no filler coins.
 			if (doAveragePrice)
 			{
 				return;
 			}
-			for (int i = num3; i < 25; i++)
+			for (int i = coinCount; i < 25; i++)
 			{
-				int coinValue2 = 1;
+				int coinValue = 1;
 				switch (NMRandom.Int(4))
 				{
 				case 1:
-					coinValue2 = 2;
+					coinValue = 2;
 					break;
 				case 2:
-					coinValue2 = 5;
+					coinValue = 5;
 					break;
 				case 3:
-					coinValue2 = 10;
+					coinValue = 10;
 					break;
 				}
-				Coin coin2 = _coins.GetObject();
-				coin2.ResetForPowerUp(xPos, yPos, coinValue2);
-				_coinsLayer.AddChild(coin2);
+				Coin coin = _coins.GetObject();
+				coin.ResetForPowerUp(xPos, yPos, coinValue);
+				_coinsLayer.AddChild(coin);
 			}
 		}
 
