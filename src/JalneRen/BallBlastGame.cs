@@ -1809,88 +1809,88 @@ namespace JalneRen
 
 		public void SpawnBallEasy()
 		{
-			int num = Stats.instance.bulletFrequencyUpgradesBought + Stats.instance.bulletPowerUpgradesBought;
+			int minValue = Stats.instance.bulletFrequencyUpgradesBought + Stats.instance.bulletPowerUpgradesBought;
 			// The minimum ball value ramps from 10% to 100% of the upgrade count over the first 5
 			// balls. For example, with 20 upgrades the second ball (spawned count 1) gets 20 ×
 			// 0.28 = 5, which the Max then raises to at least 2.
-			num = (int)((float)num * NMMath.Lerp(0.1f, 1f, (float)_nrOfSpawnedBalls / 5f));
-			num = Math.Max(2, num);
-			int num2 = 2;
+			minValue = (int)(minValue * NMMath.Lerp(0.1f, 1f, _nrOfSpawnedBalls / 5f));
+			minValue = Math.Max(2, minValue);
+			int ballSize = 2;
 			if (_nrOfSpawnedBalls != 0)
 			{
-				num2 = _shuffleBagBallSizes.Next();
+				ballSize = _shuffleBagBallSizes.Next();
 			}
-			int num3 = 1;
-			float num4 = _shuffleBagBallValueMultipliers.Next();
-			long num5 = Stats.instance.scoreGame;
+			int rangeMin = 1;
+			float valueMultiplier = _shuffleBagBallValueMultipliers.Next();
+			long baseScore = Stats.instance.scoreGame;
 			// Every third ball, starting with the first, is based on a quarter of the score, and
 			// its multiplier is capped at 0.9.
 			if (_nrOfSpawnedBalls % 3 == 0)
 			{
-				num5 /= 4;
-				num5 = Math.Max(num5, num + 1);
-				num4 = Mathf.Min(num4, 0.9f);
+				baseScore /= 4;
+				baseScore = Math.Max(baseScore, minValue + 1);
+				valueMultiplier = Mathf.Min(valueMultiplier, 0.9f);
 			}
-			int num6 = (int)((float)num5 * num4);
-			num6 = Math.Max(num, num6);
-			num6 = (int)((float)num6 * Core.firePower);
-			int num7 = NMRandom.Range(num3, num6);
+			int rangeMax = (int)(baseScore * valueMultiplier);
+			rangeMax = Math.Max(minValue, rangeMax);
+			rangeMax = (int)(rangeMax * Core.firePower);
+			int ballValue = NMRandom.Range(rangeMin, rangeMax);
 			for (int i = 0; i < 10; i++)
 			{
-				if ((float)num7 <= Core.maxBallValue)
+				if ((float)ballValue <= Core.maxBallValue)
 				{
 					break;
 				}
-				num7 = NMRandom.Range(num3, num6);
+				ballValue = NMRandom.Range(rangeMin, rangeMax);
 			}
 			// The third ball gets the minimum value added on top.
 			if (_nrOfSpawnedBalls == 2)
 			{
-				num7 += num;
+				ballValue += minValue;
 			}
 			Ball ball = _balls.GetObject();
-			ball.Reset(num2, num7);
+			ball.Reset(ballSize, ballValue);
 			AddBall(ball);
 			_nrOfSpawnedBalls++;
 		}
 
 		public void SpawnBallNormal()
 		{
-			int num = Stats.instance.bulletFrequencyUpgradesBought + Stats.instance.bulletPowerUpgradesBought;
-			num = (int)((float)num * NMMath.Lerp(0.1f, 1f, (float)_nrOfSpawnedBalls / 5f));
-			num = Math.Max(2, num);
-			int num2 = 2;
+			int minValue = Stats.instance.bulletFrequencyUpgradesBought + Stats.instance.bulletPowerUpgradesBought;
+			minValue = (int)(minValue * NMMath.Lerp(0.1f, 1f, _nrOfSpawnedBalls / 5f));
+			minValue = Math.Max(2, minValue);
+			int ballSize = 2;
 			if (_nrOfSpawnedBalls != 0)
 			{
-				num2 = _shuffleBagBallSizes.Next();
+				ballSize = _shuffleBagBallSizes.Next();
 			}
-			int num3 = 1;
-			float num4 = _shuffleBagBallValueMultipliers.Next();
-			long num5 = Stats.instance.scoreGame;
+			int rangeMin = 1;
+			float valueMultiplier = _shuffleBagBallValueMultipliers.Next();
+			long baseScore = Stats.instance.scoreGame;
 			if (Core.recordMode)
 			{
-				num5 /= 4;
-				num5 = Math.Max(num5, num + 1);
-				num4 = Mathf.Min(num4, 0.9f);
+				baseScore /= 4;
+				baseScore = Math.Max(baseScore, minValue + 1);
+				valueMultiplier = Mathf.Min(valueMultiplier, 0.9f);
 			}
-			int num6 = (int)((float)num5 * num4);
-			num6 = Math.Max(num, num6);
-			num6 = (int)((float)num6 * Core.firePower);
-			int num7 = NMRandom.Range(num3, num6);
+			int rangeMax = (int)(baseScore * valueMultiplier);
+			rangeMax = Math.Max(minValue, rangeMax);
+			rangeMax = (int)(rangeMax * Core.firePower);
+			int ballValue = NMRandom.Range(rangeMin, rangeMax);
 			for (int i = 0; i < 10; i++)
 			{
-				if ((float)num7 <= Core.maxBallValue)
+				if ((float)ballValue <= Core.maxBallValue)
 				{
 					break;
 				}
-				num7 = NMRandom.Range(num3, num6);
+				ballValue = NMRandom.Range(rangeMin, rangeMax);
 			}
 			if (_nrOfSpawnedBalls == 2)
 			{
-				num7 += num;
+				ballValue += minValue;
 			}
 			Ball ball = _balls.GetObject();
-			ball.Reset(num2, num7);
+			ball.Reset(ballSize, ballValue);
 			AddBall(ball);
 			_nrOfSpawnedBalls++;
 		}
@@ -1903,71 +1903,71 @@ namespace JalneRen
 			{
 				return;
 			}
-			int num = Stats.instance.bulletFrequencyUpgradesBought + Stats.instance.bulletPowerUpgradesBought;
-			num = (int)((float)num * NMMath.Lerp(0.1f, 1f, (float)_nrOfSpawnedBalls / 5f));
-			num = Math.Max(2, num);
-			int num2 = 2;
+			int minValue = Stats.instance.bulletFrequencyUpgradesBought + Stats.instance.bulletPowerUpgradesBought;
+			minValue = (int)(minValue * NMMath.Lerp(0.1f, 1f, _nrOfSpawnedBalls / 5f));
+			minValue = Math.Max(2, minValue);
+			int ballSize = 2;
 			if (_nrOfSpawnedBalls != 0)
 			{
-				num2 = _shuffleBagBallSizes.Next();
+				ballSize = _shuffleBagBallSizes.Next();
 			}
 			// The ball size is stepped down until the small balls it would eventually split into
 			// fit within the remaining level quota. The Max keeps the size at 1 or more.
-			int num3 = Stats.instance.ballsNeededInCurrentLevel - _nrOfSpawnedSmallBallsTotal;
-			while (Core.CalcNrOfContainedBallsForSize(num2) > num3)
+			int quotaLeft = Stats.instance.ballsNeededInCurrentLevel - _nrOfSpawnedSmallBallsTotal;
+			while (Core.CalcNrOfContainedBallsForSize(ballSize) > quotaLeft)
 			{
-				num2--;
+				ballSize--;
 			}
-			num2 = Mathf.Max(num2, 1);
-			int num4 = Stats.instance.currentLevel;
-			float num5 = _shuffleBagBallValueMultipliers.Next();
+			ballSize = Mathf.Max(ballSize, 1);
+			int rangeMin = Stats.instance.currentLevel;
+			float valueMultiplier = _shuffleBagBallValueMultipliers.Next();
 			// Level balls scale with the level score plus 10 per level, instead of the game score
 			// used by the Easy and Normal spawners.
-			long num6 = Stats.instance.scoreLevel + Stats.instance.currentLevel * 10;
+			long baseScore = Stats.instance.scoreLevel + Stats.instance.currentLevel * 10;
 			if (_nrOfSpawnedBalls % 3 == 0)
 			{
-				num6 /= 4;
-				num6 = Math.Max(num6, (long)(num + 1));
-				num5 = Mathf.Min(num5, 0.9f);
+				baseScore /= 4;
+				baseScore = Math.Max(baseScore, minValue + 1);
+				valueMultiplier = Mathf.Min(valueMultiplier, 0.9f);
 			}
-			int num7 = (int)((float)num6 * num5);
-			num7 = Math.Max(num, num7);
-			num7 = (int)((float)num7 * Core.firePowerAtStartOfLevel);
+			int rangeMax = (int)(baseScore * valueMultiplier);
+			rangeMax = Math.Max(minValue, rangeMax);
+			rangeMax = (int)(rangeMax * Core.firePowerAtStartOfLevel);
 			// This keeps the random range non-empty, so the minimum value is the level number and
 			// the maximum is at least level + 1.
-			if (num4 >= num7)
+			if (rangeMin >= rangeMax)
 			{
-				num7 = num4 + 1;
+				rangeMax = rangeMin + 1;
 			}
-			int num8 = NMRandom.Range(num4, num7);
+			int ballValue = NMRandom.Range(rangeMin, rangeMax);
 			// The value is rerolled up to 10 times while it exceeds maxBallValue. After that, the
 			// cap below limits it to twice maxBallValue.
 			for (int i = 0; i < 10; i++)
 			{
-				if ((float)num8 <= Core.maxBallValue)
+				if ((float)ballValue <= Core.maxBallValue)
 				{
 					break;
 				}
-				num8 = NMRandom.Range(num4, num7);
+				ballValue = NMRandom.Range(rangeMin, rangeMax);
 			}
-			num8 = (int)Mathf.Min((float)num8, Core.maxBallValue * 2f);
+			ballValue = (int)Mathf.Min(ballValue, Core.maxBallValue * 2f);
 			// During the first second of a level, balls are worth exactly the level number.
 			if (_playTimeInLevel <= 1f)
 			{
-				num8 = Stats.instance.currentLevel;
+				ballValue = Stats.instance.currentLevel;
 			}
-			int num9 = Core.CalcNrOfContainedBallsForSize(num2);
+			int containedBalls = Core.CalcNrOfContainedBallsForSize(ballSize);
 			// The ball that completes the level quota gets a quarter of its value, with a minimum
 			// of 1, so the last ball of a level is softer.
-			if (_nrOfSpawnedSmallBallsTotal + num9 >= Stats.instance.ballsNeededInCurrentLevel)
+			if (_nrOfSpawnedSmallBallsTotal + containedBalls >= Stats.instance.ballsNeededInCurrentLevel)
 			{
-				num8 /= 4;
-				num8 = Mathf.Max(num8, 1);
+				ballValue /= 4;
+				ballValue = Mathf.Max(ballValue, 1);
 			}
 			Ball ball = _balls.GetObject();
-			ball.Reset(num2, num8);
+			ball.Reset(ballSize, ballValue);
 			AddBall(ball);
-			_nrOfSpawnedSmallBallsTotal += num9;
+			_nrOfSpawnedSmallBallsTotal += containedBalls;
 			_nrOfSpawnedBalls++;
 			_checkPowerUpSpawn = true;
 		}
@@ -1976,16 +1976,16 @@ namespace JalneRen
 		{
 			if (Core.bossesV2Enabled)
 			{
-				int num = Stats.instance.bulletFrequencyUpgradesBought + Stats.instance.bulletPowerUpgradesBought;
-				float num2 = _shuffleBagBallValueMultipliers.Next();
-				long num3 = Stats.instance.scoreLevel + Stats.instance.currentLevel * 10;
-				int num4 = (int)((float)num3 * num2);
-				num4 = Math.Max(num, num4);
-				num4 = (int)((float)num4 * Core.firePowerAtStartOfLevel);
+				int minValue = Stats.instance.bulletFrequencyUpgradesBought + Stats.instance.bulletPowerUpgradesBought;
+				float valueMultiplier = _shuffleBagBallValueMultipliers.Next();
+				long baseScore = Stats.instance.scoreLevel + Stats.instance.currentLevel * 10;
+				int rangeMax = (int)(baseScore * valueMultiplier);
+				rangeMax = Math.Max(minValue, rangeMax);
+				rangeMax = (int)(rangeMax * Core.firePowerAtStartOfLevel);
 				int min = Stats.instance.currentLevel;
-				int num5 = NMRandom.Range(min, num4);
+				int ballValue = NMRandom.Range(min, rangeMax);
 				Ball ball = _balls.GetObject();
-				ball.Reset(size, num5);
+				ball.Reset(size, ballValue);
 				ball.MoveToLocation(xPos, yPos, NMRandom.Neg() < 0f);
 				AddBall(ball);
 			}
@@ -2011,7 +2011,7 @@ namespace JalneRen
 			{
 				// Boss strength scales linearly from 15 to 35 times the per-second fire output,
 				// reaching the top at level 150. For example, level 75 gives 25.
-				float bossPowerMultiplier = NMMath.Lerp_clamp_ease(15f, 35f, (float)Stats.instance.currentLevel / 150f, EaseMethods.easeMethodLinear);
+				float bossPowerMultiplier = NMMath.Lerp_clamp_ease(15f, 35f, Stats.instance.currentLevel / 150f, EaseMethods.easeMethodLinear);
 				Stats.instance.bossPowerHitsInCurrentLevel = 0;
 				Stats.instance.bossPowerInCurrentLevel = (int)(Core.firePowerAtStartOfLevel * Core.bulletsPerSecond * bossPowerMultiplier);
 				Special special = new BossEight(Stats.instance.bossPowerInCurrentLevel);
