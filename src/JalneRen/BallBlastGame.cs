@@ -2068,41 +2068,40 @@ namespace JalneRen
 			// Bullets are owed for the whole time the finger has been down. Subtracting the
 			// bullets already spawned lets a slow frame catch up with several bullets at once, and
 			// the Max guarantees at least one per firing tick.
-			int val = (int)(_touchedTime * Core.bulletsPerSecond);
-			int num = Math.Max(val - _nrOfSpawnedBullets, 1);
-			float x = _cannon.x;
-			float num2 = _cannon.y + _cannon.height * 1.5f;
-			Vector2 vector = _cannon.GetBulletOut();
-			if (!vector.Equals(Vector2.positiveInfinity))
+			int bulletCount = Math.Max((int)(_touchedTime * Core.bulletsPerSecond) - _nrOfSpawnedBullets, 1);
+			float outX = _cannon.x;
+			float outY = _cannon.y + _cannon.height * 1.5f;
+			Vector2 bulletOut = _cannon.GetBulletOut();
+			if (!bulletOut.Equals(Vector2.positiveInfinity))
 			{
-				x = vector.x;
-				num2 = vector.y;
+				outX = bulletOut.x;
+				outY = bulletOut.y;
 			}
 			// This centres the bullet group on the cannon with a spacing of 3 units. For example,
 			// 3 bullets give a half-span of 3, so the x offsets are -3, 0 and +3.
-			float num3 = (float)(num - 1) * 3f * 0.5f;
-			for (int i = 0; i < num; i++)
+			float halfSpan = (bulletCount - 1) * 3f * 0.5f;
+			for (int i = 0; i < bulletCount; i++)
 			{
 				_totalBulletPowerNeeded += Core.firePower;
 				// Fractional fire power is carried over rather than lost. Each bullet gets the
 				// whole-number part of the running debt. For example, firePower 2.5 yields bullet
 				// powers 2, 3, 2, 3.
-				int num4 = (int)(_totalBulletPowerNeeded - _totalBulletPowerCreated);
-				_totalBulletPowerCreated += num4;
-				float num5 = _cannon.x - num3 + (float)(i * 3);
+				int bulletPower = (int)(_totalBulletPowerNeeded - _totalBulletPowerCreated);
+				_totalBulletPowerCreated += bulletPower;
+				float endX = _cannon.x - halfSpan + i * 3;
 				Bullet bullet = _bulletPool.GetObject();
-				bullet.Reset(x, num5, num2, num4, 0f, bulletPath);
+				bullet.Reset(outX, endX, outY, bulletPower, 0f, bulletPath);
 				_bulletsLayer.AddChild(bullet);
 				_nrOfSpawnedBullets++;
 			}
 			if (Core.split)
 			{
-				Bullet bullet3 = _bulletPool.GetObject();
-				bullet3.Reset(_cannon.x, _cannon.x, num2, (int)Core.firePower, 20f, bulletPath);
-				_bulletsSubLayer.AddChild(bullet3);
-				Bullet bullet4 = _bulletPool.GetObject();
-				bullet4.Reset(_cannon.x, _cannon.x, num2, (int)Core.firePower, -20f, bulletPath);
-				_bulletsSubLayer.AddChild(bullet4);
+				Bullet rightBullet = _bulletPool.GetObject();
+				rightBullet.Reset(_cannon.x, _cannon.x, outY, (int)Core.firePower, 20f, bulletPath);
+				_bulletsSubLayer.AddChild(rightBullet);
+				Bullet leftBullet = _bulletPool.GetObject();
+				leftBullet.Reset(_cannon.x, _cannon.x, outY, (int)Core.firePower, -20f, bulletPath);
+				_bulletsSubLayer.AddChild(leftBullet);
 			}
 			if (_satellites.Count > 0)
 			{
@@ -2110,27 +2109,27 @@ namespace JalneRen
 				{
 					if (satellite.satelliteState == SatelliteStates.Alive)
 					{
-						Bullet bullet5 = _bulletPool.GetObject();
-						bullet5.Reset(satellite.x, satellite.x, num2, (int)Core.firePower, 0f, bulletPath);
-						_bulletsSubLayer.AddChild(bullet5);
+						Bullet satelliteBullet = _bulletPool.GetObject();
+						satelliteBullet.Reset(satellite.x, satellite.x, outY, (int)Core.firePower, 0f, bulletPath);
+						_bulletsSubLayer.AddChild(satelliteBullet);
 						satellite.Fire();
 					}
 				}
 			}
-			if (num > 0)
+			if (bulletCount > 0)
 			{
 				SoundPlayer.instance.PlaySound("Fire");
 				_cannon.Fire();
 			}
 		}
 
-		public void BallHitFloor(Ball b)
+		public void BallHitFloor(Ball ball)
 		{
 			// The dust particle appears at the ball's bottom edge and is scaled by ball size.
-			Vector3 vector = instance.LocalToScreen(new Vector2(b.x, b.y - b.height * 0.5f));
-			GameRoomMgr.AddParticle("Prefabs/Particle/BallDust", vector, delegate(ParticleManager particleManager)
+			Vector3 screenPos = instance.LocalToScreen(new Vector2(ball.x, ball.y - ball.height * 0.5f));
+			GameRoomMgr.AddParticle("Prefabs/Particle/BallDust", screenPos, delegate(ParticleManager particleManager)
 			{
-				particleManager.transform.localScale = new Vector3(b.size, b.size, b.size);
+				particleManager.transform.localScale = new Vector3(ball.size, ball.size, ball.size);
 			});
 		}
 
@@ -2165,18 +2164,18 @@ namespace JalneRen
 
 		private void RemoveBallsAndSpecials()
 		{
-			for (int num = _balls.objects.Count - 1; num >= 0; num--)
+			for (int i = _balls.objects.Count - 1; i >= 0; i--)
 			{
-				Ball ball = _balls.objects[num];
+				Ball ball = _balls.objects[i];
 				if (ball.ballState == BallStates.Obsolete)
 				{
 					ball.RemoveFromContainer();
 					_balls.PutObject(ball);
 				}
 			}
-			for (int num2 = _specials.Count - 1; num2 >= 0; num2--)
+			for (int i = _specials.Count - 1; i >= 0; i--)
 			{
-				Special special = _specials[num2];
+				Special special = _specials[i];
 				if (special.ballState == BallStates.Obsolete)
 				{
 					special.RemoveFromContainer();
@@ -2187,13 +2186,13 @@ namespace JalneRen
 
 		private void HitBall(Ball ball, Vector2 hitPos, int power)
 		{
-			Vector2 vector = new Vector2(hitPos.x - ball.x, hitPos.y - ball.y);
-			ParticleEmitter emitter_ = _particleSystem.AddParticleEmitter("Blank2", _particleLayer);
-			Effects.initEmitter_Bullet_Hit(emitter_, hitPos, 15f, 0.5f, ball.color, 0f - RXUtils.GetAngle(vector));
-			int num = ball.Hit(power);
-			Stats.instance.scoreGame += num;
-			Stats.instance.scoreLevel += num;
-			ScoreBoard.instance.IncScore(num);
+			Vector2 hitOffset = new Vector2(hitPos.x - ball.x, hitPos.y - ball.y);
+			ParticleEmitter emitter = _particleSystem.AddParticleEmitter("Blank2", _particleLayer);
+			Effects.initEmitter_Bullet_Hit(emitter, hitPos, 15f, 0.5f, ball.color, 0f - RXUtils.GetAngle(hitOffset));
+			int damage = ball.Hit(power);
+			Stats.instance.scoreGame += damage;
+			Stats.instance.scoreLevel += damage;
+			ScoreBoard.instance.IncScore(damage);
 			// The ball counts as destroyed once its value is no longer positive. Only size-1 balls
 			// count toward the level quota and drop coins.
 			if (!(0f < ball.value))
@@ -2204,18 +2203,18 @@ namespace JalneRen
 				SoundPlayer.instance.PlaySound("Break", NMRandom.Range(1f, 1.2f));
 				if (ball.size > 1)
 				{
-					Ball ball2 = _balls.GetObject();
+					Ball leftHalf = _balls.GetObject();
 					// Each half gets half the original value, truncated. For example, an original
 					// value of 15 gives two balls of 7.
-					ball2.Reset(ball.size - 1, (int)((float)ball.originalValue / 2f));
+					leftHalf.Reset(ball.size - 1, (int)(ball.originalValue / 2f));
 					// The halves start offset by half the width difference, to the left and right
 					// of the parent's centre.
-					ball2.Split(ball.x - (ball.width - ball2.width) * 0.5f, ball.unscaledPosY, left: true);
-					AddChild(ball2);
-					Ball ball3 = _balls.GetObject();
-					ball3.Reset(ball.size - 1, (int)((float)ball.originalValue / 2f));
-					ball3.Split(ball.x + (ball.width - ball2.width) * 0.5f, ball.unscaledPosY, left: false);
-					AddChild(ball3);
+					leftHalf.Split(ball.x - (ball.width - leftHalf.width) * 0.5f, ball.unscaledPosY, left: true);
+					AddChild(leftHalf);
+					Ball rightHalf = _balls.GetObject();
+					rightHalf.Reset(ball.size - 1, (int)(ball.originalValue / 2f));
+					rightHalf.Split(ball.x + (ball.width - leftHalf.width) * 0.5f, ball.unscaledPosY, left: false);
+					AddChild(rightHalf);
 				}
 				else
 				{
@@ -2237,39 +2236,39 @@ namespace JalneRen
 		private void CheckBallAndLaserCollisions()
 		{
 			Vector2 position = _cannon.GetPosition();
-			Ball ball = null;
-			float num = float.MaxValue;
-			for (int num2 = _balls.objects.Count - 1; num2 >= 0; num2--)
+			Ball nearestBall = null;
+			float nearestY = float.MaxValue;
+			for (int i = _balls.objects.Count - 1; i >= 0; i--)
 			{
-				Ball ball2 = _balls.objects[num2];
-				float num3 = ball2.width * 0.5f;
-				if (ball2.ballState != BallStates.Obsolete && position.x > ball2.x - num3 && position.x < ball2.x + num3)
+				Ball candidate = _balls.objects[i];
+				float radius = candidate.width * 0.5f;
+				if (candidate.ballState != BallStates.Obsolete && position.x > candidate.x - radius && position.x < candidate.x + radius)
 				{
-					float num4 = position.x - ball2.x;
+					float dx = position.x - candidate.x;
 					// This finds the lowest point on the ball's circle at the cannon's x, from y -
 					// sqrt(r² - dx²). The ball whose lowest point is lowest wins, so the laser
 					// hits the nearest ball from below.
-					float num5 = Mathf.Sqrt(num3 * num3 - num4 * num4);
-					num5 = Mathf.Abs(num5);
-					if (ball2.y - num5 < num)
+					float dy = Mathf.Sqrt(radius * radius - dx * dx);
+					dy = Mathf.Abs(dy);
+					if (candidate.y - dy < nearestY)
 					{
-						ball = ball2;
-						num = ball2.y - num5;
+						nearestBall = candidate;
+						nearestY = candidate.y - dy;
 					}
 				}
 			}
-			if (ball != null)
+			if (nearestBall != null)
 			{
-				Vector2 vector = new Vector2(position.x, num);
-				_cannon.SetLaserHitPoint(vector);
-				ball.laserHitTime += Core.time;
+				Vector2 hitPoint = new Vector2(position.x, nearestY);
+				_cannon.SetLaserHitPoint(hitPoint);
+				nearestBall.laserHitTime += Core.time;
 				// A ball must be under the laser for more than 0.05 s before damage applies.
 				// Damage is then about 50 × value per second, with a minimum of 1 per frame.
-				if (ball.laserHitTime > 0.05f)
+				if (nearestBall.laserHitTime > 0.05f)
 				{
-					int val = (int)(ball.value * 50f * Core.time);
-					val = Mathf.Max(1, val);
-					HitBall(ball, vector, val);
+					int damage = (int)(nearestBall.value * 50f * Core.time);
+					damage = Mathf.Max(1, damage);
+					HitBall(nearestBall, hitPoint, damage);
 					RemoveBallsAndSpecials();
 					// Each hit resets the laser's active time, so the 3-second cutoff in
 					// UpdateCannon counts from the last hit rather than from activation.
@@ -2285,8 +2284,8 @@ namespace JalneRen
 
 		private void CheckBallAndBulletCollisions()
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool needsRemoval = false;
+			bool ballSplit = false;
 			if (_cannon.isLaserActive)
 			{
 				CheckBallAndLaserCollisions();
@@ -2304,16 +2303,16 @@ namespace JalneRen
 					}
 					bullet.obsolete = true;
 					SoundPlayer.instance.PlaySound("Ball_Hit");
-					Vector2 vector = new Vector2(bullet.x - special.x, bullet.y - special.y);
-					ParticleEmitter emitter_ = _particleSystem.AddParticleEmitter("Blank2", _particleLayer);
-					Effects.initEmitter_Bullet_Hit(emitter_, bullet.GetPosition(), 15f, 0.5f, special.hitColor, 0f - RXUtils.GetAngle(vector));
-					int num = special.Hit(bullet.power);
+					Vector2 hitOffset = new Vector2(bullet.x - special.x, bullet.y - special.y);
+					ParticleEmitter emitter = _particleSystem.AddParticleEmitter("Blank2", _particleLayer);
+					Effects.initEmitter_Bullet_Hit(emitter, bullet.GetPosition(), 15f, 0.5f, special.hitColor, 0f - RXUtils.GetAngle(hitOffset));
+					int damage = special.Hit(bullet.power);
 					if (special.isMainBoss)
 					{
-						Stats.instance.scoreGame += num;
-						Stats.instance.scoreLevel += num;
-						ScoreBoard.instance.IncScore(num);
-						Stats.instance.bossPowerHitsInCurrentLevel += num;
+						Stats.instance.scoreGame += damage;
+						Stats.instance.scoreLevel += damage;
+						ScoreBoard.instance.IncScore(damage);
+						Stats.instance.bossPowerHitsInCurrentLevel += damage;
 						// Recorded boss damage is clamped to the boss's total power.
 						if (Stats.instance.bossPowerHitsInCurrentLevel > Stats.instance.bossPowerInCurrentLevel)
 						{
@@ -2332,12 +2331,12 @@ namespace JalneRen
 						Shake(0.25f, 2f);
 						PopSpecial(special);
 					}
-					flag = true;
+					needsRemoval = true;
 					break;
 				}
-				for (int num2 = _balls.objects.Count - 1; num2 >= 0; num2--)
+				for (int j = _balls.objects.Count - 1; j >= 0; j--)
 				{
-					Ball ball = _balls.objects[num2];
+					Ball ball = _balls.objects[j];
 					if (!bullet.obsolete && ball.ballState != BallStates.Obsolete && bullet.y >= ball.y - ball.height * 0.5f && bullet.y <= ball.y + ball.height * 0.5f && NMMath.PointIsInsideCircle(bullet.GetPosition(), ball.x, ball.y, ball.radius))
 					{
 						bullet.obsolete = true;
@@ -2347,23 +2346,23 @@ namespace JalneRen
 						{
 							if (ball.size > 1)
 							{
-								flag2 = true;
+								ballSplit = true;
 							}
-							flag = true;
+							needsRemoval = true;
 							break;
 						}
 					}
-					if (flag2)
+					if (ballSplit)
 					{
 						break;
 					}
 				}
-				if (flag2)
+				if (ballSplit)
 				{
 					break;
 				}
 			}
-			if (flag)
+			if (needsRemoval)
 			{
 				RemoveBallsAndSpecials();
 			}
@@ -2375,12 +2374,12 @@ namespace JalneRen
 			{
 				// The smash effect is placed at the boss message's position, converted into the
 				// front effects layer.
-				Vector2 vector = BossMessage.instance.container.LocalToOther(BossMessage.instance.GetPosition(), _effectsLayerFront);
-				float scale = 2f;
-				_currentThemeEffect.AddSpikes(vector.x, vector.y, 10, ThemeManager.instance.effectsColor, 1f);
-				_currentThemeEffect.AddFlash(vector.x, vector.y, Color.white, scale * 0.1f, 3f);
-				ParticleEmitter emitter_ = _particleSystem.AddParticleEmitter("Particles/Dust", Core.effectsLayerFront);
-				Effects.initEmitter_Blast_Dust(emitter_, vector, 12f * scale, new Color(0.8f, 0.8f, 0.8f));
+				Vector2 smashPos = BossMessage.instance.container.LocalToOther(BossMessage.instance.GetPosition(), _effectsLayerFront);
+				float smashScale = 2f;
+				_currentThemeEffect.AddSpikes(smashPos.x, smashPos.y, 10, ThemeManager.instance.effectsColor, 1f);
+				_currentThemeEffect.AddFlash(smashPos.x, smashPos.y, Color.white, smashScale * 0.1f, 3f);
+				ParticleEmitter emitter = _particleSystem.AddParticleEmitter("Particles/Dust", Core.effectsLayerFront);
+				Effects.initEmitter_Blast_Dust(emitter, smashPos, 12f * smashScale, new Color(0.8f, 0.8f, 0.8f));
 			}
 		}
 
@@ -2400,16 +2399,16 @@ namespace JalneRen
 			}
 			// This iterates every pooled cannon, both the main cannon and satellites. Satellites
 			// that are not alive are skipped.
-			for (int num = _cannons.objects.Count - 1; num >= 0; num--)
+			for (int i = _cannons.objects.Count - 1; i >= 0; i--)
 			{
-				Cannon cannon = _cannons.objects[num];
+				Cannon cannon = _cannons.objects[i];
 				if (cannon.isInvincible || cannon.IsShieldActive() || cannon.satelliteState != SatelliteStates.Alive)
 				{
 					continue;
 				}
-				foreach (Ball @object in _balls.objects)
+				foreach (Ball ball in _balls.objects)
 				{
-					if (!cannon.CheckBallCollision(@object))
+					if (!cannon.CheckBallCollision(ball))
 					{
 						continue;
 					}
@@ -2419,15 +2418,15 @@ namespace JalneRen
 					// damage, and the scan continues.
 					if (cannon.cannonType == CannonTypes.Main)
 					{
-						@object.Blink();
+						ball.Blink();
 						MainCannonHit();
 						return true;
 					}
 					cannon.Hit();
 				}
-				foreach (Special object2 in _specials)
+				foreach (Special special in _specials)
 				{
-					if (!cannon.CheckBallCollision(object2))
+					if (!cannon.CheckBallCollision(special))
 					{
 						continue;
 					}
@@ -2435,7 +2434,7 @@ namespace JalneRen
 					cannon.OnHit();
 					if (cannon.cannonType == CannonTypes.Main)
 					{
-						object2.Blink();
+						special.Blink();
 						MainCannonHit();
 						return true;
 					}
@@ -2451,49 +2450,49 @@ namespace JalneRen
 		/// </summary>
 		private int CountPotentialNrOfBalls()
 		{
-			int num = 0;
-			foreach (Ball @object in _balls.objects)
+			int count = 0;
+			foreach (Ball ball in _balls.objects)
 			{
-				switch (@object.size)
+				switch (ball.size)
 				{
 				case 1:
-					num++;
+					count++;
 					break;
 				case 2:
-					num += 2;
+					count += 2;
 					break;
 				case 3:
-					num += 4;
+					count += 4;
 					break;
 				case 4:
-					num += 8;
+					count += 8;
 					break;
 				case 5:
-					num += 16;
+					count += 16;
 					break;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		private int CountNormalBalls()
 		{
-			int num = 0;
-			foreach (Ball @object in _balls.objects)
+			int count = 0;
+			foreach (Ball ball in _balls.objects)
 			{
-				if (@object.ballState == BallStates.Normal)
+				if (ball.ballState == BallStates.Normal)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		private void UpdateBalls()
 		{
-			foreach (Ball @object in _balls.objects)
+			foreach (Ball ball in _balls.objects)
 			{
-				@object.UpdateBlink();
+				ball.UpdateBlink();
 			}
 			if (_ballsPauseTime > 0f)
 			{
@@ -2501,13 +2500,13 @@ namespace JalneRen
 			}
 			else if (_stateMachine.state != GameStates.SecondChance && _stateMachine.state != GameStates.Paused)
 			{
-				foreach (Ball object2 in _balls.objects)
+				foreach (Ball ball in _balls.objects)
 				{
-					object2.Update();
+					ball.Update();
 				}
-				for (int num = _specials.Count - 1; num >= 0; num--)
+				for (int i = _specials.Count - 1; i >= 0; i--)
 				{
-					_specials[num].Update();
+					_specials[i].Update();
 				}
 			}
 		}
