@@ -2518,9 +2518,9 @@ namespace JalneRen
 			{
 				return;
 			}
-			for (int num = _coins.objects.Count - 1; num >= 0; num--)
+			for (int i = _coins.objects.Count - 1; i >= 0; i--)
 			{
-				Coin coin = _coins.objects[num];
+				Coin coin = _coins.objects[i];
 				coin.Update();
 				// The coin is collected when its squared distance to the cannon is below 6 × the
 				// combined widths.
@@ -2529,8 +2529,8 @@ namespace JalneRen
 					// A negative coinValue marks a power-up pickup instead of money.
 					if (coin.coinValue < 0)
 					{
-						ParticleEmitter emitter_ = _particleSystem.AddParticleEmitter("Particles/Sparkle", _particleLayer);
-						Effects.InitEmitter_Power_Up_Star_Blast(emitter_, new Vector2(coin.x, coin.y), 40f);
+						ParticleEmitter emitter = _particleSystem.AddParticleEmitter("Particles/Sparkle", _particleLayer);
+						Effects.InitEmitter_Power_Up_Star_Blast(emitter, new Vector2(coin.x, coin.y), 40f);
 						float lifeTime = 1.5f;
 						switch (coin.powerUpType)
 						{
@@ -2545,12 +2545,12 @@ namespace JalneRen
 							// then it hides.
 							Core.frozenTimer = 12f;
 							Core.frozen = true;
-							ParticleEmitter emitter_2 = _particleSystem.AddParticleEmitter("Particles/Freeze", _particleLayer);
-							Effects.InitEmitter_Freeze(emitter_2, 0f - Core.gameHalfWidth + 10f, 10f, 10);
-							ParticleEmitter emitter_3 = _particleSystem.AddParticleEmitter("Particles/Freeze", _particleLayer);
-							Effects.InitEmitter_Freeze(emitter_3, Core.gameHalfWidth - 10f, 10f, 10);
-							ParticleEmitter emitter_4 = _particleSystem.AddParticleEmitter("Particles/Freeze", _particleLayer);
-							Effects.InitEmitter_Freeze(emitter_4, 0f, Core.gameHalfWidth, 5);
+							ParticleEmitter leftEmitter = _particleSystem.AddParticleEmitter("Particles/Freeze", _particleLayer);
+							Effects.InitEmitter_Freeze(leftEmitter, 0f - Core.gameHalfWidth + 10f, 10f, 10);
+							ParticleEmitter rightEmitter = _particleSystem.AddParticleEmitter("Particles/Freeze", _particleLayer);
+							Effects.InitEmitter_Freeze(rightEmitter, Core.gameHalfWidth - 10f, 10f, 10);
+							ParticleEmitter middleEmitter = _particleSystem.AddParticleEmitter("Particles/Freeze", _particleLayer);
+							Effects.InitEmitter_Freeze(middleEmitter, 0f, Core.gameHalfWidth, 5);
 							CreateSnowBurst(coin.x, coin.y);
 							ShowBorder(_borderFreezeColor);
 							AudioManager.Instance.PlayNewSound("Freeze");
@@ -2681,14 +2681,14 @@ namespace JalneRen
 			FillPowerUpsShuffleBag();
 			if (_shuffleBagPowerUpTypes.Size() > 0)
 			{
-				PowerUpTypes powerUpTypes = _shuffleBagPowerUpTypes.Next();
-				if (powerUpTypes == PowerUpTypes.Coins)
+				PowerUpTypes powerUpType = _shuffleBagPowerUpTypes.Next();
+				if (powerUpType == PowerUpTypes.Coins)
 				{
 					SpawnPowerUpCoins(x, y, doAveragePrice: true);
 					return;
 				}
 				Coin coin = _coins.GetObject();
-				coin.Reset(x, y, powerUpTypes);
+				coin.Reset(x, y, powerUpType);
 				_coinsLayer.AddChild(coin);
 			}
 		}
@@ -2701,12 +2701,12 @@ namespace JalneRen
 				_powerUpLayer.AddChild(_confettiBack);
 				_confettiBack.MoveToBack();
 			}
-			FAtlasElement elementWithName = Futile.atlasManager.GetElementWithName("Blank");
+			FAtlasElement blankElement = Futile.atlasManager.GetElementWithName("Blank");
 			for (int i = 0; i < 20; i++)
 			{
-				float speedX2 = (float)NMRandom.Range(-50, 50) + speedX;
+				float confettiSpeedX = NMRandom.Range(-50, 50) + speedX;
 				float speedY = NMRandom.Range(-25, 0);
-				_confettiBack.AddConfetti(x, y, speedX2, speedY, elementWithName, _confettiColors.Next());
+				_confettiBack.AddConfetti(x, y, confettiSpeedX, speedY, blankElement, _confettiColors.Next());
 			}
 		}
 
@@ -2718,22 +2718,22 @@ namespace JalneRen
 				AddChild(_confetti);
 			}
 			_confetti.Reset();
-			FAtlasElement elementWithName = Futile.atlasManager.GetElementWithName("Blank");
+			FAtlasElement element = Futile.atlasManager.GetElementWithName("Blank");
 			for (int i = 0; i < 60; i++)
 			{
-				float x = NMRandom.Range(0f - Core.gameHalfWidth, Core.gameHalfWidth);
-				float y = NMRandom.Range(0f - Core.gameHalfHeight, Core.gameHalfHeight);
-				_confetti.AddConfetti(x, y, elementWithName, _confettiColors.Next());
+				float confettiX = NMRandom.Range(0f - Core.gameHalfWidth, Core.gameHalfWidth);
+				float confettiY = NMRandom.Range(0f - Core.gameHalfHeight, Core.gameHalfHeight);
+				_confetti.AddConfetti(confettiX, confettiY, element, _confettiColors.Next());
 			}
-			elementWithName = Futile.atlasManager.GetElementWithName("Particles/Sparkle");
+			element = Futile.atlasManager.GetElementWithName("Particles/Sparkle");
 			for (int j = 0; j < 25; j++)
 			{
-				float num = 0f - Core.gameHalfWidth + NMRandom.Range(-20, 0);
-				float num2 = NMRandom.Range(0f - Core.gameHalfHeight, Core.gameHalfHeight);
+				float confettiX = 0f - Core.gameHalfWidth + NMRandom.Range(-20, 0);
+				float confettiY = NMRandom.Range(0f - Core.gameHalfHeight, Core.gameHalfHeight);
 				float speedX = NMRandom.Range(50, 150);
 				float speedY = NMRandom.Range(-25, 150);
-				_confetti.AddConfetti(num, num2, speedX, speedY, elementWithName, _confettiColors.Next());
-				_confetti.AddConfetti(num + Core.gameWidth + 20f, num2, 0f - speedX, speedY, elementWithName, _confettiColors.Next());
+				_confetti.AddConfetti(confettiX, confettiY, speedX, speedY, element, _confettiColors.Next());
+				_confetti.AddConfetti(confettiX + Core.gameWidth + 20f, confettiY, 0f - speedX, speedY, element, _confettiColors.Next());
 			}
 		}
 
@@ -2745,13 +2745,13 @@ namespace JalneRen
 				AddChild(_confetti);
 			}
 			_confetti.Reset();
-			FAtlasElement elementWithName = Futile.atlasManager.GetElementWithName("Blank");
+			FAtlasElement blankElement = Futile.atlasManager.GetElementWithName("Blank");
 			for (int i = 0; i < 40; i++)
 			{
-				float x = NMRandom.Range(0f - ScoreBoard.instance.halfWidth, ScoreBoard.instance.halfWidth);
-				float y = NMRandom.Range(0f - ScoreBoard.instance.height, ScoreBoard.instance.height);
+				float confettiX = NMRandom.Range(0f - ScoreBoard.instance.halfWidth, ScoreBoard.instance.halfWidth);
+				float offsetY = NMRandom.Range(0f - ScoreBoard.instance.height, ScoreBoard.instance.height);
 				Color color = _confettiColors.Next();
-				_confetti.AddConfetti(x, ScoreBoard.instance.gameOverY + y, elementWithName, color);
+				_confetti.AddConfetti(confettiX, ScoreBoard.instance.gameOverY + offsetY, blankElement, color);
 			}
 		}
 
@@ -2763,10 +2763,10 @@ namespace JalneRen
 			{
 				// The spawn chance starts at 10% and rises by 2% per failed attempt, capped at
 				// 30%.
-				int num = 10 + 2 * Stats.instance.currentLevelAttempts;
-				num = Math.Min(num, 30);
-				bool flag = NMRandom.Int(100) < num;
-				if (_nrOfSpawnedSmallBallsTotal < Stats.instance.ballsNeededInCurrentLevel && flag)
+				int chance = 10 + 2 * Stats.instance.currentLevelAttempts;
+				chance = Math.Min(chance, 30);
+				bool rollSucceeded = NMRandom.Int(100) < chance;
+				if (_nrOfSpawnedSmallBallsTotal < Stats.instance.ballsNeededInCurrentLevel && rollSucceeded)
 				{
 					AddPowerUpBounce();
 				}
@@ -2777,10 +2777,10 @@ namespace JalneRen
 		{
 			if (_powerUpContainerBounceSparkle == null || _powerUpContainerBounceSparkle.stage == null)
 			{
-				int num = 10 + 2 * Stats.instance.currentLevelAttempts;
-				num = Math.Min(num, 30);
-				bool flag = NMRandom.Int(100) < num;
-				if (_nrOfSpawnedSmallBallsTotal < Stats.instance.ballsNeededInCurrentLevel && flag)
+				int chance = 10 + 2 * Stats.instance.currentLevelAttempts;
+				chance = Math.Min(chance, 30);
+				bool rollSucceeded = NMRandom.Int(100) < chance;
+				if (_nrOfSpawnedSmallBallsTotal < Stats.instance.ballsNeededInCurrentLevel && rollSucceeded)
 				{
 					AddPowerUpBounceSparkle();
 				}
@@ -2790,20 +2790,20 @@ namespace JalneRen
 		private void UpdateCannon()
 		{
 			_cannon.Update();
-			for (int num = _satellites.Count - 1; num >= 0; num--)
+			for (int i = _satellites.Count - 1; i >= 0; i--)
 			{
 				// This loop walks backwards because obsolete satellites are removed from the list
 				// during iteration.
-				Cannon cannon = _satellites[num];
-				cannon.Update();
-				if (cannon.satelliteState == SatelliteStates.Obsolete)
+				Cannon satellite = _satellites[i];
+				satellite.Update();
+				if (satellite.satelliteState == SatelliteStates.Obsolete)
 				{
-					cannon.RemoveFromContainer();
-					_satellites.Remove(cannon);
-					_cannons.PutObject(cannon);
+					satellite.RemoveFromContainer();
+					_satellites.Remove(satellite);
+					_cannons.PutObject(satellite);
 					// This dereferences _currentThemeEffect without a null check. UpdateColors
 					// always assigns one, and it runs from the constructor.
-					_currentThemeEffect.CannonExplosionAt(cannon.x, cannon.y);
+					_currentThemeEffect.CannonExplosionAt(satellite.x, satellite.y);
 				}
 			}
 			foreach (Cannon satellite in _satellites)
@@ -2815,9 +2815,9 @@ namespace JalneRen
 			if (_cannon.isLaserActive && (_balls.objects.Count <= 0 || _levelResult != LevelResult.Unknown || _cannon.laser.activeTime > 3f))
 			{
 				_cannon.DeactivateLaser();
-				foreach (Cannon satellite2 in _satellites)
+				foreach (Cannon satellite in _satellites)
 				{
-					satellite2.UnGlow();
+					satellite.UnGlow();
 				}
 				_spawnTimer = 3f;
 				if (_laserEmitter != null)
