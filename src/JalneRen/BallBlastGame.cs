@@ -2885,7 +2885,7 @@ namespace JalneRen
 				_warningTimer -= Core.time;
 				_borderProgress += Core.time * 4f;
 				// The border alpha pulses between 0.2 and 0.5 at 2 cycles per second.
-				SetBorderColor(_borderWarningColor, Mathf.Cos(_borderProgress * (float)Math.PI * 2f) * 0.15f + 0.35f);
+				SetBorderColor(_borderWarningColor, Mathf.Cos(_borderProgress * Mathf.PI * 2f) * 0.15f + 0.35f);
 				if (_warningTimer <= 0f)
 				{
 					_warning = false;
@@ -2898,7 +2898,7 @@ namespace JalneRen
 				if (Core.frozenTimer < 1f)
 				{
 					_borderProgress += Core.time * 4f;
-					SetBorderColor(_borderFreezeColor, Mathf.Cos(_borderProgress * (float)Math.PI * 2f) * 0.15f + 0.35f);
+					SetBorderColor(_borderFreezeColor, Mathf.Cos(_borderProgress * Mathf.PI * 2f) * 0.15f + 0.35f);
 				}
 				if (Core.frozenTimer <= 0f)
 				{
@@ -2984,7 +2984,7 @@ namespace JalneRen
 					_coinMultiplierTimer += Stats.instance.coinMultiplierTime;
 				}
 				UpdateCannon();
-				int num = CountPotentialNrOfBalls();
+				int potentialBalls = CountPotentialNrOfBalls();
 				if (Core.gameMode == GameModes.Easy)
 				{
 					// In Easy and Levels modes, the minimum and maximum piece counts grow slowly
@@ -3021,7 +3021,7 @@ namespace JalneRen
 				// A ball spawns when the timer runs out or the piece count drops below the
 				// minimum, but never once the count reaches the maximum. The next timer is a
 				// random 2.5–5 seconds.
-				if ((_spawnTimer <= 0f || (float)num < _minNrOfBalls) && (float)num < _maxNrOfBalls)
+				if ((_spawnTimer <= 0f || potentialBalls < _minNrOfBalls) && potentialBalls < _maxNrOfBalls)
 				{
 					SpawnBall();
 					_spawnTimer = NMRandom.Range(2.5f, 5f);
@@ -3076,7 +3076,7 @@ namespace JalneRen
 			case GameStates.GameOver:
 			{
 				UpdateBlinks();
-				float progress = _progress;
+				float previousProgress = _progress;
 				_progress += Core.time;
 				if (Core.gameMode == GameModes.Levels)
 				{
@@ -3122,7 +3122,7 @@ namespace JalneRen
 				}
 				// This compares progress before and after the increment, so the level advance runs
 				// exactly once, on the frame progress crosses 0.5.
-				if (progress < 0.5f && _progress >= 0.5f && _levelResult == LevelResult.Won)
+				if (previousProgress < 0.5f && _progress >= 0.5f && _levelResult == LevelResult.Won)
 				{
 					Stats.instance.currentLevel++;
 					Stats.instance.bulletFrequencyUpgradesBoughtAtLevelStart = Stats.instance.bulletFrequencyUpgradesBought;
@@ -3138,13 +3138,13 @@ namespace JalneRen
 			}
 			case GameStates.Ending:
 			{
-				float progress2 = _progress;
+				float previousProgress = _progress;
 				_progress += Core.time * 2f;
 				// Progress advances at twice real time, so the fade to black takes half a second.
 				_cover.alpha = NMMath.Lerp(0f, 1f, NMMath.C_curve(_progress));
 				// As in state 6, crossing 0.5 runs the reset once. This is the point where the
 				// black cover is fully opaque, so the scene swaps out of view.
-				if (progress2 < 0.5f && _progress >= 0.5f)
+				if (previousProgress < 0.5f && _progress >= 0.5f)
 				{
 					_particleSystem.Flush();
 					if (Core.gameMode == GameModes.Levels && _levelResult == LevelResult.Won)
