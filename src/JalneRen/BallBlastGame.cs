@@ -871,8 +871,8 @@ namespace JalneRen
 				if (_cover == null)
 				{
 					_cover = new FSprite("Blank");
-					_cover.width = (float)Futile.screen.width * 1.5f;
-					_cover.height = (float)Futile.screen.height * 1.5f;
+					_cover.width = Futile.screen.width * 1.5f;
+					_cover.height = Futile.screen.height * 1.5f;
 				}
 				_cover.color = Color.black;
 				_cover.alpha = 0f;
@@ -1000,8 +1000,8 @@ namespace JalneRen
 			if (_cover == null)
 			{
 				_cover = new FSprite("Blank");
-				_cover.width = (float)Futile.screen.width * 1.5f;
-				_cover.height = (float)Futile.screen.height * 1.5f;
+				_cover.width = Futile.screen.width * 1.5f;
+				_cover.height = Futile.screen.height * 1.5f;
 			}
 			_cover.color = Color.black;
 			_cover.alpha = 0f;
