@@ -1982,8 +1982,7 @@ namespace JalneRen
 				int rangeMax = (int)(baseScore * valueMultiplier);
 				rangeMax = Math.Max(minValue, rangeMax);
 				rangeMax = (int)(rangeMax * Core.firePowerAtStartOfLevel);
-				int min = Stats.instance.currentLevel;
-				int ballValue = NMRandom.Range(min, rangeMax);
+				int ballValue = NMRandom.Range(Stats.instance.currentLevel, rangeMax);
 				Ball ball = _balls.GetObject();
 				ball.Reset(size, ballValue);
 				ball.MoveToLocation(xPos, yPos, NMRandom.Neg() < 0f);
@@ -2126,8 +2125,7 @@ namespace JalneRen
 		public void BallHitFloor(Ball ball)
 		{
 			// The dust particle appears at the ball's bottom edge and is scaled by ball size.
-			Vector3 screenPos = instance.LocalToScreen(new Vector2(ball.x, ball.y - ball.height * 0.5f));
-			GameRoomMgr.AddParticle("Prefabs/Particle/BallDust", screenPos, delegate(ParticleManager particleManager)
+			GameRoomMgr.AddParticle("Prefabs/Particle/BallDust", instance.LocalToScreen(new Vector2(ball.x, ball.y - ball.height * 0.5f)), delegate(ParticleManager particleManager)
 			{
 				particleManager.transform.localScale = new Vector3(ball.size, ball.size, ball.size);
 			});
