@@ -2541,7 +2541,7 @@ namespace JalneRen
 							AddFloater(coin.x, coin.y, TextManager.GetInstance().GetText("FREEZE"), 0.35f, lifeTime);
 							// Freeze lasts 12 seconds. In the last second the border pulses, and
 							// then it hides.
-							Core.frozenTimer = 12f;
+							Core.frozenTimer = Defines.FREEZE_TIME;
 							Core.frozen = true;
 							ParticleEmitter leftEmitter = _particleSystem.AddParticleEmitter("Particles/Freeze", _particleLayer);
 							Effects.InitEmitter_Freeze(leftEmitter, 0f - Core.gameHalfWidth + 10f, 10f, 10);
@@ -2559,7 +2559,7 @@ namespace JalneRen
 							Core.split = true;
 							// Split lasts 15 seconds. In the last 2 seconds the side bullets
 							// blink.
-							Core.splitTimer = 15f;
+							Core.splitTimer = Defines.SPLIT_TIME;
 							break;
 						case PowerUpTypes.Coins2:
 							AddFloater(coin.x, coin.y, TextManager.GetInstance().GetText("COINS"), 0.35f, lifeTime);
