@@ -546,8 +546,8 @@ namespace JalneRen {
 
                         if (x < _target.x - maxDist)
                         {
-                            float maxSpeed2 = Mathf.Max(25.0f, targetDistance * 6.0f);
-                            x = NMMath.Merge(x, _target.x - maxDist, maxSpeed2 * Core.time);
+                            float pullSpeed = Mathf.Max(25.0f, targetDistance * 6.0f);
+                            x = NMMath.Merge(x, _target.x - maxDist, pullSpeed * Core.time);
                         }
                     }
                     else
@@ -556,8 +556,8 @@ namespace JalneRen {
 
                         if (x > _target.x + maxDist)
                         {
-                            float maxSpeed2 = Mathf.Max(25.0f, targetDistance * 6.0f);
-                            x = NMMath.Merge(x, _target.x + maxDist, maxSpeed2 * Core.time);
+                            float pullSpeed = Mathf.Max(25.0f, targetDistance * 6.0f);
+                            x = NMMath.Merge(x, _target.x + maxDist, pullSpeed * Core.time);
                         }
                     }
                 }
@@ -714,9 +714,7 @@ namespace JalneRen {
         {
             if (null != cannonObject)
             {
-                Vector2 bulletOut = BallBlastGame.instance.bulletsLayer.ScreenToLocal(cannonObject.bulletOutPos);
-
-                return bulletOut;
+                return BallBlastGame.instance.bulletsLayer.ScreenToLocal(cannonObject.bulletOutPos);
             }
 
             // Without a loaded prefab this returns infinity; callers should test for it rather
@@ -759,27 +757,27 @@ namespace JalneRen {
                 return;
             }
             RemoveCannonObject();
-            string prefab = _cannonInfo.prefabPath;
+            string prefabPath = _cannonInfo.prefabPath;
             // The load is asynchronous. If the cannon was taken off the stage meanwhile, fx is
             // null, or if its skin changed since, the path differs; either way the loaded object
             // goes back to the resource manager.
-            Zensano.ResourceManager.LoadResource<GameObject>(prefab, false, delegate (GameObject obj)
+            Zensano.ResourceManager.LoadResource<GameObject>(prefabPath, false, delegate (GameObject loadedObject)
             {
-                if (null != this.fx && this._cannonInfo.prefabPath == prefab)
+                if (null != this.fx && this._cannonInfo.prefabPath == prefabPath)
                 {
                     // Clears an object that arrived earlier for the same path, so only one stays
                     // attached.
-                    if (null != this.cannonObject && this._cannonInfo.prefabPath == prefab)
+                    if (null != this.cannonObject && this._cannonInfo.prefabPath == prefabPath)
                     {
                         RemoveCannonObject();
                     }
-                    this.cannonObject = obj.GetComponent<CannonObject>();
+                    this.cannonObject = loadedObject.GetComponent<CannonObject>();
                     this.cannonObject.transform.SetParent(GameRoomMgr.Instance.cannonParent, false);
-                    this.cannonObject.Init(this, prefab);
+                    this.cannonObject.Init(this, prefabPath);
                 }
                 else
                 {
-                    Zensano.ResourceManager.RemoveResource(prefab, false, obj);
+                    Zensano.ResourceManager.RemoveResource(prefabPath, false, loadedObject);
                 }
             });
 
@@ -1129,8 +1127,7 @@ namespace JalneRen {
 
         public void IncCurrentCannonUse()
         {
-            string cannon = GetActiveCannonId();
-            CannonInfo activeCannon = GetCannonInfo(cannon);
+            CannonInfo activeCannon = GetCannonInfo(GetActiveCannonId());
             if (activeCannon != null && activeCannon.unlocked)
             {
                 activeCannon.used++;
