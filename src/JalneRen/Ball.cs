@@ -169,21 +169,21 @@ namespace JalneRen
 			
 			UpdateLabels();
 			_labelsAreDirty = true;
-			float scale1 = 1f;
-			float scale2 = 1f;
+			float heightScale = 1f;
+			float widthScale = 1f;
 			// The label is shrunk uniformly, using the smaller of two scales, until its text fits
 			// within 60% of the ball's height and width. It is never enlarged above 1.
 			if (_label.textRect.height * _label.scale > _ball.height * 0.6f)
 			{
-				scale1 = _ball.height * 0.6f / _label.textRect.height;
+				heightScale = _ball.height * 0.6f / _label.textRect.height;
 			}
 
 			if (_label.textRect.width * _label.scale > _ball.width * 0.6f)
 			{
-				scale2 = _ball.width * 0.6f / _label.textRect.width;
+				widthScale = _ball.width * 0.6f / _label.textRect.width;
 			}
 
-			_label.scale = Mathf.Min(scale1, scale2);
+			_label.scale = Mathf.Min(heightScale, widthScale);
 			_labelShadow.scale = _label.scale;
 
 			_xPos = (Core.gameHalfWidth + _ball.width * 0.5f) * NMRandom.PlusMin();
@@ -255,35 +255,35 @@ namespace JalneRen
 		/// The comparisons are strict, so a value equal to a threshold keeps the smaller unit. For
 		/// example, 1000 shows as "1000", while 1500 shows as "1.5k".
 		/// </summary>
-		private string ToSimpleK(long val)
+		private string ToSimpleK(long number)
 		{
-			if (val > 1000000000000000000)
+			if (number > 1000000000000000000)
 			{
 				// The decimal division keeps one rounded fractional digit without float precision
 				// loss on large longs.
-				return ((decimal)val / 1000000000000000000).ToString("0.0") + "Q";
+				return ((decimal)number / 1000000000000000000).ToString("0.0") + "Q";
 			}
-			if (val > 1000000000000000)
+			if (number > 1000000000000000)
 			{
-				return ((decimal)val / 1000000000000000).ToString("0.0") + "q";
+				return ((decimal)number / 1000000000000000).ToString("0.0") + "q";
 			}
-			if (val > 1000000000000)
+			if (number > 1000000000000)
 			{
-				return ((decimal)val / 1000000000000).ToString("0.0") + "t";
+				return ((decimal)number / 1000000000000).ToString("0.0") + "t";
 			}
-			if (val > 1000000000)
+			if (number > 1000000000)
 			{
-				return ((decimal)val / 1000000000).ToString("0.0") + "b";
+				return ((decimal)number / 1000000000).ToString("0.0") + "b";
 			}
-			if (val > 1000000)
+			if (number > 1000000)
 			{
-				return ((decimal)val / 1000000).ToString("0.0") + "m";
+				return ((decimal)number / 1000000).ToString("0.0") + "m";
 			}
-			if (val > 1000)
+			if (number > 1000)
 			{
-				return ((decimal)val / 1000).ToString("0.0") + "k";
+				return ((decimal)number / 1000).ToString("0.0") + "k";
 			}
-			return val.ToString();
+			return number.ToString();
 		}
 
 		/// <summary>
@@ -503,12 +503,12 @@ namespace JalneRen
 
 		protected void PositionLabel()
 		{
-			float msize = _ballTextOffsetY * _ball.scaleY;
+			float labelDistance = _ballTextOffsetY * _ball.scaleY;
 			// The label sits at ballTextOffsetY from the centre along the rotated up direction, so
 			// it orbits as the ball turns.
-			float rrr = NMMath.DegreesToRadians(-_ballRotation + 90f);
-			_label.x = Mathf.Cos(rrr) * msize;
-			_label.y = Mathf.Sin(rrr) * msize;
+			float labelAngle = NMMath.DegreesToRadians(-_ballRotation + 90f);
+			_label.x = Mathf.Cos(labelAngle) * labelDistance;
+			_label.y = Mathf.Sin(labelAngle) * labelDistance;
 			_labelShadow.x = _label.x;
 			_labelShadow.y = _label.y + SHADOW_OFFSET_Y * _ball.scaleY;
 		}
@@ -574,17 +574,17 @@ namespace JalneRen
 			base.OnAdded ();
 
 			System.String prefabPath = GetBallPath();
-			Zensano.ResourceManager.LoadResource<GameObject>(prefabPath, false, (GameObject obj) =>
+			Zensano.ResourceManager.LoadResource<GameObject>(prefabPath, false, (GameObject loadedObject) =>
 			{
 				if(fx != null)
 				{
-					ballObject = obj.GetComponent<BallObject>();
+					ballObject = loadedObject.GetComponent<BallObject>();
 					ballObject.transform.SetParent(GameRoomMgr.Instance.ballParent, false);
 					ballObject.Init(this, prefabPath);
 				}
 				else
 				{
-					Zensano.ResourceManager.RemoveResource(prefabPath, false, obj);
+					Zensano.ResourceManager.RemoveResource(prefabPath, false, loadedObject);
 				}
 			});
 		}
