@@ -508,30 +508,30 @@ namespace JalneRen
 				// Each check below replaces the pick when its count is higher, so the category
 				// with the most purchases still under the cap wins, and ties go to the earlier
 				// one. All four use the bullet-frequency cap.
-				int minValue=-1;
+				int mostBought=-1;
 
-				if (bulletFrequencyUpgradesBought < Core.maxBulletFrequencyUpgrades && minValue<bulletFrequencyUpgradesBought) 
+				if (bulletFrequencyUpgradesBought < Core.maxBulletFrequencyUpgrades && mostBought<bulletFrequencyUpgradesBought) 
 				{
 					currentFreeUpgradeAvailable = 1;
-					minValue=bulletFrequencyUpgradesBought;
+					mostBought=bulletFrequencyUpgradesBought;
 				}
 
-				if (bulletPowerUpgradesBought < Core.maxBulletFrequencyUpgrades && minValue<bulletPowerUpgradesBought)
+				if (bulletPowerUpgradesBought < Core.maxBulletFrequencyUpgrades && mostBought<bulletPowerUpgradesBought)
 				{
 					currentFreeUpgradeAvailable = 2;
-					minValue=bulletPowerUpgradesBought;
+					mostBought=bulletPowerUpgradesBought;
 				}
 
-				if (coinUpgradesBought < Core.maxBulletFrequencyUpgrades && minValue<coinUpgradesBought)
+				if (coinUpgradesBought < Core.maxBulletFrequencyUpgrades && mostBought<coinUpgradesBought)
 				{
 					currentFreeUpgradeAvailable = 3;
-					minValue=coinUpgradesBought;
+					mostBought=coinUpgradesBought;
 				}
 
-				if (offlineUpgradesBought < Core.maxBulletFrequencyUpgrades && minValue<offlineUpgradesBought)
+				if (offlineUpgradesBought < Core.maxBulletFrequencyUpgrades && mostBought<offlineUpgradesBought)
 				{
 					currentFreeUpgradeAvailable = 4;
-					minValue=offlineUpgradesBought;
+					mostBought=offlineUpgradesBought;
 				}
 
 				// The timer restarts even when every category is capped and nothing was offered.
