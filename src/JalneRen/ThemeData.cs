@@ -150,7 +150,7 @@ namespace JalneRen {
 
 			foreach (KeyValuePair<string, object> pair in themesDict)
 			{
-				string themeId = (string) pair.Key;
+				string themeId = pair.Key;
 				IDictionary itemDict = (IDictionary) pair.Value;
 
 				string open = (string) itemDict["open"];
@@ -175,8 +175,8 @@ namespace JalneRen {
 				string ballElement = (string) itemDict["ballElement"];
 				string ballHighlightElement = (string) itemDict["ballHighlightElement"];
 				string ballExtraElement = (string) itemDict["ballExtraElement"];
-				float ballTextOffsetY = (float) float.Parse((string) itemDict["ballTextOffsetY"], CultureInfo.InvariantCulture);
-				float backgroundOffsetY = (float) float.Parse((string) itemDict["backgroundOffsetY"], CultureInfo.InvariantCulture);
+				float ballTextOffsetY = float.Parse((string) itemDict["ballTextOffsetY"], CultureInfo.InvariantCulture);
+				float backgroundOffsetY = float.Parse((string) itemDict["backgroundOffsetY"], CultureInfo.InvariantCulture);
 				string preview = (string) itemDict["preview"];
 				
 				string scenePrefab = (string) itemDict["scenePrefab"];
