@@ -11,7 +11,7 @@ namespace JalneRen
     public override void Reset(int size, long value)
     {
       // Bouncing power-ups start with two thirds of the given value; for example, 300 becomes 200.
-      base.Reset(size, (value << 1) / 3);
+      base.Reset(size, value * 2 / 3);
     }
   }
 
