@@ -25,9 +25,9 @@ namespace JalneRen {
         private Coin3DObject coin3DObject;
         private Coin2DObject coin2DObject;
 
-        public CoinSprite(Zensano.CoinObjectType cType)
+        public CoinSprite(Zensano.CoinObjectType objectType)
             : base(FSpacerType.Horizontal, false) {
-            coinObjectType = cType;
+            coinObjectType = objectType;
             GameRoomMgr.Instance.AddFNode(this);
 
             _coinBase = new FSprite("CoinBase");
@@ -190,12 +190,12 @@ namespace JalneRen {
 
                     _sparkle.isVisible = true;
                     _sparkle.alpha = 0.0f;
-                    // Lower sparkles have smaller x spread: at y equal to -height/2, xRand is 0
-                    // and the sparkle sits on the centre line.
+                    // Lower sparkles have smaller x spread: at y equal to -height/2,
+                    // heightFraction is 0 and the sparkle sits on the centre line.
                     _sparkle.y = NMRandom.Range(-_coinBase.width * 0.35f, _coinBase.width * 0.4f);
-                    var xRand = (_sparkle.y + _coinBase.height * 0.5f) / _coinBase.height;
-                    var v = NMMath.Lerp(0f, 0.4f, xRand);
-                    _sparkle.x = NMRandom.Range(-_coinBase.width * v, _coinBase.width * v);
+                    var heightFraction = (_sparkle.y + _coinBase.height * 0.5f) / _coinBase.height;
+                    var xSpread = NMMath.Lerp(0f, 0.4f, heightFraction);
+                    _sparkle.x = NMRandom.Range(-_coinBase.width * xSpread, _coinBase.width * xSpread);
                 }
             }
         }
@@ -231,18 +231,18 @@ namespace JalneRen {
                 Zensano.ResourceManager.RemoveResource(this.coin3DObject.prefabPath, false, this.coin3DObject.gameObject);
             }
 
-            Zensano.ResourceManager.LoadResource<GameObject>(prefabPath, false, obj => {
+            Zensano.ResourceManager.LoadResource<GameObject>(prefabPath, false, loadedObject => {
                 // The load is async; if this node has no fx when it finishes, the loaded object is
                 // released instead of attached.
                 if (null != this.fx) {
-                    this.coin3DObject = obj.GetComponent<Coin3DObject>();
+                    this.coin3DObject = loadedObject.GetComponent<Coin3DObject>();
                     if (null == this.coin3DObject || null == GameRoomMgr.Instance.powerUpParent) {
                         Debug.LogError(prefabPath);
                     }
                     this.coin3DObject.transform.SetParent(GameRoomMgr.Instance.powerUpParent, false);
                     this.coin3DObject.Init(this, prefabPath);
                 } else {
-                    Zensano.ResourceManager.RemoveResource(prefabPath, false, obj);
+                    Zensano.ResourceManager.RemoveResource(prefabPath, false, loadedObject);
                 }
             });
         }
