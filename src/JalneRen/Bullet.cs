@@ -77,7 +77,7 @@ namespace JalneRen
 			// Angle is in degrees from vertical: 0 flies straight up, and sin/cos split the fixed
 			// bullet speed, so speed does not change with angle.
 			if (angle != 0) {
-				float angleRad = NMMath.DegreesToRadians((float)angle);
+				float angleRad = NMMath.DegreesToRadians(angle);
 				_speedX = Mathf.Sin(angleRad) * Core.bulletSpeed;
 				_speedY = Mathf.Cos(angleRad) * Core.bulletSpeed;
 				
@@ -108,7 +108,7 @@ namespace JalneRen
 				_bullet.scaleX = 0.5f;
 				// Length grows with power up to 5: power 1 gives lerp(0.25,2,0.2)*0.5 = 0.2, power
 				// 5 or more gives 1.
-				_bullet.scaleY = NMMath.Lerp(0.25f, 2f, Mathf.Clamp01((float)power/5f)) * 0.5f;
+				_bullet.scaleY = NMMath.Lerp(0.25f, 2f, Mathf.Clamp01(power/5f)) * 0.5f;
 				_bullet.color = Color.white;
 				
 				_band.isVisible = false;
