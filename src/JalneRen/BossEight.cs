@@ -67,19 +67,19 @@ namespace JalneRen
 			// Spit interval shrinks from 5 s to 1.5 s over levels 0 to 100, grows 0.5 s per
 			// attempt, and is capped at 7.5 s. Example: level 50 with 2 attempts gives 3.25 + 1 =
 			// 4.25 s.
-			_spitTime = NMMath.Lerp_clamp_ease(5.0f, 1.5f, (float) Stats.instance.currentLevel / 100.0f, EaseMethods.easeMethodLinear);
+			_spitTime = NMMath.Lerp_clamp_ease(5.0f, 1.5f, Stats.instance.currentLevel / 100.0f, EaseMethods.easeMethodLinear);
 			_spitTime += Stats.instance.currentLevelAttempts * 0.5f;
 			_spitTime = Mathf.Min(_spitTime, 7.5f);
 			
 			// The int cast truncates the lerp, so there is 1 mini-boss at low levels, rising to 5
 			// only at level 100.
-			_maxNrOfMiniBosses = (int) NMMath.Lerp_clamp_ease(1.5f, 5.0f, (float) Stats.instance.currentLevel / 100.0f, EaseMethods.easeMethodLinear);
+			_maxNrOfMiniBosses = (int) NMMath.Lerp_clamp_ease(1.5f, 5.0f, Stats.instance.currentLevel / 100.0f, EaseMethods.easeMethodLinear);
 			
 			_sizes = new ShuffleBag<int>();
 			// Size 1 weight falls from 100 to 20 over levels 0 to 100, and size 2 weight rises
 			// from 0 to 100 over levels 0 to 200. Before level 1 only size 1 can come out.
-			_sizes.Add(1, (int) NMMath.Lerp_clamp_ease(100.0f, 20.0f, (float) Stats.instance.currentLevel / 100.0f, EaseMethods.easeMethodLinear));
-			_sizes.Add(2, (int) NMMath.Lerp_clamp_ease(0.0f, 100.0f, (float) Stats.instance.currentLevel / 200.0f, EaseMethods.easeMethodLinear));
+			_sizes.Add(1, (int) NMMath.Lerp_clamp_ease(100.0f, 20.0f, Stats.instance.currentLevel / 100.0f, EaseMethods.easeMethodLinear));
+			_sizes.Add(2, (int) NMMath.Lerp_clamp_ease(0.0f, 100.0f, Stats.instance.currentLevel / 200.0f, EaseMethods.easeMethodLinear));
 			
 			Reset(4, hitPoints);
 		}
