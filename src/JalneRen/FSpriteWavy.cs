@@ -48,7 +48,7 @@ namespace JalneRen
 			float tmpVertical = _localVertices[0].y - _localVertices[3].y;
 			// Height of one strip; for example, a height of 100 with 5 sections gives strips 20
 			// tall.
-			float tmpDelta = tmpVertical / (float)_nrOfSections;
+			float tmpDelta = tmpVertical / _nrOfSections;
 
 			for (int i = 0; i < _nrOfSections; i++) {
 				// A strip's upper edge uses phase i + 1, the same as the next strip's lower edge,
@@ -78,7 +78,7 @@ namespace JalneRen
 			float element_delta = _element.uvTopLeft.y - _element.uvBottomLeft.y;
 			// The texture's V range is split the same way, so each strip samples its own band of
 			// the image.
-			float element_deltaU = element_delta / (float) _nrOfSections;
+			float element_deltaU = element_delta / _nrOfSections;
 
 			_color.a = alpha;
 
