@@ -43,20 +43,20 @@ namespace JalneRen
 		}
 
 		public virtual void Update (){
-			float time2 = Core.time;
+			float time = Core.time;
 			if (_moving) {
 				// During the delay it stays still, but the off-screen check below still runs.
 				if (_moveDelay > 0f) {
-					_moveDelay -= time2;
+					_moveDelay -= time;
 				} else {
 					// Speed is updated before position; for example, gravity 500 at 60 fps takes
 					// about 8.3 off ySpeed per frame.
-					_ySpeed -= gravity * time2;
+					_ySpeed -= gravity * time;
 
-					x += _xSpeed * time2;
-					y += _ySpeed * time2;
+					x += _xSpeed * time;
+					y += _ySpeed * time;
 
-					rotation += _rotationSpeed * time2;
+					rotation += _rotationSpeed * time;
 				}
 
 				// Removed only once it is a full sprite height below the bottom edge.
