@@ -87,9 +87,9 @@ namespace JalneRen
       x = _startX;
       if (NMRandom.Int(100) < 50)
       {
-        float ew = _endX;
+        float endX = _endX;
         _endX = _startX;
-        _startX = ew;
+        _startX = endX;
       }
 
       _baseY = NMRandom.Range(-Core.gameHeight * 0.1f, Core.gameHeight * 0.25f);
