@@ -140,7 +140,7 @@ namespace JalneRen
       // The crossing takes 5 seconds; the cosine bobs 5 units up and down 5 times along the way.
       _moveProgress += Core.time * 0.2f;
       x = NMMath.Lerp(_startX, _endX, _moveProgress);
-      y = _baseY + Mathf.Cos(_moveProgress * 3.1415927f * 10f) * 5f;
+      y = _baseY + Mathf.Cos(_moveProgress * Mathf.PI * 10f) * 5f;
 
       if (_moveProgress >= 1f)
       {
