@@ -97,7 +97,7 @@ namespace JalneRen {
 
 			foreach (KeyValuePair<string, object> pair in themesDict)
 			{
-				string themeId = (string) pair.Key;
+				string themeId = pair.Key;
 				IDictionary itemDict = (IDictionary) pair.Value;
 
 				Theme theme = new Theme();
