@@ -129,34 +129,34 @@ namespace JalneRen {
 		}
 		///////////////////////////////////////////////////////
 		private int GetIntFromDict(IDictionary itemDict, string key, int defaultValue=0) {
-			string val = (string) itemDict[key];
-			if (val != null) {
-				return int.Parse(val);
+			string value = (string) itemDict[key];
+			if (value != null) {
+				return int.Parse(value);
 			} 
 			return defaultValue;
 		}
 		///////////////////////////////////////////////////////
 		private float GetFloatFromDict(IDictionary itemDict, string key, float defaultValue=4.0f) {
-			string val = (string) itemDict[key];
-			if (val != null) {
-				return float.Parse(val);
+			string value = (string) itemDict[key];
+			if (value != null) {
+				return float.Parse(value);
 			} 
 			return defaultValue;
 		}
 		///////////////////////////////////////////////////////
 		private Color GetColorFromDict(IDictionary itemDict, string key, string defaultValue="#000000") {
-			string val = (string) itemDict[key];
-			if (val != null) {
-				return NMMath.HexToColor(val);
+			string value = (string) itemDict[key];
+			if (value != null) {
+				return NMMath.HexToColor(value);
 			} 
 			return NMMath.HexToColor(defaultValue);
 		}
 		///////////////////////////////////////////////////////
 		private List<Color> GetColorListFromDict(IDictionary itemDict, string key) {
-			string val = (string) itemDict[key];
+			string value = (string) itemDict[key];
 			List<Color> list = new List<Color>();
-			if (val != null) {
-				string[] colors = val.Split(',');
+			if (value != null) {
+				string[] colors = value.Split(',');
 				foreach (string color in colors) {
 					list.Add(NMMath.HexToColor(color.Trim()));
 				}
@@ -165,9 +165,9 @@ namespace JalneRen {
 		}
 		///////////////////////////////////////////////////////
 		private TrailTypes GetTrailTypeFromDics(IDictionary itemDict, string key, TrailTypes defaultValue) {
-			string val = (string) itemDict[key];
-			if (val != null) {
-				if (int.Parse(val) == 0) {
+			string value = (string) itemDict[key];
+			if (value != null) {
+				if (int.Parse(value) == 0) {
 					return TrailTypes.Smooth;
 				} else {
 					return TrailTypes.Cycle;
