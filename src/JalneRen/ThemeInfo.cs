@@ -63,9 +63,9 @@ namespace JalneRen {
 					return (long) System.Convert.ChangeType(currentValue, typeof(long));
 				}
 			}
-			PropertyInfo pr = Stats.instance.GetType().GetProperty(unlockStat);
-			if (pr != null) {
-				object currentValue = pr.GetValue(Stats.instance, null);
+			PropertyInfo property = Stats.instance.GetType().GetProperty(unlockStat);
+			if (property != null) {
+				object currentValue = property.GetValue(Stats.instance, null);
 				Type type = currentValue.GetType();
 				if (type.Equals(typeof(int)) || type.Equals(typeof(long))) {
 					return (long) System.Convert.ChangeType(currentValue, typeof(long));
