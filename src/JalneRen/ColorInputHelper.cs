@@ -52,13 +52,13 @@ namespace JalneRen {
                     _oldColors[i] = _colorInput.colors[i];
 
                     //Hexvärde av färgen, längd måste vara minst 6
-                    int j;
+                    int hexValue;
                     // Needs six or more hex digits, and must fit an Int32 when parsed as hex.
-                    if(_oldColors[i].Length >= 6 && Int32.TryParse(_oldColors[i], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out j)) {
+                    if(_oldColors[i].Length >= 6 && Int32.TryParse(_oldColors[i], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out hexValue)) {
                         //Ändra theme via reflektion
-                        var info = ThemeManager.instance.GetType().GetField(_colorInput.colorNames[i]);
-                        if(info != null) {
-                            info.SetValue(ThemeManager.instance, NMMath.HexToColor(_colorInput.colors[i]));
+                        var field = ThemeManager.instance.GetType().GetField(_colorInput.colorNames[i]);
+                        if(field != null) {
+                            field.SetValue(ThemeManager.instance, NMMath.HexToColor(_colorInput.colors[i]));
                         }
                         ThemeManager.instance.RefreshTheme();
                     }
