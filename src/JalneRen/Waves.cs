@@ -82,10 +82,10 @@ namespace JalneRen
 
                 for (int i = 0; i < _middle.Count; i++)
                 {
-                    FSprite _wave = _middle[i];
+                    FSprite wave = _middle[i];
                     // Each middle wave shifts right by up to one wave width; after the wrap at 1
                     // it is back at its start, so the loop looks seamless.
-                    _wave.x = -_totalWidth * 0.5f + i * _waveWidth + _waveProgress * _waveWidth;
+                    wave.x = -_totalWidth * 0.5f + i * _waveWidth + _waveProgress * _waveWidth;
                 }
 
                 _right.x = _totalWidth * 0.5f + _waveProgress * _waveWidth - _waveProgress * _waveWidth;
