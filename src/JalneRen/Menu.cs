@@ -78,8 +78,7 @@ namespace JalneRen
 		{
 			get
 			{
-				bool flag = Menu._instance == null;
-				if (flag)
+				if (Menu._instance == null)
 				{
 					Menu._instance = new Menu();
 				}
@@ -299,8 +298,7 @@ namespace JalneRen
 		/// </summary>
 		private void UpdateColors()
 		{
-			bool isOnStage = this._isOnStage;
-			if (isOnStage)
+			if (this._isOnStage)
 			{
 				this._buttonBar.UpdateColors();
 				this._logoShadow.color = ThemeManager.instance.shadowColor;
@@ -315,8 +313,7 @@ namespace JalneRen
 		/// </summary>
 		private void UpdateLanguage()
 		{
-			bool flag = this._tutorial != null;
-			if (flag)
+			if (this._tutorial != null)
 			{
 				this._tutorial.Destroy();
 				this._tutorial.RemoveFromContainer();
@@ -333,8 +330,7 @@ namespace JalneRen
 			this._logo.color = col;
 			this._recordBadge.color = col;
 			this._recordLabel.color = col;
-			bool flag = this._levelLabel != null;
-			if (flag)
+			if (this._levelLabel != null)
 			{
 				this._levelLabel.color = col;
 			}
@@ -347,18 +343,15 @@ namespace JalneRen
 		/// </summary>
 		public void CheckTabUnlocks()
 		{
-			bool flag = Stats.instance.bulletFrequencyUpgradesBought >= 1;
-			if (flag)
+			if (Stats.instance.bulletFrequencyUpgradesBought >= 1)
 			{
 				this._tabFirePower.SetEnabled(true);
 			}
-			bool flag2 = Stats.instance.bulletPowerUpgradesBought >= 1;
-			if (flag2)
+			if (Stats.instance.bulletPowerUpgradesBought >= 1)
 			{
 				this._tabCoins.SetEnabled(true);
 			}
-			bool flag3 = Stats.instance.coinUpgradesBought >= 1;
-			if (flag3)
+			if (Stats.instance.coinUpgradesBought >= 1)
 			{
 				this._tabOffline.SetEnabled(true);
 			}
@@ -391,8 +384,7 @@ namespace JalneRen
 			// The tab strip slides in only after the player has finished a game and holds coins,
 			// or already owns an upgrade. Otherwise it stays at the closed position. The same test
 			// in CloseTabs decides whether to animate it out.
-			bool flag = (Stats.instance.gamesPlayed > 0 && Stats.instance.coinsBalance > 0L) || Stats.instance.bulletFrequencyUpgradesBought > 0;
-			if (flag)
+			if ((Stats.instance.gamesPlayed > 0 && Stats.instance.coinsBalance > 0L) || Stats.instance.bulletFrequencyUpgradesBought > 0)
 			{
 				this.CheckTabUnlocks();
 				MainUI.Instance.SetDownEnabled(true);
@@ -410,8 +402,7 @@ namespace JalneRen
 
 		public void CloseTabs(bool instant = false)
 		{
-			bool flag = instant;
-			if (flag)
+			if (instant)
 			{
 				this._tabSpacer.y = this._tabsClosedY;
 				this._tabSpacer.isVisible = false;
@@ -422,8 +413,7 @@ namespace JalneRen
 			{
 				// This must match the test in OpenTabs so that tabs which never slid in are not
 				// animated out.
-				bool flag2 = Stats.instance.gamesPlayed > 0 && Stats.instance.coinsBalance > 0L || Stats.instance.bulletFrequencyUpgradesBought > 0;
-				if (flag2)
+				if (Stats.instance.gamesPlayed > 0 && Stats.instance.coinsBalance > 0L || Stats.instance.bulletFrequencyUpgradesBought > 0)
 				{
 					// The strip is snapped to its open position first, so the tween always starts
 					// from a known y even if an opening tween is still running.
@@ -440,8 +430,7 @@ namespace JalneRen
 		{
 			base.isVisible = true;
 			this._tabSpacer.isVisible = true;
-			bool flag = !base.isOnStage;
-			if (flag)
+			if (!base.isOnStage)
 			{
 				// The first Open adds the menu to the GUI stage and the tab strip to the separate
 				// tabs stage. The tabs therefore layer independently of the menu.
@@ -450,8 +439,7 @@ namespace JalneRen
 			}
 			// The button bar is folded closed instantly on every Open.
 			this._buttonBar.Close(true);
-			bool flag2 = instant;
-			if (flag2)
+			if (instant)
 			{
 				this._logoContainer.y = this._logoOpenY;
 				this._buttonBar.y = this._buttonBarOpenY;
@@ -483,8 +471,7 @@ namespace JalneRen
 			// The upgrade hint appears from the fourth game onward, only if the player has coins
 			// and has never bought a fire-frequency upgrade. Update removes it after that first
 			// purchase.
-			bool flag3 = Stats.instance.gamesPlayed > 2 && Stats.instance.coinsBalance > 0L && Stats.instance.bulletFrequencyUpgradesBought <= 0;
-			if (flag3)
+			if (Stats.instance.gamesPlayed > 2 && Stats.instance.coinsBalance > 0L && Stats.instance.bulletFrequencyUpgradesBought <= 0)
 			{
 				this._upgradeTutorial = new UpgradeTutorial(this._tabFireFrequency.upgradeButtonPos);
 				base.AddChild(this._upgradeTutorial);
@@ -498,8 +485,7 @@ namespace JalneRen
 			}
 			Stats.instance.CheckForFreeChest();
 			// The free chest is offered only after at least one game has been played.
-			bool flag4 = 0 < Stats.instance.gamesPlayed;
-			if (flag4)
+			if (0 < Stats.instance.gamesPlayed)
 			{
 				MainUI.Instance.ShowFreeChest();
 			}
@@ -511,8 +497,7 @@ namespace JalneRen
 		public void Close(bool instant = false)
 		{
 			this._buttonBar.Close(false);
-			bool flag = instant;
-			if (flag)
+			if (instant)
 			{
 				this._logoContainer.y = this._logoCloseY;
 				this._buttonBar.y = this._buttonBarCloseY;
@@ -558,13 +543,11 @@ namespace JalneRen
 		/// </summary>
 		private void Update()
 		{
-			bool flag = this._stage == null || (!this.isVisible && !this._tabSpacer.isVisible);
-			if (!flag)
+			if (this._stage != null && (this.isVisible || this._tabSpacer.isVisible))
 			{
 				// The level and record badges swap places only in Levels mode, and only once the
 				// level label has text.
-				bool flag2 = this._levelLabel.text != string.Empty && Core.gameMode == GameModes.Levels;
-				if (flag2)
+				if (this._levelLabel.text != string.Empty && Core.gameMode == GameModes.Levels)
 				{
 					// PingPong over 2 gives a 2-second cycle. For the first second the record
 					// shows; for the next the level shows. At 0.5s the value is 0.5, so the record
@@ -572,8 +555,7 @@ namespace JalneRen
 					// shown.
 					this._statsProgress += Core.time;
 					float num = Mathf.PingPong(this._statsProgress, 2f);
-					bool flag3 = (double)num < 1.0;
-					if (flag3)
+					if ((double)num < 1.0)
 					{
 						// Each alpha moves toward its target at a rate of 10 times the frame time.
 						// This gives a quick fade that does not depend on frame rate.
@@ -588,32 +570,27 @@ namespace JalneRen
 				}
 				// The field starts at -1, so the first visible frame always refreshes the tab
 				// contents. After that they refresh only when the coin balance actually changes.
-				bool flag4 = Stats.instance.coinsBalance != this._lastCheckedCoinBalance;
-				if (flag4)
+				if (Stats.instance.coinsBalance != this._lastCheckedCoinBalance)
 				{
 					this._lastCheckedCoinBalance = Stats.instance.coinsBalance;
 					this._tabManager.UpdateContents();
 				}
 				// This is the single place where labels are rebuilt. Many callers set the flag so
 				// that several changes in one frame cost only one rebuild.
-				bool labelsAreDirty = this._labelsAreDirty;
-				if (labelsAreDirty)
+				if (this._labelsAreDirty)
 				{
 					this.UpdateLabels();
 					this._labelsAreDirty = false;
 				}
-				MenuStates menuState = this.menuState;
-				MenuStates menuStates = menuState;
-				if (menuStates != MenuStates.Opening)
+				if (this.menuState != MenuStates.Opening)
 				{
-					if (menuStates == MenuStates.Closing)
+					if (this.menuState == MenuStates.Closing)
 					{
 						// The closing state ends 0.3s after it starts and then hides the menu and
 						// the tabs. The slide tweens last longer, so the hiding happens before the
 						// slide finishes.
 						this._progress += Core.time;
-						bool flag5 = this._progress > 0.3f;
-						if (flag5)
+						if (this._progress > 0.3f)
 						{
 							this.menuState = MenuStates.Closed;
 							this.isVisible = false;
@@ -626,16 +603,14 @@ namespace JalneRen
 					// The opening state becomes Open after 0.3s. Code that checks menuState sees
 					// Open before the 0.5s logo tween has finished.
 					this._progress += Core.time;
-					bool flag6 = this._progress > 0.3f;
-					if (flag6)
+					if (this._progress > 0.3f)
 					{
 						this.menuState = MenuStates.Open;
 					}
 				}
 				// Once the first fire-frequency upgrade is bought, the upgrade hint is removed and
 				// the regular tutorial returns. This reverses the HideTutorial call made in Open.
-				bool flag7 = this._upgradeTutorial != null && Stats.instance.bulletFrequencyUpgradesBought > 0;
-				if (flag7)
+				if (this._upgradeTutorial != null && Stats.instance.bulletFrequencyUpgradesBought > 0)
 				{
 					this._upgradeTutorial.RemoveFromContainer();
 					this._upgradeTutorial = null;
@@ -658,8 +633,7 @@ namespace JalneRen
 
 		private void HideProgressIndicator()
 		{
-			bool flag = this._progressIndicator != null;
-			if (flag)
+			if (this._progressIndicator != null)
 			{
 				// The reference is cleared at once, while the fading indicator removes itself when
 				// its tween completes. Each ShowProgressIndicator creates a new indicator.
@@ -670,8 +644,7 @@ namespace JalneRen
 
 		public void ThemeClick()
 		{
-			bool tabbedShop = Core.tabbedShop;
-			if (tabbedShop)
+			if (Core.tabbedShop)
 			{
 				DialogShop dialog = new DialogShop(DialogShopTabs.Themes);
 				dialog.Show(DialogAnimations.SlideLeft);
@@ -707,8 +680,7 @@ namespace JalneRen
 
 		public void CannonClick()
 		{
-			bool tabbedShop = Core.tabbedShop;
-			if (tabbedShop)
+			if (Core.tabbedShop)
 			{
 				DialogShop dialog = new DialogShop(DialogShopTabs.Cannons);
 				dialog.Show(DialogAnimations.SlideLeft);
@@ -757,8 +729,7 @@ namespace JalneRen
 			Settings.instance.Save();
 			this._buttonBar.UpdateVibrationButton();
 			this.UpdateColors();
-			bool flag = Settings.instance.vibrationOn;
-			if (flag)
+			if (Settings.instance.vibrationOn)
 			{
 				// The device vibrates once only when vibration has just been turned on, as
 				// feedback.
