@@ -151,24 +151,24 @@ namespace JalneRen
 		{
 			// The content height is 100 plus the bottom safe-area inset, so the tabs clear a
 			// device home indicator.
-			float num = 100f + Core.safeAreaBottom;
+			float contentHeight = 100f + Core.safeAreaBottom;
 			this._tabSpacer = new FSpacer(FSpacerType.Horizontal, false);
 			GameRoomMgr.Instance.AddFNode(this._tabSpacer);
-			this._tabFireFrequency = new TabFireFrequency("Button_Speed", -Core.guiHalfWidth + Defines.GUI_SPACING, Core.guiWidth, num, RXColor.GetColorFromHex(0xFF5A00u));
+			this._tabFireFrequency = new TabFireFrequency("Button_Speed", -Core.guiHalfWidth + Defines.GUI_SPACING, Core.guiWidth, contentHeight, RXColor.GetColorFromHex(0xFF5A00u));
 			this._tabFireFrequency.CreateContent();
 			this._tabSpacer.AddChild(this._tabFireFrequency);
 			// Each tab button is placed to the right of the previous one. Its x is the previous
 			// tabX plus half its tabWidth plus the 5-unit gap. Changing tabButtonSpace shifts all
 			// later tabs.
-			this._tabFirePower = new TabFirePower("Button_Power", this._tabFireFrequency.tabX + this._tabFireFrequency.tabWidth * 0.5f + this.tabButtonSpace, Core.guiWidth, num, RXColor.GetColorFromHex(0xCA07E8u));
+			this._tabFirePower = new TabFirePower("Button_Power", this._tabFireFrequency.tabX + this._tabFireFrequency.tabWidth * 0.5f + this.tabButtonSpace, Core.guiWidth, contentHeight, RXColor.GetColorFromHex(0xCA07E8u));
 			this._tabFirePower.CreateContent();
 			this._tabFirePower.SetEnabled(false);
 			this._tabSpacer.AddChild(this._tabFirePower);
-			this._tabCoins = new TabCoins("Button_Coins", this._tabFirePower.tabX + this._tabFirePower.tabWidth * 0.5f + this.tabButtonSpace, Core.guiWidth, num, RXColor.GetColorFromHex(0x097AFFu));
+			this._tabCoins = new TabCoins("Button_Coins", this._tabFirePower.tabX + this._tabFirePower.tabWidth * 0.5f + this.tabButtonSpace, Core.guiWidth, contentHeight, RXColor.GetColorFromHex(0x097AFFu));
 			this._tabCoins.CreateContent();
 			this._tabCoins.SetEnabled(false);
 			this._tabSpacer.AddChild(this._tabCoins);
-			this._tabOffline = new TabOffline("Button_Offline", this._tabCoins.tabX + this._tabCoins.tabWidth * 0.5f + this.tabButtonSpace, Core.guiWidth, num, RXColor.GetColorFromHex(0xFFDC03u));
+			this._tabOffline = new TabOffline("Button_Offline", this._tabCoins.tabX + this._tabCoins.tabWidth * 0.5f + this.tabButtonSpace, Core.guiWidth, contentHeight, RXColor.GetColorFromHex(0xFFDC03u));
 			this._tabOffline.CreateContent();
 			this._tabOffline.SetEnabled(false);
 			this._tabSpacer.AddChild(this._tabOffline);
@@ -186,7 +186,7 @@ namespace JalneRen
 			// The closed position is below the open one by the content height plus the tab button
 			// height. For example, with a 20 inset and a 40 tab height, that is 160 units lower,
 			// which hides the strip off the bottom edge.
-			this._tabsClosedY = this._tabSpacer.y - num - this._tabFireFrequency.tabHeight;
+			this._tabsClosedY = this._tabSpacer.y - contentHeight - this._tabFireFrequency.tabHeight;
 			this.SwitchToFirstTab();
 		}
 
@@ -554,8 +554,8 @@ namespace JalneRen
 					// is shown; at 1.5s it is also 0.5 on the way back down, so the level is
 					// shown.
 					this._statsProgress += Core.time;
-					float num = Mathf.PingPong(this._statsProgress, 2f);
-					if ((double)num < 1.0)
+					float cycleTime = Mathf.PingPong(this._statsProgress, 2f);
+					if (cycleTime < 1f)
 					{
 						// Each alpha moves toward its target at a rate of 10 times the frame time.
 						// This gives a quick fade that does not depend on frame rate.
