@@ -299,11 +299,11 @@ namespace JalneRen
 		{
 			if (videoWatched)
 			{
-				long num = Stats.instance.coinsCollectedGame;
+				long collectedCoins = Stats.instance.coinsCollectedGame;
 				CoinBar.instance.autoUpdateBalance = true;
-				Stats.instance.coinsBalance += num * 2L;
+				Stats.instance.coinsBalance += collectedCoins * 2L;
 				Stats.instance.Save();
-				BallBlastGame.instance.CreateCoinBurst(num);
+				BallBlastGame.instance.CreateCoinBurst(collectedCoins);
 			}
 			this.HideCoinSpacer();
 		}
@@ -433,29 +433,29 @@ namespace JalneRen
 
 		private void AddRays(FSpacer spacer)
 		{
-			FSprite fsprite = new FSprite("Particles/Rays");
-			fsprite.scale = 5f;
-			fsprite.shader = FShader.Additive;
-			spacer.AddChild(fsprite);
-			fsprite.MoveToBack();
-			fsprite.alpha = 0f;
+			FSprite firstRays = new FSprite("Particles/Rays");
+			firstRays.scale = 5f;
+			firstRays.shader = FShader.Additive;
+			spacer.AddChild(firstRays);
+			firstRays.MoveToBack();
+			firstRays.alpha = 0f;
 			// Two ray sprites start at random angles and turn in opposite directions, +180° and
 			// -230°. Each fades in at 0.5 s, then fades out from 2.25 s so it ends with the 2.5 s
 			// turn and removes itself.
-			fsprite.rotation = NMRandom.Float(360f);
-			Go.to(fsprite, 0.25f, new TweenConfig().setDelay(0.5f).floatProp("alpha", 0.2f, false));
-			Go.to(fsprite, 2.5f, new TweenConfig().floatProp("rotation", fsprite.rotation + 180f, false));
-			Go.to(fsprite, 0.25f, new TweenConfig().setDelay(2.25f).floatProp("alpha", 0f, false).removeWhenComplete());
-			FSprite fsprite2 = new FSprite("Particles/Rays");
-			fsprite2.scale = 5f;
-			fsprite2.shader = FShader.Additive;
-			spacer.AddChild(fsprite2);
-			fsprite2.MoveToBack();
-			fsprite2.alpha = 0f;
-			fsprite2.rotation = NMRandom.Float(360f);
-			Go.to(fsprite2, 0.25f, new TweenConfig().setDelay(0.5f).floatProp("alpha", 0.2f, false));
-			Go.to(fsprite2, 2.5f, new TweenConfig().floatProp("rotation", fsprite2.rotation - 230f, false));
-			Go.to(fsprite2, 0.25f, new TweenConfig().setDelay(2.25f).floatProp("alpha", 0f, false).removeWhenComplete());
+			firstRays.rotation = NMRandom.Float(360f);
+			Go.to(firstRays, 0.25f, new TweenConfig().setDelay(0.5f).floatProp("alpha", 0.2f, false));
+			Go.to(firstRays, 2.5f, new TweenConfig().floatProp("rotation", firstRays.rotation + 180f, false));
+			Go.to(firstRays, 0.25f, new TweenConfig().setDelay(2.25f).floatProp("alpha", 0f, false).removeWhenComplete());
+			FSprite secondRays = new FSprite("Particles/Rays");
+			secondRays.scale = 5f;
+			secondRays.shader = FShader.Additive;
+			spacer.AddChild(secondRays);
+			secondRays.MoveToBack();
+			secondRays.alpha = 0f;
+			secondRays.rotation = NMRandom.Float(360f);
+			Go.to(secondRays, 0.25f, new TweenConfig().setDelay(0.5f).floatProp("alpha", 0.2f, false));
+			Go.to(secondRays, 2.5f, new TweenConfig().floatProp("rotation", secondRays.rotation - 230f, false));
+			Go.to(secondRays, 0.25f, new TweenConfig().setDelay(2.25f).floatProp("alpha", 0f, false).removeWhenComplete());
 		}
 
 		private void ShowTapToContinueLabel(float yPos)
