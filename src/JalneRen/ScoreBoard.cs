@@ -98,13 +98,13 @@ namespace JalneRen
 
 			this.UpdateColors();
 			// Centre sits half a height above the top edge, so the whole panel is off screen.
-			this._hiddenY = (float)Core.guiHalfHeight + this.height * 0.5f;
+			this._hiddenY = Core.guiHalfHeight + this.height * 0.5f;
 			// Top edge rests just below the safe area at the top of the screen.
-			this._gameY = (float)Core.guiHalfHeight - this.height * 0.5f - Core.safeAreaTop;
+			this._gameY = Core.guiHalfHeight - this.height * 0.5f - Core.safeAreaTop;
 
 			// Game-over centre sits above screen centre by half the background plus half the coin
 			// panel plus one spacing. This leaves room below for the coin panel.
-			this._gameOverY = this._background.height * 0.5f + this._coinSpacer.halfHeight + (float)Defines.GUI_SPACING;
+			this._gameOverY = this._background.height * 0.5f + this._coinSpacer.halfHeight + Defines.GUI_SPACING;
 
 
 			if (this._levelSpacer != null)
@@ -555,7 +555,7 @@ namespace JalneRen
 			this._labelCollected.text = TextManager.GetInstance().GetText("BONUS_COINS");
 			// The button shows the doubled amount, which is the same sum RewardedVideoComplete
 			// credits.
-			this._buttonTripleCoins.UpdateLabels((long)(Stats.instance.coinsCollectedGame * 2L));
+			this._buttonTripleCoins.UpdateLabels(Stats.instance.coinsCollectedGame * 2L);
 			if (this.showCoinsCollected)
 			{
 				Go.to(this._coinSpacer, 0.5f, new TweenConfig().setDelay(0.75f).floatProp("x", 0f, false).setEaseType(EaseType.BackOut));
@@ -694,7 +694,7 @@ namespace JalneRen
 		{
 			if (this.scoreBoardState == ScoreBoardStates.Game)
 			{
-				this._displayedScore += (long)amount;
+				this._displayedScore += amount;
 
 				if (this._displayedScore <= 99999)
 				{
