@@ -757,7 +757,7 @@ namespace JalneRen
 				this._bumpProgress += Core.time * 5f;
 				// Progress goes from 0 to 1 in 0.2 s. sin(π·p) peaks at p = 0.5, giving a scale of
 				// 0.30, and the scale snaps back to 0.25 at the end.
-				this._scoreLabel.scale = 0.25f + Mathf.Sin(this._bumpProgress * 3.1415927f) * 0.05f;
+				this._scoreLabel.scale = 0.25f + Mathf.Sin(this._bumpProgress * Mathf.PI) * 0.05f;
 				if (this._bumpProgress >= 1f)
 				{
 					this._scoreLabel.scale = 0.25f;
