@@ -332,7 +332,7 @@ namespace JalneRen
 			
 		
 			// Large start value so the first visible sub button sets the lowest y.
-			float y = 100000f;
+			float lowestY = 100000f;
 			
 			foreach (NMButton subButton in _subButtons) {
 				
@@ -343,7 +343,7 @@ namespace JalneRen
 					// Eased open progress drives the slide, so buttons overshoot a little past
 					// their spot with EaseOutBack and settle.
 					subButton.y = buttonSettings.y + buttonPosY * NMMath.EaseOutBack(_openProgress);
-					y = Mathf.Min(y, subButton.y);
+					lowestY = Mathf.Min(lowestY, subButton.y);
 					
 					buttonPosY -= buttonSpacing;
 				}
@@ -352,7 +352,7 @@ namespace JalneRen
 			_subButtonBackground.y = buttonSettings.y;
 			// Background spans from the settings button down to the lowest visible sub button; the
 			// height is negative or zero.
-			_subButtonBackground.height = y - buttonSettings.y;
+			_subButtonBackground.height = lowestY - buttonSettings.y;
 			_subButtonBackground.MoveToBack();
 			
 			// The top row after settings is themes, cannons, then no-ads when present.
@@ -457,8 +457,8 @@ namespace JalneRen
 			// menu.
 			float minDurationForSecretPopup = 10;
 			if (duration > minDurationForSecretPopup) {
-				GameObject obj = new GameObject ();
-				obj.AddComponent<SecretPopUp>();
+				GameObject popupObject = new GameObject ();
+				popupObject.AddComponent<SecretPopUp>();
 			} else {
 				// Privacy button visibility follows GDPR applicability, set when the callback
 				// returns.
