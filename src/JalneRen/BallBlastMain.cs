@@ -148,13 +148,13 @@ namespace JalneRen
 		/// </summary>
 		private void ScaleGui()
 		{
-			FAtlasElement e = Futile.atlasManager.GetElementWithName("Logo");
+			FAtlasElement logoElement = Futile.atlasManager.GetElementWithName("Logo");
 			
 			float scale = 1.0f;
 			
-			// Assets must already be loaded, since e comes from the atlas and is used without a
-			// null check.
-			float fixedWidth = e.sourceRect.width * 1.25f;
+			// Assets must already be loaded, since logoElement comes from the atlas and is used
+			// without a null check.
+			float fixedWidth = logoElement.sourceRect.width * 1.25f;
 			
 			if(fixedWidth > Futile.screen.width)
 			{
@@ -174,7 +174,7 @@ namespace JalneRen
 			
 			// Uses the unscaled logo-based width, so dialogs keep the same GUI-space width
 			// whatever the scale.
-			Core.baseDialogWidth = e.sourceRect.width * 1.25f - Defines.GUI_SPACING;
+			Core.baseDialogWidth = logoElement.sourceRect.width * 1.25f - Defines.GUI_SPACING;
 		}
 		
 		private BallBlastMainStates _state;
