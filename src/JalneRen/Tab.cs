@@ -67,11 +67,11 @@ namespace JalneRen
         }
 
         protected FSprite _tabBackground;
-        protected FSprite _tabBackground1;
+        protected FSprite _tabBackgroundSelected;
         private FSprite _tab;
         private FSprite _badge;
         protected FSprite _background;
-        protected FSprite _background2;
+        protected FSprite _topBorder;
 
         protected ButtonShineAnimation _buttonShineAnimation;
 
@@ -114,13 +114,13 @@ namespace JalneRen
             // Lays out the page before the other sprites are positioned against its size.
             UpdatePositions();
 
-            _background2 = new FSprite("Blank");
-            _background2.y = pageHeight * 0.5f;
-            _background2.width = pageWidth;
-            _background2.height = 5;
-            _background2.color = tabColor;
-            _background2.isVisible = false;
-            AddStaticChild(_background2);
+            _topBorder = new FSprite("Blank");
+            _topBorder.y = pageHeight * 0.5f;
+            _topBorder.width = pageWidth;
+            _topBorder.height = 5;
+            _topBorder.color = tabColor;
+            _topBorder.isVisible = false;
+            AddStaticChild(_topBorder);
 
             // An invisible button covering the whole page swallows taps so they do not reach what
             // lies underneath.
@@ -153,12 +153,12 @@ namespace JalneRen
             // shown at a time.
             _tabBackground.MoveToBack();
 
-            _tabBackground1 = new FSprite("Tab_Select");
-            _tabBackground1.x = tabX + _tab.width * 0.5f;
-            _tabBackground1.y = pageHeight * 0.5f + _tab.height * 0.5f + tabButtonOffset;
-            AddStaticChild(_tabBackground1);
-            _tabBackground1.MoveToBack();
-            _tabBackground1.isVisible = false;
+            _tabBackgroundSelected = new FSprite("Tab_Select");
+            _tabBackgroundSelected.x = tabX + _tab.width * 0.5f;
+            _tabBackgroundSelected.y = pageHeight * 0.5f + _tab.height * 0.5f + tabButtonOffset;
+            AddStaticChild(_tabBackgroundSelected);
+            _tabBackgroundSelected.MoveToBack();
+            _tabBackgroundSelected.isVisible = false;
 
             _badge = new FSprite(tabElementName);
             _badge.x = _tab.x;
@@ -286,13 +286,13 @@ namespace JalneRen
         public virtual void TabOpened()
         {
             _tabBackground.isVisible = false;
-            _tabBackground1.isVisible = true;
+            _tabBackgroundSelected.isVisible = true;
         }
 
         public virtual void TabClosed()
         {
             _tabBackground.isVisible = true;
-            _tabBackground1.isVisible = false;
+            _tabBackgroundSelected.isVisible = false;
         }
 
         public void TabButtonPressed(FButton button = null)
@@ -317,11 +317,11 @@ namespace JalneRen
             if(_enabled)
             {
                 _tabBackground.SetElementByName("Tab_Nomarl");
-                _tabBackground1.SetElementByName("Tab_Select");
+                _tabBackgroundSelected.SetElementByName("Tab_Select");
             } else
             {
                 _tabBackground.SetElementByName("Tab_UnActive");
-                _tabBackground1.SetElementByName("Tab_UnActive");
+                _tabBackgroundSelected.SetElementByName("Tab_UnActive");
             }
         }
         public void Update()
