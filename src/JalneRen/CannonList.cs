@@ -299,7 +299,7 @@ namespace JalneRen
 				if( _unlockProgress >= 0.5f ) {
 					// Unlocks the bought view, even if another one was selected since.
 					if( _unlockingView is CannonView ) {
-						CannonView cannonView = _unlockingView as CannonView;
+						CannonView cannonView = _unlockingView;
 						if( cannonView != null ) {
 							CannonInfo cannonInfo = CannonData.instance.GetCannonInfo( cannonView.cannonId );
 							if( cannonInfo != null ) {
