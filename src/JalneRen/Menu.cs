@@ -61,7 +61,7 @@ namespace JalneRen
 			this.CreateTabs();
 			this.UpdateColors();
 			ThemeManager.instance.ThemeSwitched += UpdateColors;
-			this.ListenForUpdate(new Futile.FutileUpdateDelegate(this.Update));
+			this.ListenForUpdate(this.Update);
 			// Stats changes only mark the labels dirty. The rebuild happens on the next Update
 			// frame.
 			Stats.instance.StatsUpdated += delegate()
@@ -743,7 +743,7 @@ namespace JalneRen
 			this.dialogOpen = true;
 			// dialogOpen is cleared by OnSettingsClosed when the privacy settings screen reports
 			// that it has closed.
-			VoodooSauce.ShowGDPRSettings(new Action(this.OnSettingsClosed));
+			VoodooSauce.ShowGDPRSettings(this.OnSettingsClosed);
 		}
 
 		public void PrivacyInfoClick()

@@ -328,7 +328,7 @@ namespace JalneRen
 		public override void HandleAddedToStage()
 		{
 			base.HandleAddedToStage();
-			this.ListenForUpdate(new Futile.FutileUpdateDelegate(this.Update));
+			this.ListenForUpdate(this.Update);
 		}
 
 		/// <summary>
