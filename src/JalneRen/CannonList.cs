@@ -247,16 +247,16 @@ namespace JalneRen
 		{
 			// The list can move only until its top or bottom edge meets the screen edge, and the
 			// bottom edge leaves room for the header.
-			float boundsMax = Core.guiHalfHeight - height * 0.5f;
-			float boundsMin = -Core.guiHalfHeight + height * 0.5f + headerSize;
+			float boundsMin = Core.guiHalfHeight - height * 0.5f;
+			float boundsMax = -Core.guiHalfHeight + height * 0.5f + headerSize;
 			// Limit to visible area
-			boundsMax = Mathf.Min( -25f, boundsMax );
-			boundsMin = Mathf.Max(  25f, boundsMin );
+			boundsMin = Mathf.Min( -25f, boundsMin );
+			boundsMax = Mathf.Max(  25f, boundsMax );
 			
-			_scroller = new RXScroller( 0f, boundsMax, boundsMin );
+			_scroller = new RXScroller( 0f, boundsMin, boundsMax );
 			
 			// Try to gotoend by default
-			float pos = boundsMin;
+			float pos = boundsMax;
 			pos = Mathf.Min( pos, _scroller.boundsMax );
 			_scroller.SetPos( pos );
 		}
