@@ -11,7 +11,7 @@ namespace JalneRen
     {
         protected FSpacer _content;
         // The header's row spacer, built by AddHeader.
-        protected FSpacer hj;
+        protected FSpacer _headerSpacer;
         protected NMLabel _header;
         protected FContainer _headerBar;
         protected FSprite _dialogBackground;
@@ -48,11 +48,11 @@ namespace JalneRen
 
         protected void AddHeader(string text)
         {
-            hj = new FSpacer(FSpacerType.Horizontal, false);
+            _headerSpacer = new FSpacer(FSpacerType.Horizontal, false);
             _header = new NMLabel(Assets.font, text, Defines.textFontSizeHeader);
-            hj.AddChild(_header);
-            hj.UpdatePositions();
-            _content.AddChild(hj);
+            _headerSpacer.AddChild(_header);
+            _headerSpacer.UpdatePositions();
+            _content.AddChild(_headerSpacer);
         }
 
         protected void AddDummy(float height)
@@ -127,14 +127,14 @@ namespace JalneRen
             _headerBar = new FContainer();
             _headerBarBackground = new FSprite("Blank");
             _headerBarBackground.width = _dialogBackground.width;
-            _headerBarBackground.height = (hj != null ? hj.height : 0f) + Defines.GUI_SPACING * 4f;
+            _headerBarBackground.height = (_headerSpacer != null ? _headerSpacer.height : 0f) + Defines.GUI_SPACING * 4f;
             _headerBar.AddChild(_headerBarBackground);
             _headerBar.y = _dialogBackground.height * 0.5f - _headerBarBackground.height * 0.5f;
-            if (hj != null)
+            if (_headerSpacer != null)
             {
-                _headerBar.AddChild(hj);
-                hj.x = 0f;
-                hj.y = 0f;
+                _headerBar.AddChild(_headerSpacer);
+                _headerSpacer.x = 0f;
+                _headerSpacer.y = 0f;
             }
             AddChild(_headerBar);
             UpdateDialogColor();

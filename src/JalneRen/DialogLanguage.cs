@@ -118,7 +118,7 @@ namespace JalneRen
         private void RefreshLanguage()
         {
             _header.text = TextManager.GetInstance().GetText("LANGUAGE");
-            hj.UpdatePositions();
+            _headerSpacer.UpdatePositions();
             // Re-anchors the close button to the right edge, since the background width may change
             // once the header shows new text.
             _buttonClose.x = _dialogBackground.width * 0.5f - _buttonClose.sprite.width * 1f;
