@@ -78,25 +78,25 @@ namespace JalneRen
             _maxWidth = 0f;
             float buttonheight = 10f;
             List<FSpacer> horizontalSpacerList = new List<FSpacer>();
-            int i = 0;
+            int buttonsInRow = 0;
             FSpacer horizontalSpacer = new FSpacer(FSpacerType.Horizontal, false);
             horizontalSpacer.spacing = Defines.GUI_SPACING * 2;
             horizontalSpacerList.Add(horizontalSpacer);
             _buttonSpacer.AddChild(horizontalSpacer);
-            for (int f = 0; f < TextManager.languages.Length; ++f) {
+            for (int languageIndex = 0; languageIndex < TextManager.languages.Length; ++languageIndex) {
                 NMButton button = NMButton.CreateWithLabel
                  ("Button", Assets.font, 170, ThemeManager.instance.buttonTextColor,
-                 TextManager.languageNames[f], Defines.buttonTextOffset, true, 4f);
-                button.data = TextManager.languages[f];
+                 TextManager.languageNames[languageIndex], Defines.buttonTextOffset, true, 4f);
+                button.data = TextManager.languages[languageIndex];
                 _maxWidth = UnityEngine.Mathf.Max(_maxWidth, button.sprite.width);
                 horizontalSpacer.AddChild(button);
                 _buttons.Add(button);
                 buttonheight = button.sprite.height;
-                i += 1;
+                buttonsInRow += 1;
                 // The length check stops an empty trailing row from being added when the count is
                 // even.
-                if (i >= 2 && f < (TextManager.languages.Length-1)) {
-                    i = 0;
+                if (buttonsInRow >= 2 && languageIndex < (TextManager.languages.Length-1)) {
+                    buttonsInRow = 0;
                     horizontalSpacer = new FSpacer(FSpacerType.Horizontal, false);
                     horizontalSpacer.spacing = Defines.GUI_SPACING * 2;
                     horizontalSpacerList.Add(horizontalSpacer);
@@ -110,8 +110,8 @@ namespace JalneRen
             {
                 button.UpdateWidth(_maxWidth);
             }
-            foreach (FSpacer spacerLoop in horizontalSpacerList) {
-                spacerLoop.UpdatePositions();
+            foreach (FSpacer rowSpacer in horizontalSpacerList) {
+                rowSpacer.UpdatePositions();
             }
         }
 
@@ -148,11 +148,11 @@ namespace JalneRen
                 }
                 return;
             }
-            string text = (string)button.data;
+            string languageCode = (string)button.data;
             // Pressing the current language does nothing, which avoids a needless save and reload.
-            if (!TextManager.GetInstance().language.Equals(text))
+            if (!TextManager.GetInstance().language.Equals(languageCode))
             {
-                Settings.instance.language = text;
+                Settings.instance.language = languageCode;
                 Settings.instance.Save();
                 TextManager.GetInstance().LoadLanguage(Settings.instance.language);
                 RefreshLanguage();
