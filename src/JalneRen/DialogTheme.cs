@@ -47,10 +47,10 @@ namespace JalneRen
                 _particleSystem = new ParticleSystems(32, 8);
                 _particleLayer = new FContainer();
                 _content.AddStaticChild(_particleLayer);
-                ParticleEmitter particleEmitter = _particleSystem.AddParticleEmitter("Particles/Speck", _particleLayer);
-                Effects.InitEmitter_Theme_Unlocked_Sparkle_Blast(particleEmitter, UnityEngine.Vector2.zero, 100, ThemeManager.instance.unlockEffectColor);
-                ParticleEmitter particleEmitterflick = _particleSystem.AddParticleEmitter("Particles/Speck", _particleLayer);
-                Effects.InitEmitter_Theme_Unlocked_Sparkle_Spray(particleEmitterflick, UnityEngine.Vector2.zero, ThemeManager.instance.unlockEffectColor);
+                ParticleEmitter blastEmitter = _particleSystem.AddParticleEmitter("Particles/Speck", _particleLayer);
+                Effects.InitEmitter_Theme_Unlocked_Sparkle_Blast(blastEmitter, UnityEngine.Vector2.zero, 100, ThemeManager.instance.unlockEffectColor);
+                ParticleEmitter sprayEmitter = _particleSystem.AddParticleEmitter("Particles/Speck", _particleLayer);
+                Effects.InitEmitter_Theme_Unlocked_Sparkle_Spray(sprayEmitter, UnityEngine.Vector2.zero, ThemeManager.instance.unlockEffectColor);
 
                 _rays1 = new FSprite("Particles/Rays");
                 _rays1.color = ThemeManager.instance.unlockEffectColor;
@@ -70,25 +70,25 @@ namespace JalneRen
             }
             _themeView = new ThemeView(themeInfo.themeId, false);
             _content.AddChild(_themeView);
-            FSpacer _GuideSpacer = new FSpacer(FSpacerType.Horizontal, false);
-            _GuideSpacer.spacing = Defines.GUI_SPACING;
+            FSpacer unlockSpacer = new FSpacer(FSpacerType.Horizontal, false);
+            unlockSpacer.spacing = Defines.GUI_SPACING;
             if (_themeInfo.unlocked == false)
             {
                 _lock = new FSprite("Lock_Small");
                 _lock.y = 3;
-                _GuideSpacer.AddChild(_lock);
+                unlockSpacer.AddChild(_lock);
             }
             float maxWidth = 150;
-            string tappString = themeInfo.textId;
-            tappString = tappString.ToUpper();
+            string unlockTextId = themeInfo.textId;
+            unlockTextId = unlockTextId.ToUpper();
             // The localized text for the theme's textId is a format string that receives the
             // unlock value.
-            _labelUnlock = CreateSmallLabel(string.Format(TextManager.GetInstance().GetText(tappString), themeInfo.unlockValue));
+            _labelUnlock = CreateSmallLabel(string.Format(TextManager.GetInstance().GetText(unlockTextId), themeInfo.unlockValue));
             Effects.WrapToFitWidth(_labelUnlock, maxWidth);
             
-            _GuideSpacer.AddChild(_labelUnlock);
-            _GuideSpacer.UpdatePositions();
-            _content.AddChild(_GuideSpacer);
+            unlockSpacer.AddChild(_labelUnlock);
+            unlockSpacer.UpdatePositions();
+            _content.AddChild(unlockSpacer);
             // A progress bar is built only when the unlock value is positive, which also keeps the
             // ratio below from dividing by zero.
             if (themeInfo.unlockValue > 0)
@@ -236,10 +236,10 @@ namespace JalneRen
             }
             else
             {
-                string text = (string)button.data;
-                if (!TextManager.GetInstance().language.Equals(text))
+                string languageCode = (string)button.data;
+                if (!TextManager.GetInstance().language.Equals(languageCode))
                 {
-                    Settings.instance.language = text;
+                    Settings.instance.language = languageCode;
                     Settings.instance.Save();
                     TextManager.GetInstance().LoadLanguage(Settings.instance.language);
                 }
