@@ -38,9 +38,9 @@ namespace JalneRen
             CreateCloseButton();
             // Both lists are offset by the header and tab-bar heights, so the top bar and tab bar
             // must be built first.
-            float num = this._headerBackground.height + this._tabBarBackground.height;
-            CreateThemesList(num);
-            CreateCannonsList(num);
+            float headerSize = this._headerBackground.height + this._tabBarBackground.height;
+            CreateThemesList(headerSize);
+            CreateCannonsList(headerSize);
             Tab tabTarget = this._tabThemes;
             if (tabToOpen == DialogShopTabs.Cannons)
             {
@@ -115,11 +115,11 @@ namespace JalneRen
         {
             if (_darkener is FButton)
             {
-                FButton dBtn = _darkener as FButton;
-                dBtn.sprite.color = UnityEngine.Color.Lerp(c, UnityEngine.Color.white, 0.75f);
+                FButton darkenerButton = _darkener as FButton;
+                darkenerButton.sprite.color = UnityEngine.Color.Lerp(c, UnityEngine.Color.white, 0.75f);
             }else if(_darkener is FSprite){
-                FSprite dBtn = _darkener as FSprite;
-                dBtn.color = UnityEngine.Color.Lerp(c, UnityEngine.Color.white, 0.75f);
+                FSprite darkenerSprite = _darkener as FSprite;
+                darkenerSprite.color = UnityEngine.Color.Lerp(c, UnityEngine.Color.white, 0.75f);
             }
         }
 
@@ -258,12 +258,12 @@ namespace JalneRen
         {
             this._tabSpacer = new FSpacer(FSpacerType.Horizontal, false);
             // Tabs get the screen height minus the header as their content height.
-            float num = Core.guiHeight - this._headerSpacer.height;
-            this._tabThemes = new TabThemes("Button_Theme", -Core.guiHalfWidth + Defines.GUI_SPACING, Core.guiWidth, num, RXColor.GetColorFromHex(16734720U));
+            float pageHeight = Core.guiHeight - this._headerSpacer.height;
+            this._tabThemes = new TabThemes("Button_Theme", -Core.guiHalfWidth + Defines.GUI_SPACING, Core.guiWidth, pageHeight, RXColor.GetColorFromHex(16734720U));
             this._tabThemes.CreateContent();
             this._tabSpacer.AddChild(this._tabThemes);
             // The cannons tab button starts halfway across the themes tab button.
-            this._tabCannons = new TabCannons("Button_Cannons", this._tabThemes.tabX + this._tabThemes.tabWidth * 0.5f, Core.guiWidth, num, RXColor.GetColorFromHex(13240296U));
+            this._tabCannons = new TabCannons("Button_Cannons", this._tabThemes.tabX + this._tabThemes.tabWidth * 0.5f, Core.guiWidth, pageHeight, RXColor.GetColorFromHex(13240296U));
             this._tabCannons.CreateContent();
             this._tabSpacer.AddChild(this._tabCannons);
             this._tabManager = new TabManager();
