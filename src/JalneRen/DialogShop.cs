@@ -259,11 +259,11 @@ namespace JalneRen
             this._tabSpacer = new FSpacer(FSpacerType.Horizontal, false);
             // Tabs get the screen height minus the header as their content height.
             float pageHeight = Core.guiHeight - this._headerSpacer.height;
-            this._tabThemes = new TabThemes("Button_Theme", -Core.guiHalfWidth + Defines.GUI_SPACING, Core.guiWidth, pageHeight, RXColor.GetColorFromHex(16734720U));
+            this._tabThemes = new TabThemes("Button_Theme", -Core.guiHalfWidth + Defines.GUI_SPACING, Core.guiWidth, pageHeight, RXColor.GetColorFromHex(0xFF5A00));
             this._tabThemes.CreateContent();
             this._tabSpacer.AddChild(this._tabThemes);
             // The cannons tab button starts halfway across the themes tab button.
-            this._tabCannons = new TabCannons("Button_Cannons", this._tabThemes.tabX + this._tabThemes.tabWidth * 0.5f, Core.guiWidth, pageHeight, RXColor.GetColorFromHex(13240296U));
+            this._tabCannons = new TabCannons("Button_Cannons", this._tabThemes.tabX + this._tabThemes.tabWidth * 0.5f, Core.guiWidth, pageHeight, RXColor.GetColorFromHex(0xCA07E8));
             this._tabCannons.CreateContent();
             this._tabSpacer.AddChild(this._tabCannons);
             this._tabManager = new TabManager();
