@@ -40,8 +40,8 @@ namespace JalneRen
 			horizontalSpacer.AddChild (_unlockedBadge);
 
 			String pattern = "{0}/{1}";
-			string str = String.Format (pattern, ThemeData.instance.CountUnlockedThemes (), ThemeData.instance.GetThemeCount ());
-			_labelUnlocked = new NMLabel(Assets.font, str, Defines.textFontSize, -1);
+			string unlockedStr = String.Format (pattern, ThemeData.instance.CountUnlockedThemes (), ThemeData.instance.GetThemeCount ());
+			_labelUnlocked = new NMLabel(Assets.font, unlockedStr, Defines.textFontSize, -1);
 			_labelUnlocked.color = ThemeManager.instance.dialogTextColor;
 			horizontalSpacer.AddChild (_labelUnlocked);
 
@@ -105,8 +105,8 @@ namespace JalneRen
 			// of its width), the header is scaled to twice that distance. For example, close at x
 			// 300 and width 100 give a limit of 240, so the header is 480 wide.
 			if (_header.width * 0.5f > _buttonClose.x - _buttonClose.sprite.width * 0.6f) {
-				float scale = (_buttonClose.x - _buttonClose.sprite.width * 0.6f) * 2f;
-				_header.scale = scale / _header.width;
+				float maxHeaderWidth = (_buttonClose.x - _buttonClose.sprite.width * 0.6f) * 2f;
+				_header.scale = maxHeaderWidth / _header.width;
 			}
 		}
 
