@@ -46,8 +46,8 @@ namespace JalneRen
 
 			String pattern = "{0}/{1}";
 			// Shows unlocked over total; for example, 4 unlocked out of 12 themes reads "4/12".
-			string str = String.Format (pattern, ThemeData.instance.CountUnlockedThemes (), ThemeData.instance.GetThemeCount ());
-			_labelUnlocked = new NMLabel(Assets.font, str, Defines.textFontSize, -1);
+			string unlockedStr = String.Format (pattern, ThemeData.instance.CountUnlockedThemes (), ThemeData.instance.GetThemeCount ());
+			_labelUnlocked = new NMLabel(Assets.font, unlockedStr, Defines.textFontSize, -1);
 			_labelUnlocked.color = ThemeManager.instance.dialogTextColor;
 			horizontalSpacer.AddChild (_labelUnlocked);
 
