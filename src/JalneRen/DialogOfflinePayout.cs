@@ -33,40 +33,40 @@ namespace JalneRen
             _text.color = ThemeManager.instance.dialogTextColor;
             _text.FitToWidth(Futile.screen.width-(Defines.GUI_SPACING * 8f), -1);
             _content.AddChild(_text);
-            FSpacer _spacer = new FSpacer(FSpacerType.Vertical, false);
-            _spacer.marginTop = Defines.GUI_SPACING * 2;
-            _spacer.marginBottom = Defines.GUI_SPACING * 2;
-            _spacer.marginLeft = Defines.GUI_SPACING * 2;
-            _spacer.marginRight = Defines.GUI_SPACING * 2;
-            _spacer.spacing = Defines.GUI_SPACING * 2;
+            FSpacer earningsSpacer = new FSpacer(FSpacerType.Vertical, false);
+            earningsSpacer.marginTop = Defines.GUI_SPACING * 2;
+            earningsSpacer.marginBottom = Defines.GUI_SPACING * 2;
+            earningsSpacer.marginLeft = Defines.GUI_SPACING * 2;
+            earningsSpacer.marginRight = Defines.GUI_SPACING * 2;
+            earningsSpacer.spacing = Defines.GUI_SPACING * 2;
             _desText = CreateSmallLabel(TextManager.GetInstance().GetText("YOU_EARNED"));
             _desText.color = ThemeManager.instance.dialogTextColor;
-            _spacer.AddChild(_desText);
-            FSpacer _spacerNo = new FSpacer(FSpacerType.Horizontal, false);
-            _spacerNo.spacing = Defines.GUI_SPACING;
+            earningsSpacer.AddChild(_desText);
+            FSpacer numberSpacer = new FSpacer(FSpacerType.Horizontal, false);
+            numberSpacer.spacing = Defines.GUI_SPACING;
             Coin coinObj = new Coin(0.25f, Zensano.CoinObjectType.None);
             coinObj.scale = 2.5f;
             coinObj.y = 2f;
-            _spacerNo.AddChild(coinObj);
+            numberSpacer.AddChild(coinObj);
             _numberText = new NMLabel(Assets.font, _coinsEarned.ToSimpleK(), Defines.textFontSize, -1, -1);
             _numberText.color = ThemeManager.instance.dialogTextColor;
             // The label is kept alive when removed from stage so numberTextStr can still read it
             // after the dialog closes.
             _numberText.shouldDestroyOnRemoveFromStage = false;
-            _spacerNo.AddChild(_numberText);
-            _spacerNo.UpdatePositions();
-            _spacer.AddChild(_spacerNo);
-            _spacer.UpdatePositions();
-            _content.AddChild(_spacer);
+            numberSpacer.AddChild(_numberText);
+            numberSpacer.UpdatePositions();
+            earningsSpacer.AddChild(numberSpacer);
+            earningsSpacer.UpdatePositions();
+            _content.AddChild(earningsSpacer);
 
-            FSpacer _buttonSpacer = new FSpacer(FSpacerType.Vertical, false);
-            _buttonSpacer.spacing = Defines.GUI_SPACING;
-            _content.AddChild(_buttonSpacer);
+            FSpacer buttonSpacer = new FSpacer(FSpacerType.Vertical, false);
+            buttonSpacer.spacing = Defines.GUI_SPACING;
+            _content.AddChild(buttonSpacer);
             _buttonTake = NMButton.CreateWithLabel
                  ("Button", Assets.font, Defines.buttonFontSize, ThemeManager.instance.buttonTextColor,
                  TextManager.GetInstance().GetText("COLLECT"), UnityEngine.Vector2.zero, true, 10f);
             _buttonTake.SetColors(ThemeManager.instance.buttonColor, ThemeManager.instance.buttonColor);
-            _buttonSpacer.AddChild(_buttonTake);
+            buttonSpacer.AddChild(_buttonTake);
 
             _buttonTakeX2 = NMButton.CreateWithLabelAndBadge
              ("Button", Assets.font, Defines.buttonFontSize, ThemeManager.instance.buttonTextColor,
@@ -74,16 +74,16 @@ namespace JalneRen
                 new UnityEngine.Vector2(0, 2), Defines.GUI_SPACING);
              _buttonTakeX2.SetColors(ThemeManager.instance.buttonColor, ThemeManager.instance.buttonColor);
             _buttonTakeX2.badge.color = ThemeManager.instance.buttonTextColor;
-            _buttonSpacer.AddChild(_buttonTakeX2);
-            _buttonSpacer.UpdatePositions();
+            buttonSpacer.AddChild(_buttonTakeX2);
+            buttonSpacer.UpdatePositions();
             
             EndContent(DialogModes.FixedSize);
-            FSprite target = new FSprite("Blank");
-            target.width = _spacer.width;
-            target.height = _spacer.height;
-            target.color = UnityEngine.Color.Lerp(ThemeManager.instance.dialogColor, UnityEngine.Color.black, 0.25f);
-            _spacer.AddStaticChild(target);
-            target.MoveToBack();
+            FSprite earningsBackground = new FSprite("Blank");
+            earningsBackground.width = earningsSpacer.width;
+            earningsBackground.height = earningsSpacer.height;
+            earningsBackground.color = UnityEngine.Color.Lerp(ThemeManager.instance.dialogColor, UnityEngine.Color.black, 0.25f);
+            earningsSpacer.AddStaticChild(earningsBackground);
+            earningsBackground.MoveToBack();
             // Shrinks the whole dialog when the content is wider than the GUI or taller than the
             // space above the centre line; it is never scaled up. For example, content 800 wide on
             // a 640 GUI gives a scale of 0.8.
