@@ -125,12 +125,12 @@ namespace JalneRen
                 _progressBarTop.y = _progressBarBottom.y;
             }
 
-            FSpacer _buttonSpacer = new FSpacer(FSpacerType.Horizontal, false);
-            _buttonSpacer.spacing = Defines.GUI_SPACING;
+            FSpacer buttonSpacer = new FSpacer(FSpacerType.Horizontal, false);
+            buttonSpacer.spacing = Defines.GUI_SPACING;
             _buttonOk = CreateButton(TextManager.GetInstance().GetText("OK"));
-            _buttonSpacer.AddChild(_buttonOk);
-            _buttonSpacer.UpdatePositions();
-            _content.AddChild(_buttonSpacer);
+            buttonSpacer.AddChild(_buttonOk);
+            buttonSpacer.UpdatePositions();
+            _content.AddChild(buttonSpacer);
             
             EndContent(DialogModes.FixedSize);
             // The rays and particles are centred on the theme view only after EndContent has set
