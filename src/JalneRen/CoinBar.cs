@@ -274,16 +274,16 @@ namespace JalneRen
 			}
 			
 			// Calculate the coin collect position from the 3d coin bar icon
-			Vector3 _current3dPos = new Vector3(MainUI.Instance.coinBarIcon.position.x, MainUI.Instance.coinBarIcon.position.y, MainUI.Instance.coinBarIcon.position.z);
+			Vector3 iconPos = new Vector3(MainUI.Instance.coinBarIcon.position.x, MainUI.Instance.coinBarIcon.position.y, MainUI.Instance.coinBarIcon.position.z);
 			// The HUD collect target is recalculated only when the 3D icon moves, because the
 			// screen-to-local conversion is not free.
-			if(!_oldCoinPos.Equals(_current3dPos))
+			if(!_oldCoinPos.Equals(iconPos))
 			{
-				_oldCoinPos = _current3dPos;
-				Vector2 _screenpos = UIRootMgr.WorldToScreenPoint(_current3dPos);
-				Vector2 _HUDpos = container.ScreenToLocal(_screenpos);
-				Core.coinCollectX = _HUDpos.x;
-				Core.coinCollectY = _HUDpos.y;
+				_oldCoinPos = iconPos;
+				Vector2 screenPos = UIRootMgr.WorldToScreenPoint(iconPos);
+				Vector2 hudPos = container.ScreenToLocal(screenPos);
+				Core.coinCollectX = hudPos.x;
+				Core.coinCollectY = hudPos.y;
 			}
 		}
 		
