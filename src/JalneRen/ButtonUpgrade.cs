@@ -41,16 +41,16 @@ namespace JalneRen {
 			_upgradeSpacer.marginRight = Defines.GUI_SPACING * 1f;
 			_upgradeSpacer.spacing = 3f;
 
-			string ll = TextManager.GetInstance().GetText("UPGRADE");
+			string upgradeText = TextManager.GetInstance().GetText("UPGRADE");
 			switch (mode) {
 			case ButtonUpgradeModes.Triple_Coins: 
-				ll = TextManager.GetInstance().GetText("CLAIM");
+				upgradeText = TextManager.GetInstance().GetText("CLAIM");
 				break;
 			case ButtonUpgradeModes.Buy_Cannon:
-				ll = TextManager.GetInstance().GetText("UNLOCK");
+				upgradeText = TextManager.GetInstance().GetText("UNLOCK");
 				break;
 			}
-			_upgradeLabel = new NMLabel (Assets.font, ll, Defines.textFontSizeMicro, -1, -1);
+			_upgradeLabel = new NMLabel (Assets.font, upgradeText, Defines.textFontSizeMicro, -1, -1);
 			_upgradeLabel.shouldDestroyOnRemoveFromStage = false;
 			_upgradeSpacer.AddChild (_upgradeLabel);
 
