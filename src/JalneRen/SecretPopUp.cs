@@ -24,13 +24,13 @@ public class SecretPopUp : MonoBehaviour
 	/// </summary>
 	public SecretPopUp ()
 	{
-		Type myType = (new Theme()).GetType();
-		FieldInfo[] myfieldinfo = myType.GetFields();
-		colorNames = new string[myfieldinfo.Length];
+		Type themeType = (new Theme()).GetType();
+		FieldInfo[] themeFields = themeType.GetFields();
+		colorNames = new string[themeFields.Length];
 		
-		for (int i = 0 ; i < myfieldinfo.Length ; ++i)
+		for (int i = 0 ; i < themeFields.Length ; ++i)
 		{
-			FieldInfo fi = myfieldinfo[i];
+			FieldInfo fi = themeFields[i];
 			colorNames[i] = fi.Name;
 		}
 		
