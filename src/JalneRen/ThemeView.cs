@@ -63,12 +63,12 @@ namespace JalneRen
                         lockSpacer.AddStaticChild(_progressBarBottom);
 
                         _progressBarTop = new FWipeSprite("Progress_Bar_Small_Fill");
-                        long value = _themeInfo.GetCurrentValue();
+                        long currentValue = _themeInfo.GetCurrentValue();
                         _progressBarTop.scale = 0.9f;
                         // Fill fraction of unlock progress. Example: a value of 30 with
                         // unlockValue 120 gives 0.25. An unlockValue of 0 makes this divide by
                         // zero.
-                        _progressBarTop.wipeLeftAmount = (float)value / (float)_themeInfo.unlockValue;
+                        _progressBarTop.wipeLeftAmount = (float)currentValue / (float)_themeInfo.unlockValue;
                         lockSpacer.AddStaticChild(_progressBarTop);
                     }
 
