@@ -32,11 +32,11 @@ namespace JalneRen
             spacer.height = Defines.GUI_SPACING * 2;
             _spacer.AddChild(spacer);
 
-            string str = TextManager.GetInstance().GetText("EXTRA_LIFE");
+            string extraLifeStr = TextManager.GetInstance().GetText("EXTRA_LIFE");
             // Line breaks become spaces so the text fits on one line in the round button.
-            str = str.Replace('\n', ' ');
+            extraLifeStr = extraLifeStr.Replace('\n', ' ');
 
-            _labelExtraLife = new NMLabel(Assets.font, str, Defines.buttonFontSizeSmall);
+            _labelExtraLife = new NMLabel(Assets.font, extraLifeStr, Defines.buttonFontSizeSmall);
             // Kept alive across stage removal so the button can be re-added without rebuilding the
             // label.
             _labelExtraLife.shouldDestroyOnRemoveFromStage = false;
