@@ -23,8 +23,7 @@ namespace JalneRen
 				// Frame 0 is the blank element, shown during the rest gap between shines.
 				_elements.Add(Futile.atlasManager.GetElementWithName("Empty"));
 				for (int i = 0; i < nrOfElements; i++) {
-					FAtlasElement element = Futile.atlasManager.GetElementWithName(elementName + i);
-					_elements.Add(element);
+					_elements.Add(Futile.atlasManager.GetElementWithName(elementName + i));
 				}
 			}
 			
