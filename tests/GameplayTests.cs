@@ -99,6 +99,8 @@ namespace Tests
         public void BallsAreHitSplitPoppedAndTheirCoinsCollected()
         {
             Commands c = GameRun.Start();
+            // A ball that reaches the cannon would end the level before the coins are in.
+            MainCannon().MakeInvincible(1000);
             Chase(c, 40, () => Stats.instance.coinsBalance > 0 && Stats.instance.ballsPoppedInCurrentLevel > 1);
             Assert.True(Stats.instance.scoreGame > 0);
             Assert.Equal(Stats.instance.scoreGame, Stats.instance.scoreLevel);
@@ -107,10 +109,13 @@ namespace Tests
             Assert.True(Stats.instance.coinsBalance > 0);
             Assert.Equal(Stats.instance.coinsBalance, Stats.instance.coinsCollectedGame);
 
-            // A coin left lying blinks over its last 2 s, and its 3D model with it.
-            MainCannon().MakeInvincible(1000);
+            // A coin left lying blinks over its last 2 s, and its 3D model with it. The cannon waits
+            // at the right edge, out of reach of a coin rolling in from the left.
+            c.Run("touch 730 300");
+            c.Run("frames 60");
+            c.Run("release");
             Coin coin = Field<ObjectPool<Coin>>(BallBlastGame.instance, "_coins").GetObject();
-            coin.Reset(MainCannon().x > 0 ? -Core.playAreaHalfWidth + 10 : Core.playAreaHalfWidth - 10, 0, 1);
+            coin.Reset(-Core.playAreaHalfWidth + 10, 0, 1);
             Field<FContainer>(BallBlastGame.instance, "_coinsLayer").AddChild(coin);
             GameObject model = Field<Coin3DObject>(Field<CoinSprite>(coin, "coin"), "coin3DObject").transform.Find("Object").gameObject;
             bool blinked = false;
